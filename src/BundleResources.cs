@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class BundleResources : Singleton<BundleResources>
+{
+		public WWW m_www = null;
+
+		/// <summary>
+		/// When a download is present, the named TextAsset is read from its asset bundle. Otherwise
+		/// it comes from Resources under the same name.
+		/// </summary>
+		public string LoadABText (string filename)
+		{
+			string text = string.Empty;
+			if (m_www != null) {
+				AssetBundle assetBundle = m_www.assetBundle;
+				UnityEngine.Object obj = assetBundle.LoadAsset (filename, typeof (TextAsset));
+				text = (obj as TextAsset).text;
+
+				return text;
+			} else {
+				TextAsset textAsset = Resources.Load (filename) as TextAsset;
+				text = textAsset.text;
+
+				return text;
+			}
+		
+		}
+
+		/// <summary>
+		/// When a download is present, this returns the whole downloaded body and filename is
+		/// ignored.
+		/// </summary>
+		public string LoadText (string filename)
+		{
+			if (m_www != null) {
+				string text = m_www.text;
+
+				return text;
+			} else {
+				TextAsset textAsset = Resources.Load (filename) as TextAsset;
+
+				return textAsset.text;
+			}
+		}
+
+		public void ClearData ()
+		{
+			if (m_www != null) {
+				if (m_www.assetBundle != null) {
+					// Unload(false) frees the bundle but keeps alive any assets already loaded
+					// from it.
+					m_www.assetBundle.Unload (false);
+				}
+				m_www.Dispose ();
+				m_www = null;
+			}
+		}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DebugHelper : MonoBehaviour
+{
+	private void Update()
+	{
+	}
+}
