@@ -222,11 +222,9 @@ public class AttackController : MonoBehaviour
         MessageBox.Show(DataManager.GetDocText(1), str, null,
             () =>
             {
-                // The check is for diamonds but the deduction goes through CostGold; both use the
-                // same amount.
                 if (Singleton<PlayerManager>.Instance.HasEnoughDiamond(5))
                 {
-                    Singleton<PlayerManager>.Instance.CostGold(5);
+                    Singleton<PlayerManager>.Instance.CostDiamond(5);
                     _State = CannonStates.CS_Active;
                     _DestroyTime = 0;
 

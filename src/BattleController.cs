@@ -689,7 +689,7 @@ public class BattleController : MonoBehaviour
 				string[] array = notExists.Split(new char[]{';'});
 				for (int i = 0; i < array.Length; ++i)
 				{
-					int buildID = 1;
+					int buildID = Convert.ToInt32 (array[i]);
 					if (!_BuildingList.Contains (buildID))
 					{
 						allBuildingHas = false;
@@ -734,7 +734,7 @@ public class BattleController : MonoBehaviour
 			string[] array = notExists.Split(new char[]{';'});
 			for (int i = 0; i < array.Length; ++i)
             {
-				int buildID = 1;
+				int buildID = Convert.ToInt32 (array[i]);
 				if (!_BuildingList.Contains (buildID))
 				{
 					allBuildingHas = false;

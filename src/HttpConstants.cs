@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class HttpConstants {
-    public const string HTTP_HOST = "http://www.tankgame.example/tank/index.php";
+    public static readonly string HTTP_HOST = System.Environment.GetEnvironmentVariable("RANKING_HOST") ?? "http://www.tankgame.example/tank/index.php";
 
     public const int    HTTP_OP_RANKING_ADD      = 1;
     public const int    HTTP_OP_RANKING_SYNC     = 2;

@@ -61,10 +61,6 @@ public class PlayerManager : Singleton<PlayerManager>
 
 	public void Init()
 	{
-		// This runs before the reads below, so the day-buff count and daily task list it rewrites
-		// in PlayerPrefs are what gets loaded.
-		CheckTodayTime();
-
 		_EnergyEndTime = PlayerPrefs.GetString("EnergyTime", System.DateTime.Now.ToString());
 		_AngerNumber = PlayerPrefs.GetInt("AngerNumber", 0);
 		_GiftNumber = PlayerPrefs.GetInt("GiftNumber", 7);
@@ -92,6 +88,9 @@ public class PlayerManager : Singleton<PlayerManager>
 		GetTrainStoneList();
 		GetDailyTaskList();
 		GetGuideList();
+
+		// This runs after the reads above, so a new day resets the loaded counters and lists.
+		CheckTodayTime();
 	}
 
 	public void AddDefaultGun()
@@ -268,7 +267,8 @@ public class PlayerManager : Singleton<PlayerManager>
 	/// </summary>
 	public void ZeroGold()
 	{
-		PlayerPrefs.SetString("PlayerGold", "0");
+		_Gold = "0";
+		PlayerPrefs.SetString("PlayerGold", _Gold);
 		PlayerPrefs.Save();
 
 		DelegetManager.DoGoldUpdate();

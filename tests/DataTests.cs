@@ -1,0 +1,57 @@
+using Xunit;
+
+public class DataTests
+{
+    const string Table = "[[\"ID\",\"Name\",\"Count\"],"
+        + "{\"ID\":7,\"Name\":\"seven\",\"Count\":70},"
+        + "{\"ID\":9,\"Name\":\"nine\",\"Count\":90}]";
+
+    const string Doc = "[[\"ID\",\"Content_zh\",\"Content_en\"],"
+        + "{\"ID\":1,\"Content_zh\":\"zh-one\",\"Content_en\":\"en-one\"}]";
+
+    [Fact]
+    public void TableLookupsByIdRowAndField()
+    {
+        GData data = new GData();
+        data.AnalyzeJson2(Table);
+
+        Assert.Equal(2, data.GetDataCount());
+        Assert.Equal("nine", data.GetDataByNameByID<string>(9, "Name"));
+        Assert.Equal(70, data.GetDataByNameByRow<int>(0, "Count"));
+        Assert.Equal(90, data.GetDataByFieldByID<int>(9, data.GetFieldByName("Count")));
+        Assert.True(data.HasIndexID(7));
+        // An unknown id falls back to the first row.
+        Assert.False(data.HasIndexID(8));
+        Assert.Equal("seven", data.GetDataByNameByID<string>(8, "Name"));
+        Assert.Null(data.GetDataLineByRow(5));
+    }
+
+    [Fact]
+    public void DocTextFollowsLanguage()
+    {
+        TestGame.Reset();
+        Singleton<DataManager>.Instance.InitDoc(Doc);
+
+        Singleton<PlayerManager>.Instance.Language = 1;
+        Assert.Equal("zh-one", DataManager.GetDocText(1));
+        Singleton<PlayerManager>.Instance.Language = 2;
+        Assert.Equal("en-one", DataManager.GetDocText(1));
+    }
+
+    [Fact]
+    public void LocalizationContentShowsItsDocAndFollowsAChange()
+    {
+        TestGame.Reset();
+        Singleton<PlayerManager>.Instance.Language = 2;
+        UnityEngine.UI.Text text = TestGame.Add<UnityEngine.UI.Text>();
+        LocalizationContent content = text.gameObject.AddComponent<LocalizationContent>();
+        content.DocID = 1;
+        UnityEngine.EngineHost.Step();
+        Assert.Equal(DataManager.GetDocText(1), text.text);
+
+        content.DocID = 2;
+        UnityEngine.EngineHost.Step();
+        Assert.Equal(DataManager.GetDocText(2), text.text);
+        Assert.NotEqual(DataManager.GetDocText(1), text.text);
+    }
+}
