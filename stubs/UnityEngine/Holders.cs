@@ -455,6 +455,11 @@ namespace UnityEngine
         public static void DrawSphere(Vector3 center, float radius) { }
     }
 
+    public static class Handheld
+    {
+        public static void Vibrate() { }
+    }
+
     public static class Profiler
     {
         public static int GetRuntimeMemorySize(Object o) => o is Texture t ? Math.Max(0, t.width * t.height * 4) : 0;

@@ -135,6 +135,7 @@ namespace UnityEngine
             Physics.s_Contacts.Clear();
             Input.Reset();
             Time.Reset();
+            Application.Reset();
             Resources.s_Cache.Clear();
             PlayerPrefs.Unload();
             LastLoadedScene = -1;
@@ -303,7 +304,8 @@ namespace UnityEngine
             if (s_Methods.TryGetValue(key, out var found)) return found;
             for (var t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
                 foreach (var m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (m.Name == name && m.GetParameters().Length <= 1 && !m.ContainsGenericParameters) { found = m; break; }
+                    if (m.Name == name && m.GetParameters().Length <= 1 && !m.ContainsGenericParameters)
+                        if (found == null || m.GetParameters().Length == 0) found = m;   // prefer the parameterless overload
             s_Methods[key] = found;
             return found;
         }

@@ -163,7 +163,7 @@ namespace UnityEngine
                 return true;
             }
         }
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public bool active { get => activeInHierarchy; set => SetActive(value); }
         public bool isStatic { get; set; }
 
         /// <summary>In the scene (not a prefab, not a clone under construction, not destroyed) and active in hierarchy.</summary>

@@ -139,13 +139,14 @@ namespace UnityEngine
             get
             {
                 if (s_Store != null) return s_Store;
-                try { s_Store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : null; }
+                try { s_Store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath), s_Json) : null; }
                 catch (Exception e) { Debug.LogWarning("PlayerPrefs: unreadable file, starting empty: " + e.Message); }
                 return s_Store ??= new Store();
             }
         }
         internal static void Unload() { s_Store = null; }
-        static void Write() => File.WriteAllText(FilePath, JsonSerializer.Serialize(S));
+        static readonly JsonSerializerOptions s_Json = new JsonSerializerOptions { NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals };
+        static void Write() => File.WriteAllText(FilePath, JsonSerializer.Serialize(S, s_Json));
         static void Remove(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
 
         public static int GetInt(string key) => GetInt(key, 0);
@@ -253,7 +254,7 @@ namespace UnityEngine
         public static bool isDebugBuild => true;
         static void Emit(string condition, string stack, LogType type)
         {
-            Console.WriteLine(type == LogType.Log ? condition : type + ": " + condition);
+            Console.WriteLine(type == LogType.Log ? condition : type == LogType.Exception ? condition + "\n" + stack : type + ": " + condition);
             Application.Raise(condition, stack, type);
         }
         public static void Log(object message) => Emit(Str(message), "", LogType.Log);
@@ -322,6 +323,7 @@ namespace UnityEngine
                 if (!b.m_Destroyed && b.m_Awoken) EngineHost.SendTo(b, "OnApplicationQuit", null);
         }
         public static void OpenURL(string url) { }
+        internal static void Reset() { quitRequested = false; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
     }
 }
 
