@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class DataTests
@@ -49,9 +50,29 @@ public class DataTests
         UnityEngine.EngineHost.Step();
         Assert.Equal(DataManager.GetDocText(1), text.text);
 
-        content.DocID = 2;
+        content.DocID = 4;
         UnityEngine.EngineHost.Step();
-        Assert.Equal(DataManager.GetDocText(2), text.text);
+        Assert.Equal(DataManager.GetDocText(4), text.text);
         Assert.NotEqual(DataManager.GetDocText(1), text.text);
+    }
+
+    [Fact]
+    public void LoadingReadsEveryTableThenTheProfileAndEntersTheMap()
+    {
+        EngineHost.Reset();
+        PlayerPrefs.DeleteAll();
+        Singleton<GlobalVariableManager>.Instance.m_ResetGame = false;
+        int tables = 0;
+        Singleton<DelegetManager>.Instance.LoadingDataComplete += () => tables++;
+
+        LoadingController loading = TestGame.Add<LoadingController>();
+        loading.m_LoadingPrograss = loading.gameObject.AddComponent<UnityEngine.UI.Slider>();
+        EngineHost.RunUntil(() => EngineHost.LastLoadedScene == 2, 5);
+
+        Assert.Equal(24, tables);
+        Assert.Equal(2, EngineHost.LastLoadedScene);
+        Assert.Equal(10006, Singleton<PlayerManager>.Instance.GetGunBySlotIndex(1).ID);
+        Assert.Equal((int)Languages.LT_CN, Singleton<PlayerManager>.Instance.Language);
+        Assert.NotEqual(string.Empty, DataManager.GetDocText(1));
     }
 }

@@ -401,14 +401,28 @@ namespace UnityEngine
         public static Color backgroundColor { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
-        public static bool Button(Rect position, string text) => false;
-        public static bool Button(Rect position, string text, GUIStyle style) => false;
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Box(Rect position, string text) { }
-        public static string TextArea(Rect position, string text) => text;
-        public static string TextArea(Rect position, string text, GUIStyle style) => text;
-        public static string TextField(Rect position, string text) => text;
+        public static bool Button(Rect position, string text) => Pressed(text);
+        public static bool Button(Rect position, string text, GUIStyle style) => Pressed(text);
+        public static void Label(Rect position, string text) => Show(text);
+        public static void Label(Rect position, string text, GUIStyle style) => Show(text);
+        public static void Box(Rect position, string text) => Show(text);
+        public static string TextArea(Rect position, string text) { Show(text); return text; }
+        public static string TextArea(Rect position, string text, GUIStyle style) { Show(text); return text; }
+        public static string TextField(Rect position, string text) { Show(text); return text; }
+
+        /// <summary>Host: the texts of the labels, boxes, text areas and buttons drawn in this frame's OnGUI.</summary>
+        public static readonly List<string> Shown = new List<string>();
+        static int s_ShownFrame = -1;
+        static readonly List<string> s_Clicks = new List<string>();
+        /// <summary>Host: clicks the button with this text; the next Button drawn with it returns true, once.</summary>
+        public static void Click(string text) => s_Clicks.Add(text);
+        internal static void Show(string text)
+        {
+            if (s_ShownFrame != Time.frameCount) { Shown.Clear(); s_ShownFrame = Time.frameCount; }
+            Shown.Add(text);
+        }
+        internal static bool Pressed(string text) { Show(text); return s_Clicks.Remove(text); }
+        internal static void Reset() { s_Clicks.Clear(); Shown.Clear(); }
         public static void DrawTexture(Rect position, Texture image) { }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) => scrollPosition;
@@ -420,8 +434,8 @@ namespace UnityEngine
         public static void BeginArea(Rect screenRect) { }
         public static void BeginArea(Rect screenRect, GUIStyle style) { }
         public static void EndArea() { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
+        public static void Label(string text, params GUILayoutOption[] options) => GUI.Show(text);
+        public static bool Button(string text, params GUILayoutOption[] options) => GUI.Pressed(text);
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
@@ -518,7 +532,7 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
 
         internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); }
-        internal static void Reset() { s_Held.Clear(); EndFrame(); mousePosition = Vector3.zero; }
+        internal static void Reset() { s_Held.Clear(); EndFrame(); mousePosition = Vector3.zero; GUI.Reset(); }
     }
 
     public struct LayerMask

@@ -208,6 +208,13 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause on the live behaviours.</summary>
+        public static void SetApplicationPause(bool paused)
+        {
+            foreach (var b in s_Behaviours.ToArray())
+                if (!b.m_Destroyed && b.m_Awoken) SendTo(b, "OnApplicationPause", paused);
+        }
+
         // ---------------- life cycle ----------------
 
         internal static IEnumerable<GameObject> LiveObjects()
