@@ -1,3 +1,6 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -74,5 +77,50 @@ public class DataTests
         Assert.Equal(10006, Singleton<PlayerManager>.Instance.GetGunBySlotIndex(1).ID);
         Assert.Equal((int)Languages.LT_CN, Singleton<PlayerManager>.Instance.Language);
         Assert.NotEqual(string.Empty, DataManager.GetDocText(1));
+    }
+
+    static string SourceFolder([CallerFilePath] string path = "")
+    {
+        return Path.Combine(Path.GetDirectoryName(path), "..", "src");
+    }
+
+    [Fact]
+    public void EveryIdTheCodeNamesIsInItsTable()
+    {
+        TestGame.Reset();
+        foreach (string file in Directory.GetFiles(SourceFolder(), "*.cs"))
+        {
+            foreach (Match m in Regex.Matches(File.ReadAllText(file), @"GetDocText\s*\(\s*(\d+)\s*\)"))
+            {
+                Assert.True(DataManager.DocDB.HasIndexID(int.Parse(m.Groups[1].Value)), Path.GetFileName(file) + ": doc " + m.Groups[1].Value);
+            }
+        }
+        for (int id = 200001; id <= 200012; id++) Assert.True(DataManager.DocDB.HasIndexID(id), "doc " + id);
+
+        Assert.True(DataManager.ItemDB.HasIndexID(40001));
+        foreach (int gun in new[] { 10006, 11006 })
+        {
+            Assert.True(DataManager.ItemDB.HasIndexID(gun));
+            Assert.True(DataManager.GunPipeDB.HasIndexID(gun));
+        }
+        Assert.True(DataManager.ShopDB.HasIndexID(18));
+        Assert.True(DataManager.BufferDB.HasIndexID(10011));
+        Assert.True(DataManager.MonsterDB.HasIndexID(100121));
+        Assert.True(DataManager.MarketDB.HasIndexID(1));
+        for (int gift = 1; gift <= 3; gift++) Assert.True(DataManager.GiftDB.HasIndexID(gift));
+        foreach (int wave in new[] { 100101, 100105, 100110, 100201, 100210, 100310 })
+        {
+            Assert.True(DataManager.WaveDB.HasIndexID(wave), "wave " + wave);
+        }
+        Assert.Equal((int)GuideTypes.GT_MapCameraMove, DataManager.GuideDB.GetDataByNameByID<int>(4, "GuideType"));
+        for (int map = 1; map <= 3; map++)
+        {
+            int wave = DataManager.MapDB.GetDataByNameByID<int>(map, "StartWaveID");
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.True(DataManager.WaveDB.HasIndexID(wave), "wave " + wave);
+                wave = DataManager.WaveDB.GetDataByNameByID<int>(wave, "NextWaveID");
+            }
+        }
     }
 }
