@@ -37,7 +37,7 @@ public class AchievementManager : Singleton<AchievementManager>
 		AchieveCompleteTypes type = (AchieveCompleteTypes)DataManager.AchievementDB.GetDataByNameByID<int>(id, "CompleteType");
 		if (type == AchieveCompleteTypes.AT_PassWave)
 		{
-			int waveID = GetParam1(id);
+			int waveID = DataManager.AchievementDB.GetDataByNameByID<int>(id, "Param1");
 			if (waveID > 0 && Singleton<PlayerManager>.Instance.PassWave(waveID))
 			{
 				return 1;
@@ -93,21 +93,5 @@ public class AchievementManager : Singleton<AchievementManager>
 			}
 		}
 		return 0;
-	}
-
-	/// <summary>
-	/// Param1 (the wave of an AT_PassWave stage); 0 when the table has no such column.
-	/// </summary>
-	private int GetParam1(int id)
-	{
-		try
-		{
-			DataManager.AchievementDB.GetFieldByName("Param1");
-		}
-		catch (KeyNotFoundException)
-		{
-			return 0;
-		}
-		return DataManager.AchievementDB.GetDataByNameByID<int>(id, "Param1");
 	}
 }

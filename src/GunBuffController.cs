@@ -216,7 +216,8 @@ public class GunBuffController : MonoBehaviour
         if (Singleton<PlayerManager>.Instance.DayBuffCount > 0)
         {
             Singleton<PlayerManager>.Instance.CostDayBuffCount();
-            RefreshCost(0);
+            // Locks stay held after the roll, so they count in the cost shown once rolls are paid.
+            RefreshCost(System.Array.FindAll(_BuffLock, l => l > 0).Length * 5);
             RandomBuff();
         }
         else if (Singleton<PlayerManager>.Instance.HasEnoughDiamond(_RefreshCost))

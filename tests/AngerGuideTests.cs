@@ -1,0 +1,226 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J28 (anger, manual skill, devil) and J29 (tutorial guide).</summary>
+public class AngerGuideTests
+{
+    static PlayerManager Player { get { return Singleton<PlayerManager>.Instance; } }
+
+    /// <summary>The battle scene's guide controller, with a prefab for every guide type.</summary>
+    static GuideController Guides()
+    {
+        GameObject click = B2.Prefab("t/GuideClick", typeof(GuideClickController));
+        GuideClickController gcc = click.GetComponent<GuideClickController>();
+        gcc.m_ClickArea = B2.Child(click, "Area"); gcc.m_ClickArea.AddComponent<RectTransform>();
+        gcc.m_GuideImage = B2.Child<Image>(click); gcc.m_BG = B2.Child<Image>(click);
+        GameObject avatar = B2.Prefab("t/GuideAvatar", typeof(GuideAvatarController));
+        avatar.GetComponent<GuideAvatarController>()._GuideAnimation = B2.Child<SkeletonAnimation>(avatar);
+        avatar.GetComponent<GuideAvatarController>().m_BG = B2.Child<Image>(avatar);
+        GameObject touch = B2.Prefab("t/GuideTouch", typeof(GuideTouchController));
+        touch.GetComponent<GuideTouchController>().m_PathIcon = B2.Child<Image>(touch);
+        touch.GetComponent<GuideTouchController>().m_GuideImage = B2.Child<Image>(touch);
+        GameObject dbl = B2.Prefab("t/GuideDouble", typeof(GuideDoubleController));
+        dbl.GetComponent<GuideDoubleController>().m_Frame = B2.Child<FrameAnimation>(dbl);
+        GameObject image = B2.Prefab("t/GuideImage", typeof(GuideImageController));
+        image.GetComponent<GuideImageController>().m_Block = B2.Child(image, "Block");
+        GameObject blank = B2.Prefab("Prefabs/Guide/GuideBlank", typeof(GuideBlankController));
+        blank.GetComponent<GuideBlankController>().m_Animation = B2.Child<SkeletonAnimation>(blank);
+        GameObject story = B2.Prefab("Prefabs/Guide/GuideStory", typeof(GuideStoryController));
+        story.GetComponent<GuideStoryController>().m_StoryImage = B2.Child<RawImage>(story);
+        story.GetComponent<GuideStoryController>().m_Dialog = B2.Child<Text>(story);
+        GameObject input = B2.Prefab("t/InputName", typeof(InputNameController));
+        InputNameController inc = input.GetComponent<InputNameController>();
+        inc.m_Tips = B2.Child<Text>(input); inc.m_Holder = B2.Child<Text>(input); inc.m_Input = B2.Child<InputField>(input);
+
+        GuideController gc = TestGame.Add<GuideController>();
+        gc.m_GuideClickPrefab = click; gc.m_GuideAvatarPrefab = avatar; gc.m_GuideTouchPrefab = touch;
+        gc.m_GuideDoublePrefab = dbl; gc.m_GuideImagePrefab = image; gc.m_InputPrefab = input;
+        gc.m_GuideParent = gc.transform;
+        return gc;
+    }
+
+    /// <summary>The battle scene's manual-skill holder with its buff cool-down icon prefab.</summary>
+    static void ManualSkills()
+    {
+        ManualSkillController skills = TestGame.Add<ManualSkillController>();
+        GameObject cd = B2.Prefab("t/SkillCD", typeof(Image), typeof(ManualSkillCDController));
+        cd.GetComponent<ManualSkillCDController>().m_CDIcon = B2.Child<Image>(cd);
+        cd.GetComponent<ManualSkillCDController>().m_Sp = new Sprite[0];
+        cd.GetComponent<ManualSkillCDController>().m_CDIcon.fillAmount = 0;   // the cool-down starts empty
+        skills.m_ManualSkillBuffPrefab = cd; skills.m_PrefabParent = skills.gameObject;
+    }
+
+    /// <summary>The battle scene with gun 10006 (given manual skill 2: attack +20, 10 s) in slot 1.</summary>
+    static AttackController AngerScene(int anger)
+    {
+        TestGame.Reset();
+        Singleton<GlobalVariableManager>.Instance.m_StopWorking = 0;
+        BattleScene.PassGuides();
+        Player.PlayerAnger = anger;
+        BattleScene s = BattleScene.Build();
+        ManualSkills();
+        Player.AddItem(10006, 1);
+        EngineHost.Step();
+        s.Slots[0].GetGun().ManualSkillID = 2;
+        return s.Slots[0];
+    }
+
+    [Fact]
+    public void FullAngerLetsATapOnAGunUseItsManualSkillWhoseIconCoolsDownOverTheBuffTime()
+    {
+        AttackController gun = AngerScene(3900);
+        int attack = gun.GetGun().Attack;
+        EngineHost.Step();
+        gun.OnGunClick();                          // not full yet: only the attack area
+        Assert.Equal(attack, gun.GetGun().Attack);
+
+        EngineHost.Run(3.2f);                      // +40 a second
+        Assert.True(Singleton<GlobalVariableManager>.Instance.m_IsFullAnger);
+        gun.OnGunClick();
+        Assert.Equal(attack + 20, gun.GetGun().Attack);
+        Assert.Equal(0, Player.PlayerAnger);
+        Assert.False(Singleton<GlobalVariableManager>.Instance.m_IsFullAnger);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<ManualSkillCDController>());
+        EngineHost.Run(9f);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<ManualSkillCDController>());
+        EngineHost.Run(2f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ManualSkillCDController>());
+    }
+
+    /// <summary>Seeds Random so that its next Range(1, 10000) falls in [lo, hi].</summary>
+    static void NextRoll(int lo, int hi)
+    {
+        for (int seed = 0; ; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            int roll = UnityEngine.Random.Range(1, 10000);
+            if (roll >= lo && roll <= hi) { UnityEngine.Random.InitState(seed); return; }
+        }
+    }
+
+    static void ClickMessageBox()
+    {
+        UnityEngine.Object.FindObjectOfType<MessageBoxController>().m_CenterBtn.onClick.Invoke();
+        EngineHost.Step();
+    }
+
+    [Fact]
+    public void AfterWave100105TheDevilComesEvery180SecondsAndGivesGoldABuffOrDiamonds()
+    {
+        TestGame.Reset();
+        Singleton<GlobalVariableManager>.Instance.m_StopWorking = 0;
+        BattleScene.PassGuides();
+        Player.LastPassWaveID = 100105;
+        BattleScene s = BattleScene.Build();
+        TestGame.Add<MainUIController>();
+        ManualSkills();
+        EngineHost.Run(179f, 0.25f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<DevilAwardController>());
+        EngineHost.Run(2f, 0.25f);
+        DevilAwardController devil = UnityEngine.Object.FindObjectOfType<DevilAwardController>();
+        Assert.NotNull(devil);
+
+        string gold = Player.Gold;                 // DAT_Gold: 60 s of wave 100105's 5 gold a second
+        NextRoll(1, 4000);
+        devil.CatchDevil();
+        ClickMessageBox();
+        Assert.Equal(Utils.StringAdd(gold, "300"), Player.Gold);
+
+        MonsterController mc = s.Monsters[0];      // DAT_Skill: manual skill 3, double drop on monsters
+        mc.transform.localPosition = new Vector3(0, mc.transform.localPosition.y, 0);
+        NextRoll(4001, 7000);
+        Utils.CreatePrefab(s.Battle.m_DevilPrefab, s.Battle.transform).GetComponent<DevilAwardController>().CatchDevil();
+        ClickMessageBox();
+        Assert.Equal(2, mc.DoubleDrop);
+
+        int diamonds = 0;                          // DAT_Diamond
+        DelegetManager.OnDiamondUpdate count = () => diamonds++;
+        Singleton<DelegetManager>.Instance.DiamondUpdate += count;
+        NextRoll(7001, 9999);
+        Utils.CreatePrefab(s.Battle.m_DevilPrefab, s.Battle.transform).GetComponent<DevilAwardController>().CatchDevil();
+        Singleton<DelegetManager>.Instance.DiamondUpdate -= count;
+        Assert.Equal(1, diamonds);
+    }
+
+    [Fact]
+    public void MapSceneGuidesRunInTableOrderFromTheNamePromptAndFollowNextGuideID()
+    {
+        TestGame.Reset();
+        Singleton<GlobalVariableManager>.Instance.m_StopWorking = 0;
+        Guides();
+
+        // Guide 4 is the first unpassed map-scene row: it asks for the name.
+        DelegetManager.DoEnterMapScene();
+        InputNameController input = UnityEngine.Object.FindObjectOfType<InputNameController>();
+        Assert.NotNull(input);
+        input.m_Input.text = "Ann";
+        input.PressBtn();
+        Assert.True(Player.IsPassGuideID(4));
+        EngineHost.Step();
+
+        // Next map visit: guide 1 (needs 4) is a story; once read it is saved and chains to guide 2.
+        DelegetManager.DoEnterMapScene();
+        GuideStoryController story = UnityEngine.Object.FindObjectOfType<GuideStoryController>();
+        Assert.NotNull(story);
+        story.BtnClick();
+        EngineHost.Run(1.2f);
+        Assert.True(Player.IsPassGuideID(1));
+        GuideClickController click = UnityEngine.Object.FindObjectOfType<GuideClickController>();
+        Assert.NotNull(click);
+
+        click.BtnClick();
+        EngineHost.Run(0.1f);
+        Assert.True(Player.IsPassGuideID(2));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GuideClickController>());
+        Assert.Equal(0, Singleton<GlobalVariableManager>.Instance.m_StopWorking);
+    }
+
+    [Fact]
+    public void EachGuideTypeOpensItsOwnController()
+    {
+        TestGame.Reset();
+        Singleton<GlobalVariableManager>.Instance.m_StopWorking = 0;
+        Guides();
+        Player.LastPassWaveID = 100105;
+
+        Action<int, Type> shows = (id, type) =>
+        {
+            DelegetManager.DoGuidePopUp(id);
+            Assert.True(UnityEngine.Object.FindObjectOfType(type) != null, "guide " + id + " shows no " + type.Name);
+        };
+        shows(2, typeof(GuideClickController));
+        shows(30, typeof(GuideAvatarController));
+        shows(21, typeof(GuideTouchController));
+        shows(23, typeof(GuideDoubleController));
+        shows(31, typeof(GuideImageController));
+        shows(32, typeof(GuideBlankController));
+        shows(1, typeof(GuideStoryController));
+    }
+
+    [Fact]
+    public void PassedWaveWithAnAnimationGuideHoldsTheBattleUntilTheGuideEnds()
+    {
+        TestGame.Reset();
+        Singleton<GlobalVariableManager>.Instance.m_StopWorking = 0;
+        Guides();
+        int continued = 0;
+        DelegetManager.OnContinueBattle count = () => continued++;
+        Singleton<DelegetManager>.Instance.ContinueBattle += count;
+        try
+        {
+            Player.LastPassWaveID = 100101;     // guide 30: an avatar that talks
+            DelegetManager.DoPassWave();
+            Assert.Equal(0, continued);
+            EngineHost.Run(1.5f);
+            Assert.True(Player.IsPassGuideID(30));
+            Assert.Equal(1, continued);
+
+            Player.LastPassWaveID = 100102;     // no guide: the next wave goes on at once
+            DelegetManager.DoPassWave();
+            Assert.Equal(2, continued);
+        }
+        finally { Singleton<DelegetManager>.Instance.ContinueBattle -= count; }
+    }
+}

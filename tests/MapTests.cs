@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J14 map and entering battle, J15 offline reward.</summary>
+public class MapTests : IDisposable
+{
+    readonly List<int> _Loaded = new List<int>();
+
+    public MapTests()
+    {
+        TestGame.Reset();
+        EngineHost.s_Rethrow = true;
+        MetaUi.RegisterTextTips();
+        MetaUi.RegisterMessageBox();
+        Singleton<GlobalVariableManager>.Instance.m_IsBegin = false;
+        // Scene 4 is the scene-change screen with its tip and bar.
+        EngineHost.BuildScene = index =>
+        {
+            _Loaded.Add(index);
+            if (index != 4) return;
+            GameObject go = MetaUi.Root("ChangeScene");
+            ChangeSceneController change = go.AddComponent<ChangeSceneController>();
+            change.m_Help = MetaUi.Add<Text>(go);
+            change.m_LoadingPrograss = MetaUi.Add<Slider>(go);
+            go.SetActive(true);
+        };
+    }
+
+    public void Dispose() { EngineHost.s_Rethrow = false; EngineHost.BuildScene = null; }
+
+    static MessageBoxController Box() { return UnityEngine.Object.FindObjectOfType<MessageBoxController>(); }
+
+    static MapMainController OpenMapScene()
+    {
+        GameObject panel = MetaUi.Prefab("Test/EnterBattle");
+        EnterBattleController enter = panel.AddComponent<EnterBattleController>();
+        enter.m_BattleName = MetaUi.Add<Text>(panel);
+        enter.m_BattleNum = MetaUi.Add<Text>(panel);
+        enter.m_FireEffect = MetaUi.Prefab("Test/Fire");
+
+        GameObject go = MetaUi.Root("MapMain");
+        MapMainController main = go.AddComponent<MapMainController>();
+        main.m_Top = MetaUi.Add<RectTransform>(go).gameObject;
+        main.m_Bottom = MetaUi.Add<RectTransform>(go).gameObject;
+        main.m_EnterBattleParent = MetaUi.Add<RectTransform>(go).gameObject;
+        main.m_EnterBattlePrefab = panel;
+        go.SetActive(true);
+        return main;
+    }
+
+    static MapController Map(int id)
+    {
+        GameObject go = MetaUi.Root("Map" + id);
+        MapController map = go.AddComponent<MapController>();
+        map.m_MapID = id;
+        map.m_BattleAnim = MetaUi.Add<SkeletonAnimation>(go);
+        map.m_WaveNumber = MetaUi.Add<Text>(go);
+        map.m_WaveName = MetaUi.Add<Text>(go);
+        map.m_Path = new GameObject("Path");
+        map.m_Path.transform.SetParent(go.transform);
+        go.SetActive(true);
+        return map;
+    }
+
+    static string Map(int id, string field) { return DataManager.MapDB.GetDataByNameByID<string>(id, field); }
+
+    [Fact]
+    public void MapStatesFollowPassedBossesAndTheFightingMapEntersBattle()
+    {
+        PlayerManager player = Singleton<PlayerManager>.Instance;
+        player.SaveGuide(4);
+        player.PassMaxWaveID = 100203;
+        MapController[] maps = { Map(1), Map(2), Map(3) };
+        OpenMapScene();
+        Assert.True(EngineHost.RunUntil(() => Singleton<GlobalVariableManager>.Instance.m_IsBegin, 2f));
+        EngineHost.Step();
+
+        Assert.Equal(Map(1, "FightDoneAction"), maps[0].m_BattleAnim.AnimationName);
+        Assert.Equal(Map(1, "MapName") + DataManager.GetDocText(138), maps[0].m_WaveName.text);
+        Assert.Equal(Map(2, "FightingAction"), maps[1].m_BattleAnim.AnimationName);
+        Assert.Equal("13", maps[1].m_WaveNumber.text);
+        Assert.Equal(Map(3, "NoneFightAction"), maps[2].m_BattleAnim.AnimationName);
+        Assert.False(maps[2].m_Path.activeSelf);
+
+        maps[0].BtnClick();
+        Assert.Contains(maps[0].GetComponentsInChildren<Text>(), t => t.text == DataManager.GetDocText(100007));
+        maps[1].BtnClick();
+        EnterBattleController enter = UnityEngine.Object.FindObjectOfType<EnterBattleController>();
+        Assert.Equal(Map(2, "MapName"), enter.m_BattleName.text);
+        Assert.Equal(string.Format(DataManager.GetDocText(16), 13), enter.m_BattleNum.text);
+
+        enter.EnterBattle();
+        Assert.True(EngineHost.RunUntil(() => EngineHost.LastLoadedScene == 1, 2f));
+        Assert.Equal(new[] { 4, 1 }, _Loaded);
+    }
+
+    [Fact]
+    public void BackOnTheMapWithNoProgressTheFirstMapFightsAndLockedMapsOnlyShowATip()
+    {
+        Singleton<GlobalVariableManager>.Instance.m_IsBegin = true;
+        MapController[] maps = { Map(1), Map(2) };
+        OpenMapScene();
+        EngineHost.Step();
+
+        Assert.Equal(Map(1, "FightingAction"), maps[0].m_BattleAnim.AnimationName);
+        Assert.Equal("0", maps[0].m_WaveNumber.text);
+        Assert.Equal(Map(2, "NoneFightAction"), maps[1].m_BattleAnim.AnimationName);
+        maps[1].BtnClick();
+
+        Assert.Contains(maps[1].GetComponentsInChildren<Text>(), t => t.text == DataManager.GetDocText(100006));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<EnterBattleController>());
+    }
+
+    static string LeftAgo(double seconds)
+    {
+        string time = DateTime.Now.AddSeconds(-seconds).ToString("yyyyMMddHHmmss");
+        PlayerPrefs.SetString("PlayerExitTime", time);
+        Singleton<PlayerManager>.Instance.Init();
+        Singleton<PlayerManager>.Instance.ZeroGold();
+        return time;
+    }
+
+    static void OpenMainUI()
+    {
+        GameObject prefab = MetaUi.Prefab("AutoFightUI");
+        GameObject anim = new GameObject("Anim");
+        anim.transform.SetParent(prefab.transform);
+        prefab.AddComponent<AutoFightController>().m_Anim = anim.AddComponent<SkeletonAnimation>();
+
+        new GameObject("Guide").tag = "Guide";
+        GameObject go = MetaUi.Root("MainUI");
+        go.AddComponent<MainUIController>();
+        go.SetActive(true);
+    }
+
+    static int GoldStacks(int waveID) { return DataManager.WaveDB.GetDataByNameByID<int>(waveID, "GoldStacks"); }
+
+    static long CollectReward()
+    {
+        AutoFightController auto = UnityEngine.Object.FindObjectOfType<AutoFightController>();
+        Assert.True(EngineHost.RunUntil(() => auto.m_Anim.AnimationName == "lingjiang2", 3f));
+        auto.ObtainGold();
+        Assert.True(EngineHost.RunUntil(() => Box() != null, 3f));
+        Box().m_CenterBtn.onClick.Invoke();
+        EngineHost.Step();
+        Assert.True(auto == null);
+        return long.Parse(Singleton<PlayerManager>.Instance.Gold);
+    }
+
+    [Fact]
+    public void TwoDaysAwayTheMapOpensTheOfflineRewardCappedAtADay()
+    {
+        string left = LeftAgo(2 * 86400);
+        OpenMainUI();
+        Singleton<PlayerManager>.Instance.SaveGuide(4);
+        OpenMapScene();
+        Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<AutoFightController>() != null, 2f));
+
+        Assert.Equal(86400L * GoldStacks(100101), CollectReward());
+        Assert.NotEqual(left, Singleton<PlayerManager>.Instance.ExitTime);
+    }
+
+    [Fact]
+    public void OfflineRewardNeedsMoreThan180SecondsAndPaysAtThePassedWaveRate()
+    {
+        LeftAgo(100);
+        OpenMainUI();
+        DelegetManager.DoOpenAutoFight();
+        EngineHost.Step();
+        Assert.Null(UnityEngine.Object.FindObjectOfType<AutoFightController>());
+
+        LeftAgo(1000);
+        Singleton<PlayerManager>.Instance.PassMaxWaveID = 100203;
+        DelegetManager.DoOpenAutoFight();
+        EngineHost.Step();
+        long gold = CollectReward();
+        Assert.InRange(gold, 1000L * GoldStacks(100203), 1003L * GoldStacks(100203));
+    }
+}
