@@ -132,11 +132,7 @@ public class StudySkillController : MonoBehaviour
             }
 
             GunModel gunModel = Singleton<PlayerManager>.Instance.GetGunByID(_GunID);
-            // A gun in a slot takes its skills off the other slots and hands them on again with
-            // the new one, so UnEquipGun later takes back only what EquipGun gave.
-            if (gunModel.SlotIndex > 0) gunModel.UnEquipGun(gunModel.SlotIndex);
             gunModel.StudySkill(_SkillID);
-            if (gunModel.SlotIndex > 0) gunModel.EquipGun(gunModel.SlotIndex);
             Singleton<PlayerManager>.Instance.SaveGunPackageList(gunModel);
             // Passes the old and new gun IDs so icon cells can follow the gun if studying changed
             // its ID.

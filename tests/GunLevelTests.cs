@@ -217,35 +217,6 @@ public class GunLevelTests
         Assert.Equal(new[] { 1001 }, player.GetGunByID(11006).SkillList);
     }
 
-    // J18: a skill for all guns (1002, attack rate +10%) studied by a gun in a slot reaches the
-    // other slots at once, as equipping hands it on, so unequipping takes back only what was given.
-    [Fact]
-    public void SkillForAllGunsStudiedInASlotReachesTheOtherSlots()
-    {
-        TestGame.Reset();
-        PlayerManager player = Singleton<PlayerManager>.Instance;
-        player.AddItem(30002, 1);
-        player.AddDefaultGun();
-        GunModel pistol = player.GetGunByID(10006);
-        pistol.CurLevel = 5;
-        GunModel other = new GunModel(10001);
-        other.SlotIndex = 2;
-        other.EquipGun(2);
-        player.SaveGunPackageList(other);
-        Transform sub = GunKit.SubWindow();
-        GunCellController cell = GunKit.GunScreen().m_PrefabParent.GetComponentsInChildren<GunCellController>()
-            .Single(c => c.m_GunName.text == "Pistol");
-        cell.OpenStudySkill();
-        sub.GetComponentInChildren<StudySkillController>().Study();
-        Assert.Equal(new[] { 1002 }, pistol.SkillList);
-        Assert.Equal(1000, other.AddAttackRatePer);
-        Assert.Equal(0, pistol.AddAttackRatePer);
-
-        pistol.SlotIndex = 0;
-        pistol.UnEquipGun(1);
-        Assert.Equal(0, other.AddAttackRatePer);
-    }
-
     // J18: short of items the Study button is off; ObtainFullStudyItem asks for the diamonds the
     // missing items cost and, confirmed, pays them and studies.
     [Fact]

@@ -1,5 +1,9 @@
+using System;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>J26: monster skills (triggers, cast bar, effects) and buildings.</summary>
 public class MonsterSkillTests
@@ -74,5 +78,143 @@ public class MonsterSkillTests
         Object.FindObjectOfType<MessageBoxController>().m_RightBtn.onClick.Invoke();
         Assert.Equal(CannonStates.CS_Active, slot.State);
         Assert.DoesNotContain(10006, Vars.m_DestroyGun);
+    }
+
+    /// <summary>Makes drop group `group` (a monster's skill set) give only `skill`.</summary>
+    static void OnlySkill(int group, int skill)
+    {
+        GData groups = DataManager.DropGroupDB;
+        object[] line = groups.GetDataLineByID(group).m_Line;
+        line[groups.GetFieldByName("IdGroup")] = skill.ToString();
+        line[groups.GetFieldByName("RateGroup")] = "10000";
+    }
+
+    /// <summary>The 16-tile board under the battle (as BoardTests builds it), every tile `number`.</summary>
+    static GridCellController[] Board(BattleScene s, int number)
+    {
+        var saved = Singleton<PlayerManager>.Instance.GridList;
+        saved.Clear();
+        for (int i = 0; i < 16; i++)
+        {
+            var model = new GridModel();
+            model.SetData(number, i, 0, 0, false, 0);
+            saved.Add(model);
+        }
+        GameObject board = new GameObject("Board");
+        board.SetActive(false);
+        board.transform.SetParent(s.Root.transform, false);
+        var grids = board.AddComponent<GridsController>();
+        grids.m_GridCells = new GridCellController[16];
+        for (int i = 0; i < 16; i++)
+        {
+            GameObject go = BattleScene.Child(board.transform, "Cell" + i);
+            go.transform.localPosition = new Vector3(i % 4 * 100 - 150, -450 - i / 4 * 100, 0);
+            var cell = go.AddComponent<GridCellController>();
+            cell.m_Border = BattleScene.Child(go.transform, "Border");
+            cell.m_Sprites = new[] { BattleScene.Blank("0") };
+            cell.m_CellImage = BattleScene.Child(go.transform, "Image").AddComponent<Image>();
+            grids.m_GridCells[i] = cell;
+        }
+        grids.m_MonsterSkillEffect = BattleScene.NewPrefab("SkillShot");
+        grids.m_DisapearEffect = BattleScene.NewPrefab("Disapear");
+        board.AddComponent<GridTouchController>().m_Grids = grids;
+        board.SetActive(true);
+        return grids.m_GridCells;
+    }
+
+    [Fact]
+    public void TheBossesBoardAttacksClearLockAndChangeTiles()
+    {
+        BattleScene s = BattleScene.Begin(100109);     // wave 100110: the Slime King casts from group 620 every 8 s
+        GridCellController[] cells = Board(s, 16);
+        Func<Func<GridCellController, bool>, GridCellController[]> where = f => cells.Where(f).ToArray();
+        Action<int> castThenPick = next =>           // the cast bar shows the skill picked; then pick the next one
+        {
+            Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<MonsterSkillTimeBarController>() != null, 30f));
+            OnlySkill(620, next);
+        };
+        OnlySkill(620, 2);
+
+        castThenPick(3);                              // MST_ClearAttack: 2 tiles (DropNumber 9002) cleared
+        Assert.True(EngineHost.RunUntil(() => where(c => c.IsBlank).Length == 2, 6f));
+
+        castThenPick(4);                              // MST_IceAttack: 2 tiles locked for UnlockTime 5 s
+        Assert.True(EngineHost.RunUntil(() => where(c => c.IsLock).Length == 2, 6f));
+        Assert.All(where(c => c.IsLock), c =>
+        {
+            Assert.Equal((int)GunUnlockTypes.GULT_IceLock, c.LockType);
+            Assert.Equal(5, c.LockTime);
+            Assert.Equal(16, c.LockNumber);
+            Assert.True(c.CellNumber > 100000);
+        });
+
+        castThenPick(5);                              // MST_WoodAttack: 2 more tiles, wood locks
+        Assert.True(EngineHost.RunUntil(() => where(c => c.LockType == (int)GunUnlockTypes.GULT_WoodLock).Length == 2, 6f));
+        Assert.All(where(c => c.LockType == (int)GunUnlockTypes.GULT_WoodLock), c => Assert.Equal(5, c.LockTime));
+
+        castThenPick(5);                              // MST_ChangeAttack: 2 tiles become 2, 4 or 8 (group 9101)
+        Assert.True(EngineHost.RunUntil(() => where(c => c.CellNumber == 2 || c.CellNumber == 4 || c.CellNumber == 8).Length == 2, 6f));
+    }
+
+    [Fact]
+    public void AreaTimeAndHpTriggersSummonHideAndSpeedUp()
+    {
+        BattleScene s = BattleScene.Begin(100205);    // wave 100206: the Shaman summons 2 slimes past x 0 on its first lap
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<MonsterSkillTimeBarController>() != null, 30f));
+        MonsterController shaman = Object.FindObjectOfType<MonsterSkillTimeBarController>().GetComponentInParent<MonsterController>();
+        Assert.InRange(shaman.GetMonsterHitPos().x, 0f, 20f);
+        int before = s.Monsters.Count;
+        Assert.True(EngineHost.RunUntil(() => s.Monsters.Count == before + 2, 5f));
+        MonsterController up = s.Monsters[before], down = s.Monsters[before + 1];   // MSBO_Up, MSBO_Down
+        Assert.Equal(MonsterPathTypes.MPT_UpPath, up.PathType);
+        Assert.Equal(MonsterPathTypes.MPT_DownPath, down.PathType);
+        Assert.Equal(new Vector3(shaman.transform.localPosition.x, 400, 0), up.transform.localPosition);
+        Assert.Equal(new Vector3(shaman.transform.localPosition.x, 260, 0), down.transform.localPosition);
+
+        s = BattleScene.Begin(100207);                // wave 100208: the Assassin hides 3 s every 4 s, speeds up under 50% hp
+        MonsterController assassin = null;
+        Assert.True(EngineHost.RunUntil(() => (assassin = s.Monsters.FirstOrDefault(m => m.PathType == MonsterPathTypes.MPT_MiddlePath)) != null
+            && !assassin.IsVisiable(), 15f));
+        Assert.False(assassin.m_MonsterAnimation.gameObject.activeSelf);
+        assassin.Hurt_Normal(50);                     // a hidden monster takes no damage
+        Assert.False(assassin.m_HpBar.gameObject.activeSelf);
+        Assert.True(EngineHost.RunUntil(() => assassin.IsVisiable(), 3.5f));
+        Assert.Equal(1f, BattleScene.Hp(assassin));
+
+        assassin.Hurt_Normal(50);                     // 40 of 90 hp: the hp trigger casts MST_SpeedUp (buff 203, -30%)
+        Assert.True(EngineHost.RunUntil(() => assassin.m_MonsterAnimation.AnimationName == "skill", 1f));
+        Assert.True(EngineHost.RunUntil(() => assassin.m_MonsterAnimation.AnimationName != "skill", 2f));
+        float x = assassin.transform.localPosition.x;
+        EngineHost.Run(1f);
+        Assert.InRange(assassin.transform.localPosition.x - x, 56f, 61f);   // 45 px/s + 30%
+    }
+
+    [Fact]
+    public void TheBuilderRaisesAndUpgradesATowerAndTrapsHurtMonstersInTheirArea()
+    {
+        BattleScene s = BattleScene.Begin(100204);    // wave 100205: the Builder casts BuildingUpdate (tower 1) past x 100
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<BuildingController>() != null, 40f));
+        BuildingController tower = Object.FindObjectOfType<BuildingController>();
+        Assert.Equal(new Vector3(250, 340, 0), tower.transform.localPosition);
+        Assert.Equal("tower_idle", tower.m_BuildingAnimation.AnimationName);
+        EngineHost.Step();
+        Assert.Empty(s.Monsters);                     // PassBuilding "1" stands: the wave is lost
+        DelegetManager.DoBuildingCreate(1);           // the Builder's next cast: tower 1 becomes tower 2
+        Assert.Single(Object.FindObjectsOfType<BuildingController>());
+        Assert.Equal("tower2_idle", tower.m_BuildingAnimation.AnimationName);
+
+        // Wave 100103: spike trap 3 (120x60 around (0,340)) hurts the bat on the middle lane only. The
+        // normal monsters' hit point is put 10 px above their feet, where the traps' table places them.
+        s = BattleScene.Begin(100102);
+        var prefab = (GameObject)Resources.Load("Prefabs/Monster/MonsterPrefab1");
+        prefab.transform.Find("Anim").GetComponent<SkeletonAnimation>().skeletonDataAsset.GetSkeletonData(false).AddBone("beigongji_xiao", 0, 0.1f);
+        Assert.True(EngineHost.RunUntil(() => s.Monsters.Any(m => BattleScene.Hp(m) < 1f), 20f));
+        Assert.All(s.Monsters, m => Assert.Equal(m.PathType == MonsterPathTypes.MPT_MiddlePath, BattleScene.Hp(m) < 1f));
+
+        // The Mine Layer's trap bullet lands where the slime steps, becomes trap 4 there, and hurts it.
+        s = BattleScene.Begin(100100, 10009);
+        Assert.True(EngineHost.RunUntil(() => s.Battle.m_BuildList.GetComponentInChildren<BuildingController>() != null, 15f));
+        Assert.Equal(340f - 10f, s.Battle.m_BuildList.GetComponentInChildren<BuildingController>().transform.localPosition.y);
+        Assert.True(EngineHost.RunUntil(() => s.Monsters.Count < 2 || s.Monsters.Any(m => BattleScene.Hp(m) < 1f), 10f));
     }
 }
