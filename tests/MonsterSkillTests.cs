@@ -208,13 +208,15 @@ public class MonsterSkillTests
         s = BattleScene.Begin(100102);
         var prefab = (GameObject)Resources.Load("Prefabs/Monster/MonsterPrefab1");
         prefab.transform.Find("Anim").GetComponent<SkeletonAnimation>().skeletonDataAsset.GetSkeletonData(false).AddBone("beigongji_xiao", 0, 0.1f);
-        Assert.True(EngineHost.RunUntil(() => s.Monsters.Any(m => BattleScene.Hp(m) < 1f), 20f));
-        Assert.All(s.Monsters, m => Assert.Equal(m.PathType == MonsterPathTypes.MPT_MiddlePath, BattleScene.Hp(m) < 1f));
+        Assert.True(EngineHost.RunUntil(() => s.Monsters.Count == 3, 2f));
+        MonsterController[] lanes = s.Monsters.ToArray();
+        Assert.True(EngineHost.RunUntil(() => lanes.All(m => m == null || m.GetMonsterHitPos().x > 100), 20f));
+        Assert.All(lanes, m => Assert.Equal(m.PathType == MonsterPathTypes.MPT_MiddlePath, m == null || BattleScene.Hp(m) < 1f));
 
-        // The Mine Layer's trap bullet lands where the slime steps, becomes trap 4 there, and hurts it.
+        // The Mine Layer's trap bullet lands on the slimes' lane (y 330), becomes trap 4 there, and hurts a slime.
         s = BattleScene.Begin(100100, 10009);
         Assert.True(EngineHost.RunUntil(() => s.Battle.m_BuildList.GetComponentInChildren<BuildingController>() != null, 15f));
-        Assert.Equal(340f - 10f, s.Battle.m_BuildList.GetComponentInChildren<BuildingController>().transform.localPosition.y);
+        Assert.Equal(330f, s.Battle.m_BuildList.GetComponentInChildren<BuildingController>().transform.localPosition.y);
         Assert.True(EngineHost.RunUntil(() => s.Monsters.Count < 2 || s.Monsters.Any(m => BattleScene.Hp(m) < 1f), 10f));
     }
 }
