@@ -54,4 +54,27 @@ public class RotateTimelineTests
         Timeline().Apply(skeleton, 0, 1.5f, null, 0.5f);
         Assert.Equal(25, bone.Rotation, 3);         // half of the way to 50
     }
+
+    [Fact]
+    public void SteppedAndBezierSegmentsShapeTheRotationBetweenKeys()
+    {
+        Skeleton skeleton;
+        Bone bone = MakeBone(0, out skeleton);
+        RotateTimeline timeline = Timeline();
+
+        timeline.SetStepped(0);
+        bone.Rotation = 0;
+        timeline.Apply(skeleton, 0, 1.75f, null, 1);
+        Assert.Equal(0, bone.Rotation, 3);          // held at the first key until the next
+
+        // An ease-in curve is still slow a quarter of the way, and symmetric curves meet at half.
+        timeline.SetCurve(0, 0.5f, 0, 1, 0.5f);
+        bone.Rotation = 0;
+        timeline.Apply(skeleton, 0, 1.25f, null, 1);
+        Assert.InRange(bone.Rotation, 1, 20);
+        timeline.SetCurve(0, 0.25f, 0, 0.75f, 1);
+        bone.Rotation = 0;
+        timeline.Apply(skeleton, 0, 1.5f, null, 1);
+        Assert.Equal(50, bone.Rotation, 1);
+    }
 }

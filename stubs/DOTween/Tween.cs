@@ -253,16 +253,6 @@ namespace DG.Tweening
             // A throwing callback stops only its own tween; the others still ran this frame.
             if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
         }
-
-        /// <summary>Number of tweens the runner still drives (for hosts and tests).</summary>
-        internal static int ActiveCount { get { return _tweens.FindAll(t => t.active && !t.isSequenced).Count; } }
-
-        /// <summary>Drops every tween without callbacks (for hosts and tests).</summary>
-        internal static void Clear()
-        {
-            foreach (Tween t in _tweens) t.active = false;
-            _tweens.Clear();
-        }
     }
 
     internal sealed class DOTweenRunner : MonoBehaviour

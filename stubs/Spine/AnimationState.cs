@@ -4,11 +4,9 @@ using System;
 
 namespace Spine {
 	public class TrackEntry {
-		internal AnimationState state;
-		internal int trackIndex;
 		internal Animation animation;
 		internal bool loop, updated, completed;
-		internal float time, lastTime = -1, delay, timeScale = 1;
+		internal float time, lastTime = -1, delay;
 		internal TrackEntry next;
 
 		public event AnimationState.StartEndDelegate Start;
@@ -17,14 +15,6 @@ namespace Spine {
 		public event AnimationState.CompleteDelegate Complete;
 
 		public Animation Animation { get { return animation; } }
-		public int TrackIndex { get { return trackIndex; } }
-		public bool Loop { get { return loop; } set { loop = value; } }
-		public float Time { get { return time; } set { time = value; } }
-		public float LastTime { get { return lastTime; } }
-		public float Delay { get { return delay; } set { delay = value; } }
-		public float TimeScale { get { return timeScale; } set { timeScale = value; } }
-		public float EndTime { get { return animation.duration; } }
-		public TrackEntry Next { get { return next; } }
 
 		internal void OnStart (AnimationState s, int index) {
 			if (Start != null) Start(s, index);
@@ -57,7 +47,6 @@ namespace Spine {
 
 		private readonly SkeletonData data;
 		private readonly ExposedList<TrackEntry> tracks = new ExposedList<TrackEntry>();
-		private float timeScale = 1;
 
 		public event StartEndDelegate Start;
 		public event StartEndDelegate End;
@@ -68,10 +57,6 @@ namespace Spine {
 			if (data == null) throw new ArgumentNullException("data");
 			this.data = data;
 		}
-
-		public SkeletonData Data { get { return data; } }
-		public ExposedList<TrackEntry> Tracks { get { return tracks; } }
-		public float TimeScale { get { return timeScale; } set { timeScale = value; } }
 
 		/// <summary>The data's animation of that name, or a blank one of BlankDuration without events.</summary>
 		public Animation FindAnimation (string animationName) {
@@ -90,7 +75,7 @@ namespace Spine {
 
 		/// <summary>Plays the animation now on the track, dropping what was queued there.</summary>
 		public TrackEntry SetAnimation (int trackIndex, Animation animation, bool loop) {
-			TrackEntry entry = NewEntry(trackIndex, animation, loop);
+			TrackEntry entry = NewEntry(animation, loop);
 			TrackEntry current = GetCurrent(trackIndex);
 			if (current != null) current.next = null;
 			SetCurrent(trackIndex, entry);
@@ -104,7 +89,7 @@ namespace Spine {
 		/// <summary>Queues the animation after the last one of the track. It starts when the one before
 		/// has played delay seconds; delay &lt;= 0 counts from the end of the one before.</summary>
 		public TrackEntry AddAnimation (int trackIndex, Animation animation, bool loop, float delay) {
-			TrackEntry entry = NewEntry(trackIndex, animation, loop);
+			TrackEntry entry = NewEntry(animation, loop);
 			TrackEntry last = GetCurrent(trackIndex);
 			if (last == null) {
 				if (delay > 0) entry.time = -delay;
@@ -116,10 +101,6 @@ namespace Spine {
 			if (delay <= 0) delay += last.animation.duration;
 			entry.delay = delay;
 			return entry;
-		}
-
-		public void ClearTracks () {
-			for (int i = 0; i < tracks.Count; i++) ClearTrack(i);
 		}
 
 		public void ClearTrack (int trackIndex) {
@@ -134,11 +115,10 @@ namespace Spine {
 		/// <summary>Advances every track by delta seconds (times TimeScale), firing the events and loop
 		/// ends passed on the way, and starts queued animations whose delay has passed.</summary>
 		public void Update (float delta) {
-			delta *= timeScale;
 			for (int i = 0; i < tracks.Count; i++) {
 				TrackEntry entry = tracks.Items[i];
 				if (entry == null) continue;
-				float from = entry.time, to = from + delta * entry.timeScale;
+				float from = entry.time, to = from + delta;
 				bool first = !entry.updated;
 				entry.updated = true;
 				entry.lastTime = from;
@@ -199,9 +179,9 @@ namespace Spine {
 			return GetCurrent(trackIndex) == entry;
 		}
 
-		private TrackEntry NewEntry (int trackIndex, Animation animation, bool loop) {
+		private TrackEntry NewEntry (Animation animation, bool loop) {
 			if (animation == null) throw new ArgumentNullException("animation");
-			return new TrackEntry { state = this, trackIndex = trackIndex, animation = animation, loop = loop };
+			return new TrackEntry { animation = animation, loop = loop };
 		}
 
 		private void SetCurrent (int trackIndex, TrackEntry entry) {

@@ -22,16 +22,6 @@ namespace Spine {
 			Items[Count++] = item;
 		}
 
-		public void Clear () {
-			Array.Clear(Items, 0, Count);
-			Count = 0;
-		}
-
-		public T this[int index] {
-			get { return Items[index]; }
-			set { Items[index] = value; }
-		}
-
 		public IEnumerator<T> GetEnumerator () {
 			for (int i = 0; i < Count; i++) yield return Items[i];
 		}
@@ -59,13 +49,7 @@ namespace Spine {
 			controls = new float[frameCount * 4];
 		}
 
-		public int FrameCount { get { return types.Length; } }
-
 		public abstract void Apply (Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha);
-
-		public void SetLinear (int frameIndex) {
-			types[frameIndex] = LINEAR;
-		}
 
 		public void SetStepped (int frameIndex) {
 			types[frameIndex] = STEPPED;
@@ -79,10 +63,6 @@ namespace Spine {
 			controls[i + 1] = cy1;
 			controls[i + 2] = cx2;
 			controls[i + 3] = cy2;
-		}
-
-		public int GetCurveType (int frameIndex) {
-			return types[frameIndex];
 		}
 
 		/// <summary>Maps the linear fraction of a segment (0..1) through that segment's curve.</summary>
@@ -115,16 +95,11 @@ namespace Spine {
 
 	public class EventData {
 		internal string name;
-		public int Int;
-		public float Float;
-		public string String;
 
 		public EventData (string name) {
 			if (name == null) throw new ArgumentNullException("name");
 			this.name = name;
 		}
-
-		public string Name { get { return name; } }
 
 		public override string ToString () {
 			return name;
@@ -134,17 +109,11 @@ namespace Spine {
 	public class Event {
 		public EventData Data { get; private set; }
 		public float Time { get; private set; }
-		public int Int;
-		public float Float;
-		public string String;
 
 		public Event (float time, EventData data) {
 			if (data == null) throw new ArgumentNullException("data");
 			Time = time;
 			Data = data;
-			Int = data.Int;
-			Float = data.Float;
-			String = data.String;
 		}
 
 		public override string ToString () {
@@ -164,13 +133,7 @@ namespace Spine {
 			this.duration = duration;
 		}
 
-		public Animation (string name, ExposedList<Timeline> timelines, float duration) : this(name, duration) {
-			if (timelines != null) this.timelines = timelines;
-		}
-
 		public string Name { get { return name; } }
-		public float Duration { get { return duration; } set { duration = value; } }
-		public ExposedList<Timeline> Timelines { get { return timelines; } }
 		public List<Event> Events { get { return events; } }
 
 		/// <summary>Adds an event named eventName at the time (seconds); returns this animation.</summary>
@@ -211,10 +174,6 @@ namespace Spine {
 			return low * step;
 		}
 
-		internal static int binarySearch (float[] values, float target) {
-			return binarySearch(values, target, 1);
-		}
-
 		public override string ToString () {
 			return name;
 		}
@@ -222,22 +181,12 @@ namespace Spine {
 
 	public class BoneData {
 		internal string name;
-		internal BoneData parent;
 		internal float x, y, rotation, scaleX = 1, scaleY = 1;
 
-		public BoneData (string name, BoneData parent = null) {
+		public BoneData (string name) {
 			if (name == null) throw new ArgumentNullException("name");
 			this.name = name;
-			this.parent = parent;
 		}
-
-		public string Name { get { return name; } }
-		public BoneData Parent { get { return parent; } }
-		public float X { get { return x; } set { x = value; } }
-		public float Y { get { return y; } set { y = value; } }
-		public float Rotation { get { return rotation; } set { rotation = value; } }
-		public float ScaleX { get { return scaleX; } set { scaleX = value; } }
-		public float ScaleY { get { return scaleY; } set { scaleY = value; } }
 
 		public override string ToString () {
 			return name;
@@ -246,31 +195,16 @@ namespace Spine {
 
 	public class Bone {
 		internal BoneData data;
-		internal Skeleton skeleton;
-		internal Bone parent;
 		internal float x, y, rotation, scaleX, scaleY;
 
-		public Bone (BoneData data, Skeleton skeleton, Bone parent) {
+		public Bone (BoneData data) {
 			if (data == null) throw new ArgumentNullException("data");
 			this.data = data;
-			this.skeleton = skeleton;
-			this.parent = parent;
 			SetToSetupPose();
 		}
 
-		public BoneData Data { get { return data; } }
-		public Skeleton Skeleton { get { return skeleton; } }
-		public Bone Parent { get { return parent; } }
-		public float X { get { return x; } set { x = value; } }
-		public float Y { get { return y; } set { y = value; } }
 		public float Rotation { get { return rotation; } set { rotation = value; } }
 		public float ScaleX { get { return scaleX; } set { scaleX = value; } }
-		public float ScaleY { get { return scaleY; } set { scaleY = value; } }
-
-		/// <summary>Position in skeleton space: the local positions added up the parent chain (rotation
-		/// and scale of the parents are not applied).</summary>
-		public float WorldX { get { return (parent == null ? 0 : parent.WorldX) + x; } }
-		public float WorldY { get { return (parent == null ? 0 : parent.WorldY) + y; } }
 
 		public void SetToSetupPose () {
 			x = data.x;
@@ -287,24 +221,13 @@ namespace Spine {
 
 	/// <summary>The setup data of a skeleton: bones and animations, found by name.</summary>
 	public class SkeletonData {
-		internal string name;
 		internal ExposedList<BoneData> bones = new ExposedList<BoneData>();
 		internal ExposedList<Animation> animations = new ExposedList<Animation>();
-
-		public string Name { get { return name; } set { name = value; } }
-		public ExposedList<BoneData> Bones { get { return bones; } }
-		public ExposedList<Animation> Animations { get { return animations; } }
 
 		public BoneData FindBone (string boneName) {
 			for (int i = 0; i < bones.Count; i++)
 				if (bones.Items[i].name == boneName) return bones.Items[i];
 			return null;
-		}
-
-		public int FindBoneIndex (string boneName) {
-			for (int i = 0; i < bones.Count; i++)
-				if (bones.Items[i].name == boneName) return i;
-			return -1;
 		}
 
 		public Animation FindAnimation (string animationName) {
@@ -346,8 +269,7 @@ namespace Spine {
 	public class Skeleton {
 		internal SkeletonData data;
 		internal ExposedList<Bone> bones = new ExposedList<Bone>();
-		internal bool flipX, flipY;
-		internal float x, y, time;
+		internal bool flipX;
 
 		public Skeleton (SkeletonData data) {
 			if (data == null) throw new ArgumentNullException("data");
@@ -356,24 +278,12 @@ namespace Spine {
 		}
 
 		public SkeletonData Data { get { return data; } }
-		public ExposedList<Bone> Bones { get { return bones; } }
-		public Bone RootBone { get { return bones.Count == 0 ? null : bones.Items[0]; } }
 		public bool FlipX { get { return flipX; } set { flipX = value; } }
-		public bool FlipY { get { return flipY; } set { flipY = value; } }
-		public float X { get { return x; } set { x = value; } }
-		public float Y { get { return y; } set { y = value; } }
-		public float Time { get { return time; } set { time = value; } }
 
 		// Makes a bone for each bone data not yet posed (a host may add bones to the data later).
 		private void SyncBones () {
 			for (int i = bones.Count; i < data.bones.Count; i++) {
-				BoneData boneData = data.bones.Items[i];
-				Bone parent = null;
-				if (boneData.parent != null) {
-					int p = data.FindBoneIndex(boneData.parent.name);
-					if (p >= 0 && p < bones.Count) parent = bones.Items[p];
-				}
-				bones.Add(new Bone(boneData, this, parent));
+				bones.Add(new Bone(data.bones.Items[i]));
 			}
 		}
 
@@ -384,26 +294,6 @@ namespace Spine {
 			for (int i = 0; i < bones.Count; i++)
 				if (bones.Items[i].data.name == boneName) return bones.Items[i];
 			return null;
-		}
-
-		public int FindBoneIndex (string boneName) {
-			SyncBones();
-			for (int i = 0; i < bones.Count; i++)
-				if (bones.Items[i].data.name == boneName) return i;
-			return -1;
-		}
-
-		public void SetToSetupPose () {
-			SetBonesToSetupPose();
-		}
-
-		public void SetBonesToSetupPose () {
-			SyncBones();
-			for (int i = 0; i < bones.Count; i++) bones.Items[i].SetToSetupPose();
-		}
-
-		public void Update (float delta) {
-			time += delta;
 		}
 	}
 }

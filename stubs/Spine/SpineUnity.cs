@@ -7,7 +7,6 @@ using UnityEngine;
 namespace Spine.Unity {
 	/// <summary>A component that plays its skeleton through an AnimationState.</summary>
 	public interface IAnimationStateComponent {
-		Spine.AnimationState AnimationState { get; }
 	}
 }
 
@@ -19,7 +18,6 @@ public class AtlasAsset : ScriptableObject {
 /// <summary>The skeleton data of a skeleton component, with its atlases.</summary>
 public class SkeletonDataAsset : ScriptableObject {
 	public AtlasAsset[] atlasAssets;
-	public float scale = 0.01f;
 	private Spine.SkeletonData skeletonData;
 
 	/// <summary>A data asset with no bones and no animations, and one atlas with one blank material.</summary>
@@ -28,35 +26,27 @@ public class SkeletonDataAsset : ScriptableObject {
 		atlas.materials = new Material[] { new Material(Shader.Find("Spine/Skeleton")) };
 		var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
 		asset.atlasAssets = new AtlasAsset[] { atlas };
-		asset.skeletonData = new Spine.SkeletonData { Name = name };
+		asset.skeletonData = new Spine.SkeletonData();
 		asset.name = name;
 		return asset;
 	}
 
 	/// <summary>The data (made empty on first use). A host adds bones and animations to it.</summary>
 	public Spine.SkeletonData GetSkeletonData (bool quiet) {
-		if (skeletonData == null) skeletonData = new Spine.SkeletonData { Name = name };
+		if (skeletonData == null) skeletonData = new Spine.SkeletonData();
 		return skeletonData;
-	}
-
-	public void Clear () {
-		skeletonData = null;
 	}
 }
 
 /// <summary>Holds a skeleton built from its data asset (a blank asset until one is given).</summary>
 public class SkeletonRenderer : MonoBehaviour {
 	public SkeletonDataAsset skeletonDataAsset;
-	public string initialSkinName;
 	[System.NonSerialized] public Spine.Skeleton skeleton;
 
 	public SkeletonRenderer () {
 		// Built at once so that the skeleton is never null, even before Awake.
 		Initialize(false);
 	}
-
-	public SkeletonDataAsset SkeletonDataAsset { get { return skeletonDataAsset; } }
-	public Spine.Skeleton Skeleton { get { return skeleton; } }
 
 	public virtual void Awake () {
 		Initialize(false);
@@ -80,8 +70,6 @@ public class SkeletonAnimation : SkeletonRenderer, Spine.Unity.IAnimationStateCo
 	/// <summary>Whether the animation set through AnimationName loops.</summary>
 	public bool loop = true;
 	[SerializeField] private string _animationName;
-
-	public Spine.AnimationState AnimationState { get { return state; } }
 
 	/// <summary>The animation playing on track 0 (null when none). Setting it plays that animation on
 	/// track 0 (looping when loop is set); null or empty clears the track.</summary>
@@ -108,7 +96,6 @@ public class SkeletonAnimation : SkeletonRenderer, Spine.Unity.IAnimationStateCo
 
 	public virtual void Update () {
 		float delta = Time.deltaTime * timeScale;
-		skeleton.Update(delta);
 		state.Update(delta);
 		state.Apply(skeleton);
 	}

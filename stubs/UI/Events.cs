@@ -13,10 +13,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { if (call != null) _listeners.Add(call); }
 
-        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
-
-        public void RemoveAllListeners() { _listeners.Clear(); }
-
         /// <summary>Calls every listener in the order added (a copy, so listeners may change the list).</summary>
         public void Invoke()
         {

@@ -141,7 +141,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
+        public enum CharacterValidation { Name }
 
         private string m_Text = "";
         public int characterLimit;

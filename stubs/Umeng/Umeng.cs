@@ -5,8 +5,6 @@ namespace Umeng {
 	public class Analytics {
 		/// <summary>Every call made, in order, as "Name" or "Name:argument".</summary>
 		public static readonly List<string> Calls = new List<string>();
-		public static string AppKey;
-		public static string ChannelId;
 		public static bool LogEnabled;
 		public static bool Started;
 		public static bool Paused;
@@ -17,8 +15,6 @@ namespace Umeng {
 		}
 
 		public static void StartWithAppKeyAndChannelId (string appKey, string channelId) {
-			AppKey = appKey;
-			ChannelId = channelId;
 			Started = true;
 			Record("StartWithAppKeyAndChannelId:" + appKey + "," + channelId);
 		}

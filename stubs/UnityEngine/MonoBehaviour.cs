@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float m_Seconds;
@@ -21,28 +20,11 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_P; public WaitUntil(Func<bool> predicate) { m_P = predicate; }
-        public override bool keepWaiting => !m_P();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_P; public WaitWhile(Func<bool> predicate) { m_P = predicate; }
-        public override bool keepWaiting => m_P();
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_Until; public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < m_Until;
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
-        internal IEnumerator m_Root;
-        internal string m_Method;
         internal object m_Wait;
         internal float m_WaitUntil;
         internal int m_StepFrame;
@@ -55,46 +37,28 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad { get; internal set; }
-        public static float fixedTime => time;
-        public static float smoothDeltaTime => deltaTime;
         public static int frameCount { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.333333f;
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { time = deltaTime = unscaledTime = 0f; frameCount = 0; }
     }
 
     public class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal bool m_Awoken, m_Started, m_EnabledState, m_Dying;
 
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
-
-        public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = EngineHost.FindMethod(GetType(), methodName);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             var e = EngineHost.Call(this, m, value) as IEnumerator;
-            return e == null ? null : EngineHost.StartCoroutine(this, e, methodName);
+            return e == null ? null : EngineHost.StartCoroutine(this, e);
         }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in EngineHost.s_Coroutines) if (c.m_Owner == this && c.m_Root == routine) c.m_Done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Done = true; }
-        public void StopCoroutine(string methodName) { foreach (var c in EngineHost.s_Coroutines) if (c.m_Owner == this && c.m_Method == methodName) c.m_Done = true; }
         public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => EngineHost.CancelInvokes(this, null);
         public void CancelInvoke(string methodName) => EngineHost.CancelInvokes(this, methodName);
-        public bool IsInvoking() => EngineHost.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
     }
 
     /// <summary>The host's side of the engine stand-in: drives frames, loads scenes, holds prefabs.</summary>
@@ -166,12 +130,9 @@ namespace UnityEngine
             try
             {
                 Time.frameCount++;
-                Time.unscaledDeltaTime = deltaTime;
-                Time.deltaTime = deltaTime * Time.timeScale;
+                Time.deltaTime = deltaTime;
                 Time.time += Time.deltaTime;
                 Time.unscaledTime += deltaTime;
-                Time.realtimeSinceStartup += deltaTime;
-                Time.timeSinceLevelLoad += Time.deltaTime;
 
                 RunStarts();
                 CallAll("FixedUpdate");
@@ -274,7 +235,7 @@ namespace UnityEngine
                     b.m_Started = true; any = true;
                     var m = FindMethod(b.GetType(), "Start");
                     if (m == null) continue;
-                    if (Call(b, m, null) is IEnumerator e && !b.m_Destroyed) StartCoroutine(b, e, null);
+                    if (Call(b, m, null) is IEnumerator e && !b.m_Destroyed) StartCoroutine(b, e);
                 }
                 if (!any) break;
             }
@@ -352,7 +313,7 @@ namespace UnityEngine
 
         // ---------------- coroutines ----------------
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (owner.m_GameObject == null || !owner.m_GameObject.LiveActive || owner.m_Dying)
@@ -360,7 +321,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Root = routine, m_Method = method };
+            var c = new Coroutine { m_Owner = owner };
             c.m_Stack.Push(routine);
             s_Coroutines.Add(c);
             Advance(c);
@@ -438,12 +399,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour b, string name)
         {
             foreach (var e in s_Invokes) if (ReferenceEquals(e.b, b) && (name == null || e.name == name)) e.done = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour b, string name)
-        {
-            foreach (var e in s_Invokes) if (!e.done && ReferenceEquals(e.b, b) && (name == null || e.name == name)) return true;
-            return false;
         }
 
         static void RunInvokes()
@@ -559,10 +514,9 @@ namespace UnityEngine
             foreach (var g in s_Objects.ToArray())
                 if (!g.m_Destroyed && g.m_Transform.m_Parent == null && !g.m_Prefab && !g.m_DontDestroy) DestroyGameObject(g);
             Compact();
-            Time.timeSinceLevelLoad = 0f;
             LastLoadedScene = index;
             BuildScene?.Invoke(index);
-            if (op != null) { op.m_Progress = 1f; op.m_Done = true; }
+            if (op != null) op.m_Done = true;
         }
     }
 }

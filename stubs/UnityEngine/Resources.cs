@@ -13,12 +13,8 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal volatile bool m_Done;
-        internal float m_Progress;
         public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : m_Progress;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        internal static AsyncOperation Done() => new AsyncOperation { m_Done = true, m_Progress = 1f };
+        internal static AsyncOperation Done() => new AsyncOperation { m_Done = true };
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -30,10 +26,8 @@ namespace UnityEngine
     {
         internal byte[] m_Bytes = new byte[0];
         public TextAsset() { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes, string name) { m_Bytes = bytes; this.name = name; }
         public string text => Decode(m_Bytes);
-        public byte[] bytes => m_Bytes;
         public override string ToString() => text;
         internal static string Decode(byte[] b)
         {
@@ -49,13 +43,10 @@ namespace UnityEngine
         internal byte[] m_Bytes;
         internal AssetBundle(byte[] bytes) { m_Bytes = bytes; name = "AssetBundle"; }
         public Object mainAsset => new TextAsset(m_Bytes ?? new byte[0], "mainAsset");
-        public Object LoadAsset(string name) => Resources.Load(name);
         public Object LoadAsset(string name, Type type) => Resources.Load(name, type);
-        public T LoadAsset<T>(string name) where T : Object => (T)Resources.Load(name, typeof(T));
         public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
-        public static AssetBundle LoadFromMemory(byte[] binary) => new AssetBundle(binary);
         public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) =>
-            new AssetBundleCreateRequest { assetBundle = new AssetBundle(binary), m_Done = true, m_Progress = 1f };
+            new AssetBundleCreateRequest { assetBundle = new AssetBundle(binary), m_Done = true };
     }
 
     public static class Resources
@@ -119,7 +110,6 @@ namespace UnityEngine
         }
         public static AsyncOperation UnloadUnusedAssets() => AsyncOperation.Done();
         public static Object[] FindObjectsOfTypeAll(Type type) => EngineHost.FindObjects(type, true).ToArray();
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => EngineHost.FindObjects(typeof(T), true).ConvertAll(o => (T)o).ToArray();
     }
 
     /// <summary>Kept in PlayerPrefs.json under Application.persistentDataPath; loaded on first use, written on each change.</summary>
@@ -151,15 +141,12 @@ namespace UnityEngine
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; Write(); }
         public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; Write(); }
         public static void SetString(string key, string value) { Remove(key); S.strings[key] = value ?? ""; Write(); }
         public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
-        public static void DeleteKey(string key) { Remove(key); Write(); }
         public static void DeleteAll() { s_Store = new Store(); Write(); }
         public static void Save() => Write();
     }
@@ -168,9 +155,7 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
         internal readonly List<(string name, byte[] data, string file, string mime)> m_Files = new List<(string, byte[], string, string)>();
-        public Dictionary<string, string> headers { get; } = new Dictionary<string, string>();
         public void AddField(string fieldName, string value) => m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         public void AddBinaryData(string fieldName, byte[] contents) => AddBinaryData(fieldName, contents, null, null);
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType = null) =>
             m_Files.Add((fieldName, contents ?? new byte[0], fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
@@ -187,7 +172,6 @@ namespace UnityEngine
             }
             return mp;
         }
-        public byte[] data => Content().ReadAsByteArrayAsync().Result;
     }
 
     /// <summary>
@@ -201,14 +185,12 @@ namespace UnityEngine
         readonly Task m_Task;
         byte[] m_Bytes = new byte[0];
         string m_Error;
-        Texture2D m_Texture;
         AssetBundle m_Bundle;
         public string url { get; }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, (HttpContent)null) { }
         public WWW(string url, WWWForm form) : this(url, form?.Content()) { }
-        public WWW(string url, byte[] postData) : this(url, postData == null ? null : new ByteArrayContent(postData)) { }
         WWW(string url, HttpContent post)
         {
             this.url = url;
@@ -235,52 +217,29 @@ namespace UnityEngine
         bool Wait() { if (!m_IsDone) m_Task.Wait(); return m_IsDone; }
         public bool isDone => Wait();
         public override bool keepWaiting => !Wait();
-        public float progress => m_IsDone ? 1f : 0f;
-        public float uploadProgress => m_IsDone ? 1f : 0f;
         public string error => Wait() ? m_Error : null;
-        public byte[] bytes => Wait() ? m_Bytes : new byte[0];
         public string text => Wait() ? TextAsset.Decode(m_Bytes) : "";
-        public Texture2D texture { get { if (m_Texture == null) { m_Texture = new Texture2D(2, 2); m_Texture.LoadImage(bytes); } return m_Texture; } }
         public AssetBundle assetBundle => m_Bundle ??= (Wait() && m_Error == null ? new AssetBundle(m_Bytes) : null);
         public void Dispose() { }
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
     }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void Emit(string condition, string stack, LogType type)
         {
             Console.WriteLine(type == LogType.Log ? condition : type == LogType.Exception ? condition + "\n" + stack : type + ": " + condition);
             Application.Raise(condition, stack, type);
         }
         public static void Log(object message) => Emit(Str(message), "", LogType.Log);
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Emit(Str(message), "", LogType.Warning);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Emit(Str(message), Environment.StackTrace, LogType.Error);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Emit(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition) { if (!condition) Emit("Assertion failed", Environment.StackTrace, LogType.Assert); }
-        public static void Assert(bool condition, object message) { if (!condition) Emit(Str(message), Environment.StackTrace, LogType.Assert); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void Break() { }
         static string Str(object o) => o == null ? "Null" : o.ToString();
     }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -300,19 +259,7 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseSimplified;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0";
-        public static string productName => "Game";
         /// <summary>Set once Quit has been called (after OnApplicationQuit ran on the live behaviours).</summary>
         internal static bool quitRequested { get; private set; }
         public static void Quit()
@@ -322,7 +269,6 @@ namespace UnityEngine
             foreach (var b in EngineHost.s_Behaviours.ToArray())
                 if (!b.m_Destroyed && b.m_Awoken) EngineHost.SendTo(b, "OnApplicationQuit", null);
         }
-        public static void OpenURL(string url) { }
         internal static void Reset() { quitRequested = false; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
     }
 }
