@@ -65,7 +65,7 @@ public class BattleScene
         EngineHost.ClearPrefabs();
         RegisterMonsterPrefabs();
         RegisterCannonPrefabs();
-        RegisterMessageBox();
+        TestGame.RegisterMessageBox();
 
         var s = new BattleScene();
         s.Root = new GameObject("BattleCanvas");
@@ -343,26 +343,6 @@ public class BattleScene
         boom.AddComponent<BulletEffectController>();
         b.m_EffectPrefab = boom;
         return go;
-    }
-
-    static void RegisterMessageBox()
-    {
-        GameObject go = NewPrefab("MessageBox");
-        var mb = go.AddComponent<MessageBoxController>();
-        mb.m_Title = AddText(go.transform, "Title");
-        mb.m_Content = AddText(go.transform, "Content");
-        mb.m_MessageBorder = Child(go.transform, "Border").transform;
-        mb.m_RightBtn = Child(go.transform, "RightBtn").AddComponent<Button>();
-        mb.m_LeftBtn = Child(go.transform, "LeftBtn").AddComponent<Button>();
-        mb.m_CenterBtn = Child(go.transform, "CenterBtn").AddComponent<Button>();
-        mb.m_CloseBtn = Child(go.transform, "CloseBtn").AddComponent<Button>();
-        mb.m_RightIcon = Child(go.transform, "RightIcon");
-        mb.m_LeftIcon = Child(go.transform, "LeftIcon");
-        mb.m_CenterIcon = Child(go.transform, "CenterIcon");
-        mb.m_RightText = AddText(go.transform, "RightText");
-        mb.m_LeftText = AddText(go.transform, "LeftText");
-        mb.m_CenterText = AddText(go.transform, "CenterText");
-        EngineHost.RegisterPrefab("Prefabs/MessageBox", go);
     }
 
     static GameObject BuildingPrefab()

@@ -13,29 +13,6 @@ public class DialogTests
         return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
-    /// <summary>The MessageBox prefab with what MessageBoxController dereferences.</summary>
-    static void RegisterMessageBox()
-    {
-        GameObject root = new GameObject("MessageBox");
-        root.SetActive(false);
-        MessageBoxController box = root.AddComponent<MessageBoxController>();
-        box.m_MessageBorder = Child<Transform>(root, "Border");
-        box.m_Title = Child<Text>(root, "Title");
-        box.m_Content = Child<Text>(root, "Content");
-        box.m_LeftBtn = Child<Button>(root, "Left");
-        box.m_RightBtn = Child<Button>(root, "Right");
-        box.m_CenterBtn = Child<Button>(root, "Center");
-        box.m_CloseBtn = Child<Button>(root, "Close");
-        box.m_LeftText = Child<Text>(box.m_LeftBtn.gameObject, "Text");
-        box.m_RightText = Child<Text>(box.m_RightBtn.gameObject, "Text");
-        box.m_CenterText = Child<Text>(box.m_CenterBtn.gameObject, "Text");
-        box.m_LeftIcon = Child<Transform>(box.m_LeftBtn.gameObject, "Icon").gameObject;
-        box.m_RightIcon = Child<Transform>(box.m_RightBtn.gameObject, "Icon").gameObject;
-        box.m_CenterIcon = Child<Transform>(box.m_CenterBtn.gameObject, "Icon").gameObject;
-        EngineHost.RegisterPrefab("Prefabs/MessageBox", root);
-        root.SetActive(true);
-    }
-
     static void Click(Button button)
     {
         ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
@@ -45,7 +22,7 @@ public class DialogTests
     public void MessageBoxRunsTheClickedButtonsCallbackAndCloses()
     {
         EngineHost.Reset();
-        RegisterMessageBox();
+        TestGame.RegisterMessageBox();
         string clicked = "";
         MessageBox.Show("Title", "Sure?", () => clicked += "left", () => clicked += "right");
         MessageBoxController box = Object.FindObjectOfType<MessageBoxController>();

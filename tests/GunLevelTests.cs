@@ -59,7 +59,7 @@ static class GunKit
     /// <summary>The dialog MessageBox loads, and the tip TextTips loads.</summary>
     public static void RegisterDialogs()
     {
-        EngineHost.RegisterPrefab("Prefabs/MessageBox", Make<MessageBoxController>().gameObject);
+        TestGame.RegisterMessageBox();
         GameObject tip = Make<TextTips>().gameObject;
         tip.AddComponent<Text>();
         EngineHost.RegisterPrefab("Prefabs/TextTips", tip);

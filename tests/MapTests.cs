@@ -14,7 +14,7 @@ public class MapTests : IDisposable
         TestGame.Reset();
         EngineHost.s_Rethrow = true;
         MetaUi.RegisterTextTips();
-        MetaUi.RegisterMessageBox();
+        TestGame.RegisterMessageBox();
         Singleton<GlobalVariableManager>.Instance.m_IsBegin = false;
         // Scene 4 is the scene-change screen with its tip and bar.
         EngineHost.BuildScene = index =>

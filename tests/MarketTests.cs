@@ -23,7 +23,7 @@ public class MarketTests
     /// <summary>The market screen with its three cells, after its Start.</summary>
     static MarketController OpenMarket()
     {
-        MetaUi.RegisterMessageBox();
+        TestGame.RegisterMessageBox();
         MetaUi.RegisterTextTips();
         GameObject root = MetaUi.Root("Market");
         MarketController market = root.AddComponent<MarketController>();

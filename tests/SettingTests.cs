@@ -10,7 +10,7 @@ public class SettingTests : IDisposable
     {
         TestGame.Reset();
         EngineHost.s_Rethrow = true;
-        MetaUi.RegisterMessageBox();
+        TestGame.RegisterMessageBox();
         Singleton<GlobalVariableManager>.Instance.m_ResetGame = false;
         // Scene 3 is the loading scene: its loading bar.
         EngineHost.BuildScene = index =>

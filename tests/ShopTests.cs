@@ -267,24 +267,4 @@ static class MetaUi
         go.AddComponent<Text>();
         go.AddComponent<TextTips>();
     }
-
-    /// <summary>Registers the MessageBox prefab; the shown box is found with Object.FindObjectOfType.</summary>
-    public static void RegisterMessageBox()
-    {
-        GameObject go = Prefab("MessageBox");
-        MessageBoxController box = go.AddComponent<MessageBoxController>();
-        box.m_Title = Add<Text>(go);
-        box.m_Content = Add<Text>(go);
-        box.m_RightBtn = Add<Button>(go);
-        box.m_LeftBtn = Add<Button>(go);
-        box.m_CenterBtn = Add<Button>(go);
-        box.m_CloseBtn = Add<Button>(go);
-        box.m_RightIcon = Child(go, "RightIcon");
-        box.m_LeftIcon = Child(go, "LeftIcon");
-        box.m_CenterIcon = Child(go, "CenterIcon");
-        box.m_RightText = Add<Text>(go);
-        box.m_LeftText = Add<Text>(go);
-        box.m_CenterText = Add<Text>(go);
-        box.m_MessageBorder = Child(go, "Border").transform;
-    }
 }
