@@ -20,7 +20,7 @@ class User {
 }
 
 static class Program {
-    const int ErrBadOp = 1, ErrBadData = 2, ErrUnknownUser = 3, ErrNotEnoughPoints = 4;
+    const int ErrBadOp = 1, ErrBadData = 2, ErrUnknownUser = 3, ErrNotEnoughPoints = 4, ErrNotPaid = 5;
     const int ExchangeSupportCount = 30, TopCount = 10;
     static readonly Dictionary<int, User> users = new Dictionary<int, User>();
     static int nextId = 1;
@@ -104,8 +104,8 @@ static class Program {
                 me.supportPoints -= cost;
                 return Answer(0, new Dictionary<string, object> { { "userId", me.userId }, { "supportPoints", me.supportPoints } });
             }
-            case 11: // receipt: accepted, nothing to answer
-                return Answer(0, null);
+            case 11: // receipt: a stand-in verifies no purchase, so every receipt is unpaid
+                return Answer(ErrNotPaid, null);
             default:
                 return Answer(ErrBadOp, null);
         }
