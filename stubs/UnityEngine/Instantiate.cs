@@ -19,7 +19,7 @@ namespace UnityEngine
     {
         const BindingFlags Fields = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original)
         {
             if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -29,7 +29,6 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
-            if (!Object.Alive(parent)) parent = null;
 
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var clones = new List<GameObject>();
@@ -38,21 +37,10 @@ namespace UnityEngine
                 if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, kv.Value, sc.GetType(), map);
             root.name = src.name + "(Clone)";
 
+            // The clone is a root that keeps the original's world pose.
             Transform rt = root.m_Transform, st = src.m_Transform;
-            if (pos.HasValue)
-            {
-                if (parent != null) Attach(rt, parent);
-                rt.position = pos.Value; rt.rotation = rot.Value;
-            }
-            else if (parent != null && !worldStays) Attach(rt, parent);
-            else
-            {
-                Vector3 wp = st.position, ws = st.lossyScale; Quaternion wr = st.rotation;
-                if (parent != null) Attach(rt, parent);
-                rt.position = wp; rt.rotation = wr;
-                Vector3 ps = parent != null ? parent.lossyScale : Vector3.one;
-                rt.m_LocalScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
-            }
+            rt.position = st.position; rt.rotation = st.rotation;
+            rt.m_LocalScale = st.lossyScale;
 
             foreach (var g in clones)
                 foreach (var c in g.m_Components)
@@ -62,7 +50,6 @@ namespace UnityEngine
             return original is GameObject ? root : (Object)map[original];
         }
 
-        static float Div(float a, float b) => b == 0f ? 0f : a / b;
         static void Attach(Transform t, Transform parent) { t.m_Parent = parent; parent.m_Children.Add(t); }
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<GameObject> clones)

@@ -49,8 +49,8 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) => EngineHost.FindObjects(type, false).ToArray();
 
         // ---- instantiate ----
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null, null);
+        public static Object Instantiate(Object original) => Cloner.Clone(original);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
     }
 
     public enum SendMessageOptions { RequireReceiver = 0 }
