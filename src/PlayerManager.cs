@@ -176,7 +176,7 @@ public class PlayerManager : Singleton<PlayerManager>
 	{
 		get 
 		{
-			return 999999999;
+			return _Diamond;
 		}
 	}
 
@@ -184,7 +184,7 @@ public class PlayerManager : Singleton<PlayerManager>
 	{
 		if (number > 0)
 		{
-			_Diamond = 999999999;
+			_Diamond += number;
 
 			PlayerPrefs.SetInt("PlayerDiamond", _Diamond);
 			PlayerPrefs.Save();
@@ -197,7 +197,7 @@ public class PlayerManager : Singleton<PlayerManager>
 	{
 		if (number > 0)
 		{
-			_Diamond = 999999999;
+			_Diamond -= number;
 
 			PlayerPrefs.SetInt("PlayerDiamond", _Diamond);
 			PlayerPrefs.Save();

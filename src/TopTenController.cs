@@ -74,6 +74,10 @@ public class TopTenController : MonoBehaviour {
 		}
 	}
 	
+	public void ExchangeDiamond(){
+		HttpManager.Instance.ExchangeDiamondBySupportPoints ();
+	}
+
 	public void CloseUI(){
 		DelegetManager.DoCloseMapBotttomBtnBG ();
 		// Destroying this object also triggers OnDestroy, which unsubscribes from rank updates.

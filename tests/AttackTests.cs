@@ -75,11 +75,21 @@ public class AttackTests
         EngineHost.Run(1f);
         Assert.Equal(CannonStates.CS_Destroy, s.Slots[0].State);
 
+        // Short of the 5 diamonds, the repair is refused.
+        PlayerPrefs.SetInt("PlayerDiamond", 4);
+        Player.Init();
+        s.Slots[0].OnGunClick();
+        Object.FindObjectOfType<MessageBoxController>().m_RightBtn.onClick.Invoke();
+        Assert.Equal(CannonStates.CS_Destroy, s.Slots[0].State);
+        Assert.Equal(4, Player.Diamond);
+
+        Player.AddDiamond(6);
         long gold = Gold;
         s.Slots[0].OnGunClick();
         Object.FindObjectOfType<MessageBoxController>().m_RightBtn.onClick.Invoke();
         Assert.Equal(CannonStates.CS_Active, s.Slots[0].State);
         Assert.Equal(gold, Gold);
+        Assert.Equal(5, Player.Diamond);
     }
 
     [Fact]

@@ -25,6 +25,19 @@ public class GoldTests
     }
 
     [Fact]
+    public void DiamondCostsAndAwardsChangeTheBalanceKeptInTheProfile()
+    {
+        TestGame.Reset();
+        PlayerManager player = Singleton<PlayerManager>.Instance;
+        int start = player.Diamond;
+        player.CostDiamond(30);
+        player.AddDiamond(5);
+        Assert.Equal(start - 25, player.Diamond);
+        player.Init();
+        Assert.Equal(start - 25, player.Diamond);
+    }
+
+    [Fact]
     public void FormatGoldUnits()
     {
         Assert.Equal("999", Utils.FormatGold("999"));

@@ -124,6 +124,17 @@ public class RankingTests : IDisposable
         Assert.Equal(1, Http.SupportPoints);
         Assert.True(Http.IsSupported(low));
 
+        // The ranking screen's exchange button sends nothing below thirty points (the server
+        // would refuse it, and the refusal is logged).
+        TopTenController top = TopTen();
+        int refused = 0;
+        Application.LogCallback onLog = (text, trace, type) => { if (text.Contains("op:6")) refused++; };
+        Application.logMessageReceived += onLog;
+        top.ExchangeDiamond();
+        EngineHost.Step();
+        Application.logMessageReceived -= onLog;
+        Assert.Equal(0, refused);
+
         // Thirty supports buy one exchange (op 6), which spends the points on the server.
         for (int i = 0; i < 29; i++)
         {
@@ -136,7 +147,7 @@ public class RankingTests : IDisposable
             EngineHost.Step();
         }
         Assert.Equal(30, Http.SupportPoints);
-        Http.ExchangeDiamondBySupportPoints();
+        top.ExchangeDiamond();
         EngineHost.Step();
         Assert.Equal(0, Http.SupportPoints);
     }
