@@ -1,5 +1,6 @@
-// The engine host's part: the objects of each scene and the prefabs the scripts load, with only
-// the references the scripts dereference. Art is blank placeholders; no game logic lives here.
+// The engine host's part: the objects of each scene and the prefabs the scripts load, with every
+// object reference and prefab path that the scripts placed in them use. Art is blank placeholders; no
+// game logic lives here. The tests take their battle scene from here too.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -19,6 +20,12 @@ public static class HostScenes
     // ---------------- small builders ----------------
     static GameObject Go(string name, Transform parent = null, string tag = null)
     {
+        if (s_Hold == null)
+        {
+            s_Hold = new GameObject("PrefabHolder").transform;
+            s_Hold.gameObject.SetActive(false);
+            Object.DontDestroyOnLoad(s_Hold.gameObject);
+        }
         var g = new GameObject(name);
         g.transform.SetParent(parent ?? s_Hold, false);
         if (tag != null) g.tag = tag;
@@ -64,15 +71,48 @@ public static class HostScenes
     }
 
     // ---------------- prefabs ----------------
-    static GameObject s_Effect, s_EnterBattle, s_Input, s_GuideClick, s_GuideTouch, s_GuideAvatar, s_GuideImage, s_Drop, s_HpEffect;
+    static GameObject s_Effect, s_EnterBattle, s_Input, s_GuideClick, s_GuideTouch, s_GuideAvatar, s_GuideImage, s_GuideDouble, s_Drop, s_HpEffect,
+        s_Devil, s_Summary, s_LoseTips, s_SkillCD;
+
+    /// <summary>The dialog (MessageBox) and the floating tip (TextTips) that every scene loads.</summary>
+    public static void RegisterDialogs()
+    {
+        var mb = Go("MessageBox");
+        var box = mb.AddComponent<MessageBoxController>();
+        box.m_MessageBorder = Go("Border", mb.transform).transform;
+        box.m_Title = Txt(mb.transform); box.m_Content = Txt(mb.transform);
+        box.m_LeftBtn = Ui<Button>("LeftBtn", mb.transform);
+        box.m_RightBtn = Ui<Button>("RightBtn", mb.transform);
+        box.m_CenterBtn = Ui<Button>("CenterBtn", mb.transform);
+        box.m_CloseBtn = Ui<Button>("CloseBtn", mb.transform);
+        box.m_LeftText = Txt(box.m_LeftBtn.transform); box.m_LeftIcon = Go("Icon", box.m_LeftBtn.transform);
+        box.m_RightText = Txt(box.m_RightBtn.transform); box.m_RightIcon = Go("Icon", box.m_RightBtn.transform);
+        box.m_CenterText = Txt(box.m_CenterBtn.transform); box.m_CenterIcon = Go("Icon", box.m_CenterBtn.transform);
+        Prefab("Prefabs/MessageBox", mb);
+
+        var tip = Go("TextTips");
+        tip.AddComponent<Text>();
+        tip.AddComponent<TextTips>();
+        Prefab("Prefabs/TextTips", tip);
+    }
+
+    /// <summary>A bullet as EmitterController fires it: its script, icon and the effect of its hit.</summary>
+    static GameObject Bullet<T>(string name) where T : BaseBulletController
+    {
+        var g = Go(name);
+        var b = g.AddComponent<T>();
+        b.m_BulletIcon = Img(g.transform); b.m_Sp = new Sprite[0];
+        var boom = Go(name + "Boom");
+        Skeleton(boom, "boom");
+        boom.AddComponent<BulletEffectController>();
+        b.m_EffectPrefab = Prefab("Host/" + name + "Boom", boom);
+        return Prefab("Host/" + name, g);
+    }
 
     /// <summary>Builds every prefab once; they survive scene loads.</summary>
     public static void RegisterPrefabs()
     {
-        s_Hold = new GameObject("PrefabHolder").transform;
-        s_Hold.gameObject.SetActive(false);
-        Object.DontDestroyOnLoad(s_Hold.gameObject);
-
+        RegisterDialogs();
         var eff = Go("Effect");
         eff.AddComponent<EffectController>().m_EffectAnimation = Skeleton(eff, "effect");
         s_Effect = Prefab("Host/Effect", eff);
@@ -114,6 +154,12 @@ public static class HostScenes
         Click(gi.transform.Find("Block").gameObject, gi, "BtnClick");
         s_GuideImage = Prefab("Host/GuideImage", gi);
 
+        var gdb = Go("GuideDouble");
+        var frame = Go("Frame", gdb.transform);
+        frame.AddComponent<Image>();
+        gdb.AddComponent<GuideDoubleController>().m_Frame = frame.AddComponent<FrameAnimation>();
+        s_GuideDouble = Prefab("Host/GuideDouble", gdb);
+
         var gb = Go("GuideBlank");
         gb.AddComponent<GuideBlankController>().m_Animation = Skeleton(Go("Anim", gb.transform), "guide");
         Prefab("Prefabs/Guide/GuideBlank", gb);
@@ -142,13 +188,56 @@ public static class HostScenes
         stc.m_BlinkPrefab = Blank("Blink"); stc.m_BlinkPrefab.AddComponent<RectTransform>();
         var skillTime = Prefab("Host/SkillTime", st);
 
+        // The battle's popups: the devil, the boss summary, the lose tips, a manual skill's buff icon.
+        var devil = Go("Devil");
+        var dac = devil.AddComponent<DevilAwardController>();
+        dac.m_Icon = Go("Icon", devil.transform).transform;
+        dac.m_Devil = Skeleton(Go("Devil", dac.m_Icon), "devil");
+        Click(dac.m_Icon.gameObject, devil, "CatchDevil");
+        s_Devil = Prefab("Host/Devil", devil);
+
+        var sum = Go("Summary");
+        var suc = sum.AddComponent<SummaryUIController>();
+        suc.m_Title = Go("Title", sum.transform); suc.m_AwardTitle = Go("AwardTitle", sum.transform);
+        suc.m_PassNormalWave = Txt(sum.transform); suc.m_OpenTips = Txt(sum.transform);
+        suc.m_AwardParent = Go("Awards", sum.transform);
+        var award = Go("BossAward");
+        var bac = award.AddComponent<BossAwardItemController>();
+        bac.m_Sp = new Sprite[0]; bac.m_Icon = Img(award.transform); bac.m_ItemCount = Txt(award.transform);
+        suc.m_AwardPrefab = Prefab("Host/BossAward", award);
+        suc.m_Sp = new Sprite[0];
+        suc.m_Recommend = Go("Recommend", sum.transform);
+        suc.m_GunIcon = Img(suc.m_Recommend.transform); suc.m_GunName = Txt(suc.m_Recommend.transform);
+        foreach (var name in new[] { "NextBtn", "MapBtn" }) Ui<Button>(name, sum.transform).gameObject.AddComponent<ButtonController>();
+        suc.m_NextBtn = sum.transform.Find("NextBtn").GetComponent<ButtonController>();
+        suc.m_MapBtn = sum.transform.Find("MapBtn").GetComponent<ButtonController>();
+        Click(suc.m_NextBtn.gameObject, sum, "NextWave"); Click(suc.m_MapBtn.gameObject, sum, "OpenMap");
+        s_Summary = Prefab("Host/Summary", sum);
+
+        var lose = Go("LoseTips");
+        lose.AddComponent<LoseTipsController>();
+        Click(Go("CloseBtn", lose.transform), lose, "CloseUI");
+        s_LoseTips = Prefab("Host/LoseTips", lose);
+
+        var cd = Go("SkillCD");
+        cd.AddComponent<Image>();
+        var cdc = cd.AddComponent<ManualSkillCDController>();
+        cdc.m_CDIcon = Img(cd.transform); cdc.m_CDIcon.fillAmount = 0f; cdc.m_Sp = new Sprite[0];
+        s_SkillCD = Prefab("Host/SkillCD", cd);
+
+        // The offline reward.
+        var auto = Go("AutoFightUI");
+        auto.AddComponent<AutoFightController>().m_Anim = Skeleton(Go("Anim", auto.transform), "offline");
+        Click(auto, auto, "ObtainGold");
+        Prefab("Prefabs/AutoFightUI", auto);
+
         // Monsters: the bones the script reads (hit point, hp bar, collider size in the bone's scale).
         for (int i = 1; i <= 4; i++)
         {
             var m = Go("MonsterPrefab" + i);
             var mc = m.AddComponent<MonsterController>();
             m.AddComponent<BoxCollider>();
-            m.AddComponent<BufferController>();
+            m.AddComponent<BufferController>().m_CannonBuff = false;
             mc.m_MonsterAnimation = Skeleton(Go("Anim", m.transform), "monster" + i);
             var data = mc.m_MonsterAnimation.skeletonDataAsset.GetSkeletonData(false);
             foreach (var size in new[] { "xiao", "zhong", "da" })
@@ -226,6 +315,7 @@ public static class HostScenes
         g.m_GuideParent = guideLayer;
         g.m_InputPrefab = s_Input; g.m_GuideClickPrefab = s_GuideClick;
         g.m_GuideTouchPrefab = s_GuideTouch; g.m_GuideAvatarPrefab = s_GuideAvatar; g.m_GuideImagePrefab = s_GuideImage;
+        g.m_GuideDoublePrefab = s_GuideDouble;
         return g;
     }
 
@@ -248,13 +338,25 @@ public static class HostScenes
             Click(mapGo, mapGo, "BtnClick");
         }
         Guides(main.transform, guide);
+        MainUI(Go("UI", canvas));
         Place(canvas.gameObject);
+    }
+
+    static MainUIController MainUI(GameObject ui)
+    {
+        var main = ui.AddComponent<MainUIController>();
+        main.m_ShakeUI = main.m_ShakeGrass = main.m_ShakeScale = new GameObject[0];
+        main.m_DropPrefab = s_Drop; main.m_MoreGoldPrefab = Blank("MoreGold");
+        main.m_GunCarmera = Go("GunCamera", ui.transform);
+        return main;
     }
 
     static void Battle()
     {
         var canvas = UiRoot(out var guide);
-        Ui<GoldController>("Gold", canvas).m_GoldNumber = Txt(canvas);
+        var gold = Ui<GoldController>("Gold", canvas);
+        gold.m_GoldNumber = Txt(canvas);
+        gold.transform.localPosition = new Vector3(-250, 520, 0);
 
         // The field: monsters, bullets and guns share one frame (100 units = 1 world unit).
         var field = Go("BulletWindow", canvas, "BulletWindow").transform;
@@ -270,15 +372,19 @@ public static class HostScenes
         var building = Go("Building");
         building.AddComponent<BuildingController>().m_BuildingAnimation = Skeleton(Go("Anim", building.transform), "building");
         battle.m_BuildingPrefab = Prefab("Host/Building", building);
+        battle.m_DevilPrefab = s_Devil; battle.m_SummaryPrefab = s_Summary; battle.m_LoseTipsPrefab = s_LoseTips;
 
-        var bullet = Go("Bullet");
-        var bc = bullet.AddComponent<BulletController>();
-        bc.m_BulletIcon = Img(bullet.transform); bc.m_Sp = new Sprite[0];
-        var box = bullet.AddComponent<BoxCollider>();
-        box.isTrigger = true; box.size = new Vector3(20f, 40f, 1f);
         var em = Ui<EmitterController>("Emitter", field);
         em.m_Battle = battle;
-        em.m_Bullet = Prefab("Host/Bullet", bullet);
+        em.m_Bullet = Bullet<BulletController>("Bullet");
+        var box = em.m_Bullet.AddComponent<BoxCollider>();
+        box.isTrigger = true; box.size = new Vector3(20f, 40f, 1f);
+        em.m_CurveBullet = Bullet<CurveBulletController>("CurveBullet");
+        em.m_Missile = Bullet<MissileController>("Missile");
+        em.m_TrapBullet = Bullet<TrapBulletController>("TrapBullet");
+        em.m_Lightning = Bullet<LightningController>("Lightning");
+        em.m_Lightning.AddComponent<TrailRenderer>().time = 0.2f;
+        GameObject skillEffect = Blank("MonsterSkillEffect"), destroyEffect = Blank("DestroyEffect");
 
         for (int slot = 1; slot <= 5; slot++)
         {
@@ -295,6 +401,7 @@ public static class HostScenes
             ac.m_ParticleParent = Go("Particles", a.transform);
             ac.m_AngerEffectPrefab = Blank("AngerEffect");
             ac.m_DestroyClock = Go("Clock", a.transform); ac.m_DestroyClockTime = Txt(a.transform);
+            ac.m_MonsterSkillEffect = skillEffect; ac.m_DestroyEffect = destroyEffect;
             ac.m_Stars = new GameObject[0];
             Click(a, a, "OnGunClick");
         }
@@ -323,11 +430,16 @@ public static class HostScenes
         energy.m_TxFirePrefab = Blank("Fire"); energy.m_BoomEffect = Blank("Boom");
         energy.m_AddAngerEffect = Blank("AddAnger");
         energy.m_AngerNumber = Txt(ui.transform); energy.m_AngerBar = Img(ui.transform);
-        var main = ui.AddComponent<MainUIController>();
-        main.m_ShakeUI = main.m_ShakeGrass = main.m_ShakeScale = new GameObject[0];
-        main.m_DropPrefab = s_Drop; main.m_MoreGoldPrefab = Blank("MoreGold");
-        main.m_GunCarmera = Go("GunCamera", ui.transform);
-        ui.AddComponent<ManualSkillController>().m_PrefabParent = guide.gameObject;
+        energy.m_BuyEnergyPrefab = Blank("BuyEnergy");
+        MainUI(ui);
+        var skills = ui.AddComponent<ManualSkillController>();
+        skills.m_PrefabParent = guide.gameObject; skills.m_ManualSkillBuffPrefab = s_SkillCD;
+        // Each manual skill's animation, by the table's SkillAction.
+        for (int row = 0; row < DataManager.ManualSkillDB.GetDataCount(); row++)
+        {
+            string action = DataManager.ManualSkillDB.GetDataByNameByRow<string>(row, "SkillAction");
+            if (!string.IsNullOrEmpty(action)) Skeleton(Prefab("Prefabs/ManualSkill/" + action, Go(action)), action);
+        }
         var down = ui.AddComponent<DownBarController>();
         down.m_PrefabParent = guide.gameObject; down.m_Selecteds = new GameObject[0];
         down.m_TrainNew = Go("TrainNew", ui.transform);

@@ -1,6 +1,7 @@
 // The start of the game outside the engine: the host loads scene 0 and plays on as a player would
-// (name, map 1, enter battle, swipes on the board), advancing frames until the first wave is won or
-// lost. It prints each step. A second run goes on from the saved profile.
+// (name, the offline reward, the fighting map, enter battle, swipes on the board), advancing frames
+// until the wave is won or lost. It prints each step and each popup (boss summary, lose tips, offline
+// reward, dialogs). A second run goes on from the saved profile.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -43,10 +44,18 @@ public static class HostProgram
         Run(1f);
         Wait(() => UnityEngine.Object.FindObjectOfType<GuideStoryController>() == null, 30, "the story to end");
 
-        // Map 1: through the click guide when it shows, else its own button.
+        // The map that MapController marks fighting: through the click guide when it shows, else its own button.
         Wait(() => GameObject.Find("Map1") != null, 5, "map 1 to show");
         Run(0.5f);
-        ClickGuideOr("Map1");
+        Wait(() =>
+        {
+            var auto = UnityEngine.Object.FindObjectOfType<AutoFightController>();
+            if (auto != null && auto.m_Anim.AnimationName == "lingjiang2") { Console.WriteLine("[input] tap the offline reward"); Click(auto.gameObject); }
+            return auto == null && UnityEngine.Object.FindObjectOfType<MessageBoxController>() == null;
+        }, 5, "the offline reward to be collected");
+        string fighting = DataManager.GetDocText(137);
+        MapController map = Array.Find(UnityEngine.Object.FindObjectsOfType<MapController>(), m => m.m_WaveName.text.EndsWith(fighting));
+        ClickGuideOr(map.name);
         Wait(() => UnityEngine.Object.FindObjectOfType<EnterBattleController>() != null, 2, "the battle panel");
         Console.WriteLine("[map] battle panel: " + UnityEngine.Object.FindObjectOfType<EnterBattleController>().m_BattleName.text);
         Run(0.5f);
@@ -108,6 +117,17 @@ public static class HostProgram
                 {
                     Console.WriteLine("[guide] " + t.Name + " shows");
                     if (o is GuideImageController image) { Console.WriteLine("[input] tap the guide"); Click(image.m_Block); }
+                }
+        foreach (var t in new[] { typeof(SummaryUIController), typeof(LoseTipsController), typeof(AutoFightController), typeof(MessageBoxController) })
+            foreach (var o in UnityEngine.Object.FindObjectsOfType(t))
+                if (s_Shown.Add(o.GetInstanceID()))
+                {
+                    Console.WriteLine("[popup] " + t.Name + " opens");
+                    if (o is MessageBoxController box)
+                    {
+                        Console.WriteLine("[popup] " + box.m_Content.text);
+                        Click(box.m_CenterBtn.gameObject.activeSelf ? box.m_CenterBtn.gameObject : box.m_RightBtn.gameObject);
+                    }
                 }
     }
 

@@ -41,17 +41,6 @@ public class AngerGuideTests
         return gc;
     }
 
-    /// <summary>The battle scene's manual-skill holder with its buff cool-down icon prefab.</summary>
-    static void ManualSkills()
-    {
-        ManualSkillController skills = TestGame.Add<ManualSkillController>();
-        GameObject cd = B2.Prefab("t/SkillCD", typeof(Image), typeof(ManualSkillCDController));
-        cd.GetComponent<ManualSkillCDController>().m_CDIcon = B2.Child<Image>(cd);
-        cd.GetComponent<ManualSkillCDController>().m_Sp = new Sprite[0];
-        cd.GetComponent<ManualSkillCDController>().m_CDIcon.fillAmount = 0;   // the cool-down starts empty
-        skills.m_ManualSkillBuffPrefab = cd; skills.m_PrefabParent = skills.gameObject;
-    }
-
     /// <summary>The battle scene with gun 10006 (given manual skill 2: attack +20, 10 s) in slot 1.</summary>
     static AttackController AngerScene(int anger)
     {
@@ -60,7 +49,6 @@ public class AngerGuideTests
         BattleScene.PassGuides();
         Player.PlayerAnger = anger;
         BattleScene s = BattleScene.Build();
-        ManualSkills();
         Player.AddItem(10006, 1);
         EngineHost.Step();
         s.Slots[0].GetGun().ManualSkillID = 2;
@@ -114,8 +102,6 @@ public class AngerGuideTests
         BattleScene.PassGuides();
         Player.LastPassWaveID = 100105;
         BattleScene s = BattleScene.Build();
-        TestGame.Add<MainUIController>();
-        ManualSkills();
         EngineHost.Run(179f, 0.25f);
         Assert.Null(UnityEngine.Object.FindObjectOfType<DevilAwardController>());
         EngineHost.Run(2f, 0.25f);

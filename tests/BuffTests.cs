@@ -40,9 +40,9 @@ public class BuffTests
         Singleton<PlayerManager>.Instance.LastPassWaveID = 100107;
         s = BattleScene.Build();
         Singleton<PlayerManager>.Instance.AddItem(10006, 1);
-        Singleton<GlobalVariableManager>.Instance.m_HasEngery = false;   // the gun holds fire
         BattleScene scene = s;
         Assert.True(EngineHost.RunUntil(() => scene.Monsters.Count == 2, 1f));
+        Singleton<GlobalVariableManager>.Instance.m_HasEngery = false;   // the gun holds fire
         MonsterController mc = s.Monsters.Find(m => m.PathType == MonsterPathTypes.MPT_MiddlePath);
         mc.transform.localPosition = new Vector3(0, mc.transform.localPosition.y, 0);
         return mc;

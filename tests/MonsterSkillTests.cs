@@ -89,7 +89,7 @@ public class MonsterSkillTests
         line[groups.GetFieldByName("RateGroup")] = "10000";
     }
 
-    /// <summary>The 16-tile board under the battle (as BoardTests builds it), every tile `number`.</summary>
+    /// <summary>The battle's 2048 board, every tile `number` (set before the board starts on the first frame).</summary>
     static GridCellController[] Board(BattleScene s, int number)
     {
         var saved = Singleton<PlayerManager>.Instance.GridList;
@@ -100,26 +100,7 @@ public class MonsterSkillTests
             model.SetData(number, i, 0, 0, false, 0);
             saved.Add(model);
         }
-        GameObject board = new GameObject("Board");
-        board.SetActive(false);
-        board.transform.SetParent(s.Root.transform, false);
-        var grids = board.AddComponent<GridsController>();
-        grids.m_GridCells = new GridCellController[16];
-        for (int i = 0; i < 16; i++)
-        {
-            GameObject go = BattleScene.Child(board.transform, "Cell" + i);
-            go.transform.localPosition = new Vector3(i % 4 * 100 - 150, -450 - i / 4 * 100, 0);
-            var cell = go.AddComponent<GridCellController>();
-            cell.m_Border = BattleScene.Child(go.transform, "Border");
-            cell.m_Sprites = new[] { BattleScene.Blank("0") };
-            cell.m_CellImage = BattleScene.Child(go.transform, "Image").AddComponent<Image>();
-            grids.m_GridCells[i] = cell;
-        }
-        grids.m_MonsterSkillEffect = BattleScene.NewPrefab("SkillShot");
-        grids.m_DisapearEffect = BattleScene.NewPrefab("Disapear");
-        board.AddComponent<GridTouchController>().m_Grids = grids;
-        board.SetActive(true);
-        return grids.m_GridCells;
+        return s.Grids.m_GridCells;
     }
 
     [Fact]

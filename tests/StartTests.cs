@@ -1,9 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json.Nodes;
 using Xunit;
 
-/// <summary>The start: the example host boots the game and plays a wave; a second run goes on.</summary>
+/// <summary>The start: the example host boots the game and plays a wave; a second run goes on; a run
+/// from just before a boss wave ends on its summary or lose tips.</summary>
 public class StartTests
 {
     static string Run(string profile)
@@ -30,6 +32,15 @@ public class StartTests
         string second = Run(profile);
         Assert.Contains("[battle] wave 2 begins", second);
         Assert.Contains("[end] won; last passed wave 100102", second);
+
+        // A profile just before the first boss wave: the boss summary or the lose tips open.
+        string prefs = Path.Combine(profile, "PlayerPrefs.json");
+        JsonNode saved = JsonNode.Parse(File.ReadAllText(prefs));
+        foreach (string key in new[] { "LastPassWaveID", "PassMaxWaveID" }) saved["ints"][key] = 100109;
+        File.WriteAllText(prefs, saved.ToJsonString());
+        string boss = Run(profile);
+        Assert.Contains("[battle] wave 10 begins", boss);
+        Assert.Matches(@"\[popup\] (SummaryUIController|LoseTipsController) opens", boss);
         Directory.Delete(profile, true);
     }
 }

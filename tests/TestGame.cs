@@ -41,31 +41,9 @@ public static class TestGame
         return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
     }
 
-    /// <summary>Registers "Prefabs/MessageBox" with what MessageBoxController dereferences.</summary>
+    /// <summary>Registers the host's "Prefabs/MessageBox" and "Prefabs/TextTips".</summary>
     public static void RegisterMessageBox()
     {
-        GameObject go = new GameObject("MessageBox");
-        EngineHost.RegisterPrefab("Prefabs/MessageBox", go);
-        MessageBoxController box = go.AddComponent<MessageBoxController>();
-        box.m_MessageBorder = Child(go, "Border").transform;
-        box.m_Title = Child(go, "Title").AddComponent<Text>();
-        box.m_Content = Child(go, "Content").AddComponent<Text>();
-        box.m_LeftBtn = Child(go, "LeftBtn").AddComponent<Button>();
-        box.m_RightBtn = Child(go, "RightBtn").AddComponent<Button>();
-        box.m_CenterBtn = Child(go, "CenterBtn").AddComponent<Button>();
-        box.m_CloseBtn = Child(go, "CloseBtn").AddComponent<Button>();
-        box.m_LeftText = Child(box.m_LeftBtn.gameObject, "Text").AddComponent<Text>();
-        box.m_RightText = Child(box.m_RightBtn.gameObject, "Text").AddComponent<Text>();
-        box.m_CenterText = Child(box.m_CenterBtn.gameObject, "Text").AddComponent<Text>();
-        box.m_LeftIcon = Child(box.m_LeftBtn.gameObject, "Icon");
-        box.m_RightIcon = Child(box.m_RightBtn.gameObject, "Icon");
-        box.m_CenterIcon = Child(box.m_CenterBtn.gameObject, "Icon");
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
+        HostScenes.RegisterDialogs();
     }
 }
