@@ -61,22 +61,41 @@ public class DebugScriptTests
             EngineHost.Step();
             Assert.True(Application.quitRequested);
             Assert.Equal("onKillProcess", Umeng.Analytics.Calls[Umeng.Analytics.Calls.Count - 1]);
+
+            Resources.Load<Texture2D>("Textures/leak");
+            InTempDir(() =>
+            {
+                GUI.Click("Dump Texture");
+                GUI.Click("Dump Bundle");
+                GUI.Click("Dump Object");
+                EngineHost.Step();
+                Assert.Contains("Texture info:leak|", File.ReadAllText("sdcard/GameData/txtout.txt"));
+                Assert.True(File.Exists("sdcard/GameData/bundle.txt"));
+                Assert.Contains("UnityEngine.Texture2D:", File.ReadAllText("sdcard/GameData/profile.txt"));
+            });
         }
         finally { Application.logMessageReceived -= onLog; }
         Assert.Empty(errors);
+    }
+
+    // Runs body in a working directory of its own that holds sdcard/GameData/, where the debug scripts write.
+    static void InTempDir(System.Action body)
+    {
+        string old = Directory.GetCurrentDirectory();
+        string dir = Path.Combine(Path.GetTempPath(), "game-debug-" + System.Environment.ProcessId);
+        Directory.CreateDirectory(Path.Combine(dir, "sdcard/GameData"));
+        Directory.SetCurrentDirectory(dir);
+        try { body(); }
+        finally { Directory.SetCurrentDirectory(old); }
     }
 
     [Fact]
     public void GuiTextDebugSaveAppendsTheCollectedLinesOnce()
     {
         EngineHost.Reset();
-        string old = Directory.GetCurrentDirectory();
-        string dir = Path.Combine(Path.GetTempPath(), "game-debug-" + System.Environment.ProcessId);
-        Directory.CreateDirectory(dir);
-        Directory.SetCurrentDirectory(dir);
-        try
+        InTempDir(() =>
         {
-            string file = Path.Combine(dir, "sdcard/GameData/outLog.txt");
+            string file = "sdcard/GameData/outLog.txt";
             if (File.Exists(file)) File.Delete(file);
             TestGame.Add<GuiTextDebug>();
             Debug.Log("first line");
@@ -94,7 +113,6 @@ public class DebugScriptTests
             Assert.StartsWith(saved, again);
             Assert.Contains("[Error]:third line", again.Substring(saved.Length));
             Assert.DoesNotContain("first line", again.Substring(saved.Length));
-        }
-        finally { Directory.SetCurrentDirectory(old); }
+        });
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -163,19 +164,27 @@ public class MapTests : IDisposable
         Assert.NotEqual(left, Singleton<PlayerManager>.Instance.ExitTime);
     }
 
+    // The app leaves and comes back; the main UI's leaving time is set back as if the seconds had passed.
+    static void LeaveAndReturnAfter(double seconds)
+    {
+        EngineHost.SetApplicationPause(true);
+        typeof(MainUIController).GetField("_PreFocusTime", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(UnityEngine.Object.FindObjectOfType<MainUIController>(), DateTime.Now.AddSeconds(-seconds));
+        EngineHost.SetApplicationPause(false);
+        EngineHost.Step();
+    }
+
     [Fact]
-    public void OfflineRewardNeedsMoreThan180SecondsAndPaysAtThePassedWaveRate()
+    public void OfflineRewardNeedsMoreThan180SecondsAwayAndPaysAtThePassedWaveRate()
     {
         LeftAgo(100);
         OpenMainUI();
-        DelegetManager.DoOpenAutoFight();
-        EngineHost.Step();
+        LeaveAndReturnAfter(100);
         Assert.Null(UnityEngine.Object.FindObjectOfType<AutoFightController>());
 
         LeftAgo(1000);
         Singleton<PlayerManager>.Instance.PassMaxWaveID = 100203;
-        DelegetManager.DoOpenAutoFight();
-        EngineHost.Step();
+        LeaveAndReturnAfter(1000);
         long gold = CollectReward();
         Assert.InRange(gold, 1000L * GoldStacks(100203), 1003L * GoldStacks(100203));
     }

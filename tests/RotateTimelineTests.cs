@@ -1,13 +1,19 @@
 using Spine;
+using UnityEngine;
 using Xunit;
 
 public class RotateTimelineTests
 {
-    static Bone MakeBone(float setupRotation, out Skeleton skeleton)
+    // A SkeletonAnimation playing "turn" (3 s, once), whose timelines hold this one, on its bone "arm".
+    static Bone Play(RotateTimeline timeline, out Skeleton skeleton)
     {
-        SkeletonData data = new SkeletonData();
-        data.AddBone("arm", 0, 0, setupRotation);
-        skeleton = new Skeleton(data);
+        EngineHost.Reset();
+        SkeletonAnimation anim = TestGame.Add<SkeletonAnimation>();
+        SkeletonData data = anim.skeletonDataAsset.GetSkeletonData(false);
+        data.AddBone("arm");
+        data.AddAnimation("turn", 3).Timelines.Add(timeline);
+        anim.state.SetAnimation(0, "turn", false);
+        skeleton = anim.skeleton;
         return skeleton.FindBone("arm");
     }
 
@@ -21,33 +27,30 @@ public class RotateTimelineTests
     }
 
     [Fact]
-    public void RotationBeforeBetweenAndAfterKeys()
+    public void TheAnimationsFramesRotateBeforeBetweenAndAfterKeys()
     {
         Skeleton skeleton;
-        Bone bone = MakeBone(0, out skeleton);
-        RotateTimeline timeline = Timeline();
+        Bone bone = Play(Timeline(), out skeleton);
 
         bone.Rotation = 30;
-        timeline.Apply(skeleton, 0, 0.5f, null, 1);
+        EngineHost.Run(0.5f);
         Assert.Equal(30, bone.Rotation, 3);         // before the first key: untouched
 
-        timeline.Apply(skeleton, 0, 1.25f, null, 1);
-        Assert.Equal(25, bone.Rotation, 3);         // a quarter of the way from 0 to 100
+        EngineHost.Run(1);
+        Assert.Equal(50, bone.Rotation, 1);         // half of the way from 0 to 100
 
-        timeline.Apply(skeleton, 0, 3, null, 1);
+        EngineHost.Run(2);
         Assert.Equal(100, bone.Rotation, 3);        // after the last key
     }
 
     [Fact]
     public void RotationWrapsTheShortWayAndMixesByAlpha()
     {
-        Skeleton skeleton;
-        Bone bone = MakeBone(0, out skeleton);
         RotateTimeline timeline = new RotateTimeline(1);
         timeline.SetFrame(0, 0, 350);
-
-        bone.Rotation = 0;
-        timeline.Apply(skeleton, 0, 1, null, 1);
+        Skeleton skeleton;
+        Bone bone = Play(timeline, out skeleton);
+        EngineHost.Step();
         Assert.Equal(-10, bone.Rotation, 3);
 
         bone.Rotation = 0;
@@ -59,12 +62,11 @@ public class RotateTimelineTests
     public void SteppedAndBezierSegmentsShapeTheRotationBetweenKeys()
     {
         Skeleton skeleton;
-        Bone bone = MakeBone(0, out skeleton);
         RotateTimeline timeline = Timeline();
+        Bone bone = Play(timeline, out skeleton);
 
         timeline.SetStepped(0);
-        bone.Rotation = 0;
-        timeline.Apply(skeleton, 0, 1.75f, null, 1);
+        EngineHost.Run(1.75f);
         Assert.Equal(0, bone.Rotation, 3);          // held at the first key until the next
 
         // An ease-in curve is still slow a quarter of the way, and symmetric curves meet at half.

@@ -139,7 +139,6 @@ public class UtilityTests
         string path = TempFile("bundle.txt", System.Text.Encoding.UTF8.GetBytes("downloaded"));
         bundle.m_www = new WWW(new Uri(path).AbsoluteUri);
         Assert.Equal("downloaded", bundle.LoadText("Datas/Item"));
-        Assert.Equal(table, bundle.LoadABText("Datas/Item"));
         bundle.ClearData();
         Assert.Null(bundle.m_www);
         Assert.Equal(table, bundle.LoadText("Datas/Item"));

@@ -9,24 +9,9 @@ namespace Spine {
 		internal float time, lastTime = -1, delay;
 		internal TrackEntry next;
 
-		public event AnimationState.StartEndDelegate Start;
-		public event AnimationState.StartEndDelegate End;
-		public event AnimationState.EventDelegate Event;
 		public event AnimationState.CompleteDelegate Complete;
 
 		public Animation Animation { get { return animation; } }
-
-		internal void OnStart (AnimationState s, int index) {
-			if (Start != null) Start(s, index);
-		}
-
-		internal void OnEnd (AnimationState s, int index) {
-			if (End != null) End(s, index);
-		}
-
-		internal void OnEvent (AnimationState s, int index, Event e) {
-			if (Event != null) Event(s, index, e);
-		}
 
 		internal void OnComplete (AnimationState s, int index, int loopCount) {
 			if (Complete != null) Complete(s, index, loopCount);
@@ -38,22 +23,19 @@ namespace Spine {
 	}
 
 	public class AnimationState {
-		public delegate void StartEndDelegate (AnimationState state, int trackIndex);
 		public delegate void EventDelegate (AnimationState state, int trackIndex, Event e);
 		public delegate void CompleteDelegate (AnimationState state, int trackIndex, int loopCount);
 
 		/// <summary>Length of the blank animation given for a name the data does not hold.</summary>
-		public const float BlankDuration = 1f;
+		internal const float BlankDuration = 1f;
 
 		private readonly SkeletonData data;
 		private readonly ExposedList<TrackEntry> tracks = new ExposedList<TrackEntry>();
 
-		public event StartEndDelegate Start;
-		public event StartEndDelegate End;
 		public event EventDelegate Event;
 		public event CompleteDelegate Complete;
 
-		public AnimationState (SkeletonData data) {
+		internal AnimationState (SkeletonData data) {
 			if (data == null) throw new ArgumentNullException("data");
 			this.data = data;
 		}
@@ -74,7 +56,7 @@ namespace Spine {
 		}
 
 		/// <summary>Plays the animation now on the track, dropping what was queued there.</summary>
-		public TrackEntry SetAnimation (int trackIndex, Animation animation, bool loop) {
+		internal TrackEntry SetAnimation (int trackIndex, Animation animation, bool loop) {
 			TrackEntry entry = NewEntry(animation, loop);
 			TrackEntry current = GetCurrent(trackIndex);
 			if (current != null) current.next = null;
@@ -88,7 +70,7 @@ namespace Spine {
 
 		/// <summary>Queues the animation after the last one of the track. It starts when the one before
 		/// has played delay seconds; delay &lt;= 0 counts from the end of the one before.</summary>
-		public TrackEntry AddAnimation (int trackIndex, Animation animation, bool loop, float delay) {
+		internal TrackEntry AddAnimation (int trackIndex, Animation animation, bool loop, float delay) {
 			TrackEntry entry = NewEntry(animation, loop);
 			TrackEntry last = GetCurrent(trackIndex);
 			if (last == null) {
@@ -103,18 +85,13 @@ namespace Spine {
 			return entry;
 		}
 
-		public void ClearTrack (int trackIndex) {
-			TrackEntry current = GetCurrent(trackIndex);
-			if (current == null) return;
-			tracks.Items[trackIndex] = null;
-			current.next = null;
-			current.OnEnd(this, trackIndex);
-			if (End != null) End(this, trackIndex);
+		internal void ClearTrack (int trackIndex) {
+			if (trackIndex < tracks.Count) tracks.Items[trackIndex] = null;
 		}
 
-		/// <summary>Advances every track by delta seconds (times TimeScale), firing the events and loop
+		/// <summary>Advances every track by delta seconds, firing the events and loop
 		/// ends passed on the way, and starts queued animations whose delay has passed.</summary>
-		public void Update (float delta) {
+		internal void Update (float delta) {
 			for (int i = 0; i < tracks.Count; i++) {
 				TrackEntry entry = tracks.Items[i];
 				if (entry == null) continue;
@@ -130,7 +107,7 @@ namespace Spine {
 		}
 
 		/// <summary>Applies the animation of each track to the skeleton at the track's time.</summary>
-		public void Apply (Skeleton skeleton) {
+		internal void Apply (Skeleton skeleton) {
 			for (int i = 0; i < tracks.Count; i++) {
 				TrackEntry entry = tracks.Items[i];
 				if (entry == null || entry.time < 0) continue;
@@ -168,7 +145,6 @@ namespace Spine {
 		}
 
 		private bool FireEvent (int trackIndex, TrackEntry entry, Event e) {
-			entry.OnEvent(this, trackIndex, e);
 			if (Event != null) Event(this, trackIndex, e);
 			return GetCurrent(trackIndex) == entry;
 		}
@@ -186,14 +162,7 @@ namespace Spine {
 
 		private void SetCurrent (int trackIndex, TrackEntry entry) {
 			while (tracks.Count <= trackIndex) tracks.Add(null);
-			TrackEntry current = tracks.Items[trackIndex];
 			tracks.Items[trackIndex] = entry;
-			if (current != null && current != entry) {
-				current.OnEnd(this, trackIndex);
-				if (End != null) End(this, trackIndex);
-			}
-			entry.OnStart(this, trackIndex);
-			if (Start != null) Start(this, trackIndex);
 		}
 	}
 }

@@ -1,33 +1,17 @@
 // Stand-in for the Spine runtime (spine-csharp, the pre-3.5 API): skeleton data, bones, animations
 // with events and timelines, and an AnimationState that plays them on tracks. Nothing is drawn.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Spine {
 	/// <summary>A growable list whose backing array is public (Items) and valid up to Count.</summary>
-	public class ExposedList<T> : IEnumerable<T> {
-		public T[] Items;
+	public class ExposedList<T> {
+		public T[] Items = new T[4];
 		public int Count;
-
-		public ExposedList () : this(4) {
-		}
-
-		public ExposedList (int capacity) {
-			Items = new T[capacity < 1 ? 1 : capacity];
-		}
 
 		public void Add (T item) {
 			if (Count == Items.Length) Array.Resize(ref Items, Items.Length * 2);
 			Items[Count++] = item;
-		}
-
-		public IEnumerator<T> GetEnumerator () {
-			for (int i = 0; i < Count; i++) yield return Items[i];
-		}
-
-		IEnumerator IEnumerable.GetEnumerator () {
-			return GetEnumerator();
 		}
 	}
 
@@ -96,7 +80,7 @@ namespace Spine {
 	public class EventData {
 		internal string name;
 
-		public EventData (string name) {
+		internal EventData (string name) {
 			if (name == null) throw new ArgumentNullException("name");
 			this.name = name;
 		}
@@ -108,9 +92,9 @@ namespace Spine {
 
 	public class Event {
 		public EventData Data { get; private set; }
-		public float Time { get; private set; }
+		internal float Time { get; private set; }
 
-		public Event (float time, EventData data) {
+		internal Event (float time, EventData data) {
 			if (data == null) throw new ArgumentNullException("data");
 			Time = time;
 			Data = data;
@@ -127,13 +111,15 @@ namespace Spine {
 		internal ExposedList<Timeline> timelines = new ExposedList<Timeline>();
 		internal List<Event> events = new List<Event>(); // kept sorted by time
 
-		public Animation (string name, float duration) {
+		internal Animation (string name, float duration) {
 			if (name == null) throw new ArgumentNullException("name");
 			this.name = name;
 			this.duration = duration;
 		}
 
 		public string Name { get { return name; } }
+		/// <summary>Applied in order by Apply (and so on each frame of a SkeletonAnimation playing this).</summary>
+		public ExposedList<Timeline> Timelines { get { return timelines; } }
 		public List<Event> Events { get { return events; } }
 
 		/// <summary>Adds an event named eventName at the time (seconds); returns this animation.</summary>
@@ -141,7 +127,7 @@ namespace Spine {
 			return AddEvent(new Event(time, new EventData(eventName)));
 		}
 
-		public Animation AddEvent (Event e) {
+		internal Animation AddEvent (Event e) {
 			int i = events.Count;
 			while (i > 0 && events[i - 1].Time > e.Time) i--;
 			events.Insert(i, e);
@@ -149,18 +135,14 @@ namespace Spine {
 		}
 
 		/// <summary>Applies every timeline at the time (wrapped into the duration when looping).</summary>
-		public void Apply (Skeleton skeleton, float lastTime, float time, bool loop, ExposedList<Event> firedEvents) {
-			Mix(skeleton, lastTime, time, loop, firedEvents, 1);
-		}
-
-		public void Mix (Skeleton skeleton, float lastTime, float time, bool loop, ExposedList<Event> firedEvents, float alpha) {
+		internal void Apply (Skeleton skeleton, float lastTime, float time, bool loop, ExposedList<Event> firedEvents) {
 			if (skeleton == null) throw new ArgumentNullException("skeleton");
 			if (loop && duration > 0) {
 				time %= duration;
 				if (lastTime > 0) lastTime %= duration;
 			}
 			for (int i = 0; i < timelines.Count; i++)
-				timelines.Items[i].Apply(skeleton, lastTime, time, firedEvents, alpha);
+				timelines.Items[i].Apply(skeleton, lastTime, time, firedEvents, 1);
 		}
 
 		/// <summary>Index (a multiple of step) of the first frame whose time is above target; values hold
@@ -183,7 +165,7 @@ namespace Spine {
 		internal string name;
 		internal float x, y, rotation, scaleX = 1, scaleY = 1;
 
-		public BoneData (string name) {
+		internal BoneData (string name) {
 			if (name == null) throw new ArgumentNullException("name");
 			this.name = name;
 		}
@@ -197,22 +179,18 @@ namespace Spine {
 		internal BoneData data;
 		internal float x, y, rotation, scaleX, scaleY;
 
-		public Bone (BoneData data) {
+		internal Bone (BoneData data) {
 			if (data == null) throw new ArgumentNullException("data");
 			this.data = data;
-			SetToSetupPose();
-		}
-
-		public float Rotation { get { return rotation; } set { rotation = value; } }
-		public float ScaleX { get { return scaleX; } set { scaleX = value; } }
-
-		public void SetToSetupPose () {
 			x = data.x;
 			y = data.y;
 			rotation = data.rotation;
 			scaleX = data.scaleX;
 			scaleY = data.scaleY;
 		}
+
+		public float Rotation { get { return rotation; } set { rotation = value; } }
+		public float ScaleX { get { return scaleX; } set { scaleX = value; } }
 
 		public override string ToString () {
 			return data.name;
@@ -224,7 +202,7 @@ namespace Spine {
 		internal ExposedList<BoneData> bones = new ExposedList<BoneData>();
 		internal ExposedList<Animation> animations = new ExposedList<Animation>();
 
-		public BoneData FindBone (string boneName) {
+		internal BoneData FindBone (string boneName) {
 			for (int i = 0; i < bones.Count; i++)
 				if (bones.Items[i].name == boneName) return bones.Items[i];
 			return null;
@@ -271,13 +249,13 @@ namespace Spine {
 		internal ExposedList<Bone> bones = new ExposedList<Bone>();
 		internal bool flipX;
 
-		public Skeleton (SkeletonData data) {
+		internal Skeleton (SkeletonData data) {
 			if (data == null) throw new ArgumentNullException("data");
 			this.data = data;
 			SyncBones();
 		}
 
-		public SkeletonData Data { get { return data; } }
+		internal SkeletonData Data { get { return data; } }
 		public bool FlipX { get { return flipX; } set { flipX = value; } }
 
 		// Makes a bone for each bone data not yet posed (a host may add bones to the data later).

@@ -63,16 +63,13 @@ public class SkeletonRenderer : MonoBehaviour {
 	}
 }
 
-/// <summary>A skeleton that plays animations: its state advances each frame by Time.deltaTime * timeScale.</summary>
+/// <summary>A skeleton that plays animations: its state advances each frame by Time.deltaTime.</summary>
 public class SkeletonAnimation : SkeletonRenderer, Spine.Unity.IAnimationStateComponent {
 	[System.NonSerialized] public Spine.AnimationState state;
-	public float timeScale = 1;
-	/// <summary>Whether the animation set through AnimationName loops.</summary>
-	public bool loop = true;
 	[SerializeField] private string _animationName;
 
 	/// <summary>The animation playing on track 0 (null when none). Setting it plays that animation on
-	/// track 0 (looping when loop is set); null or empty clears the track.</summary>
+	/// track 0, looping; null or empty clears the track.</summary>
 	public string AnimationName {
 		get {
 			Spine.TrackEntry entry = state.GetCurrent(0);
@@ -82,7 +79,7 @@ public class SkeletonAnimation : SkeletonRenderer, Spine.Unity.IAnimationStateCo
 			if (value == AnimationName) return;
 			_animationName = value;
 			if (string.IsNullOrEmpty(value)) state.ClearTrack(0);
-			else state.SetAnimation(0, value, loop);
+			else state.SetAnimation(0, value, true);
 		}
 	}
 
@@ -91,12 +88,11 @@ public class SkeletonAnimation : SkeletonRenderer, Spine.Unity.IAnimationStateCo
 		base.Initialize(overwrite);
 		if (state != null && skeleton == before) return;
 		state = new Spine.AnimationState(skeleton.Data);
-		if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, loop);
+		if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, true);
 	}
 
 	public virtual void Update () {
-		float delta = Time.deltaTime * timeScale;
-		state.Update(delta);
+		state.Update(Time.deltaTime);
 		state.Apply(skeleton);
 	}
 }

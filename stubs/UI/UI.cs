@@ -74,7 +74,6 @@ namespace UnityEngine.UI
     {
         private string m_Text = "";
         private int m_FontSize = 14;
-        public float lineSpacing = 1f;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
@@ -94,7 +93,7 @@ namespace UnityEngine.UI
                     foreach (char c in line) w += c > 0x2E7F ? m_FontSize : m_FontSize * 0.5f;
                     lines += width > 0f && w > width ? (int)System.Math.Ceiling(w / width) : 1;
                 }
-                return lines * m_FontSize * lineSpacing;
+                return lines * m_FontSize;
             }
         }
     }
@@ -127,15 +126,13 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float minValue = 0f;
-        public float maxValue = 1f;
         private float m_Value;
 
-        /// <summary>Kept between minValue and maxValue.</summary>
+        /// <summary>Kept between 0 and 1.</summary>
         public float value
         {
             get { return m_Value; }
-            set { m_Value = Mathf.Clamp(value, minValue, maxValue); }
+            set { m_Value = Mathf.Clamp01(value); }
         }
     }
 
@@ -144,19 +141,13 @@ namespace UnityEngine.UI
         public enum CharacterValidation { Name }
 
         private string m_Text = "";
-        public int characterLimit;
         public CharacterValidation characterValidation;
         public TouchScreenKeyboardType keyboardType;
 
-        /// <summary>The entered text, cut to characterLimit when that is above 0.</summary>
         public string text
         {
             get { return m_Text; }
-            set
-            {
-                string v = value ?? "";
-                m_Text = characterLimit > 0 && v.Length > characterLimit ? v.Substring(0, characterLimit) : v;
-            }
+            set { m_Text = value ?? ""; }
         }
     }
 

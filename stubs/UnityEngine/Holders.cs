@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): assets, rendering, audio, GUI, GL, Screen, Input and attributes.
 // These are plain data holders: calls succeed and draw or play nothing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,7 +9,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        internal Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
     public sealed class ExecuteInEditMode : Attribute { }
@@ -118,8 +117,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 5f;
-        public float aspect => (float)Screen.width / Screen.height;
+        internal float orthographicSize { get; set; } = 5f;
+        internal float aspect => (float)Screen.width / Screen.height;
 
         /// <summary>An orthographic mapping of the camera's view box onto the screen (the same for both projections).</summary>
         public Vector3 WorldToScreenPoint(Vector3 p)
@@ -128,7 +127,7 @@ namespace UnityEngine
             float hh = orthographicSize, hw = hh * aspect;
             return new Vector3((l.x / hw + 1f) * 0.5f * Screen.width, (l.y / hh + 1f) * 0.5f * Screen.height, l.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
+        internal Vector3 ScreenToWorldPoint(Vector3 s)
         {
             float hh = orthographicSize, hw = hh * aspect;
             var l = new Vector3((s.x / Screen.width * 2f - 1f) * hw, (s.y / Screen.height * 2f - 1f) * hh, s.z);
@@ -156,33 +155,27 @@ namespace UnityEngine
 
     public sealed class AnimationState
     {
-        public AnimationClip clip { get; internal set; }
+        internal AnimationClip clip;
         public float length => clip != null ? clip.length : 0f;
         public float speed { get; set; } = 1f;
         public float time { get; set; }
     }
 
     /// <summary>Legacy animation: states by clip name; plays nothing.</summary>
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
-        public AnimationClip clip { get; set; }
         public AnimationState this[string name]
         {
             get
             {
                 if (name == null) return null;
                 if (!m_States.TryGetValue(name, out var s))
-                {
-                    var c = clip != null && clip.name == name ? clip : null;
-                    m_States[name] = s = new AnimationState { clip = c ?? new AnimationClip { name = name } };
-                }
+                    m_States[name] = s = new AnimationState { clip = new AnimationClip { name = name } };
                 return s;
             }
         }
-        public bool Play(string animation) { _ = this[animation]; return true; }
-        public void CrossFade(string animation, float fadeLength) => Play(animation);
-        public IEnumerator GetEnumerator() => new List<AnimationState>(m_States.Values).GetEnumerator();
+        public void CrossFade(string animation, float fadeLength) { _ = this[animation]; }
     }
 
     // ---------------- GUI / GL ----------------
@@ -263,7 +256,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
+        internal static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 
         /// <summary>Host: press (true) or release (false) a key; the change shows as GetKeyDown/GetKeyUp during the next frame.</summary>

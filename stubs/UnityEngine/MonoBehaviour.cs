@@ -15,7 +15,7 @@ namespace UnityEngine
     }
     public abstract class CustomYieldInstruction : IEnumerator
     {
-        public abstract bool keepWaiting { get; }
+        internal abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
@@ -36,8 +36,8 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static float unscaledTime { get; set; }
+        internal static int frameCount { get; set; }
         internal static void Reset() { time = deltaTime = unscaledTime = 0f; frameCount = 0; }
     }
 
@@ -169,11 +169,12 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause on the live behaviours.</summary>
+        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationFocus(!paused)
+        /// and OnApplicationPause(paused) on the live behaviours.</summary>
         public static void SetApplicationPause(bool paused)
         {
             foreach (var b in s_Behaviours.ToArray())
-                if (!b.m_Destroyed && b.m_Awoken) SendTo(b, "OnApplicationPause", paused);
+                if (!b.m_Destroyed && b.m_Awoken) { SendTo(b, "OnApplicationFocus", !paused); SendTo(b, "OnApplicationPause", paused); }
         }
 
         // ---------------- life cycle ----------------
@@ -183,7 +184,8 @@ namespace UnityEngine
             for (int i = 0; i < s_Objects.Count; i++) { var g = s_Objects[i]; if (!g.m_Destroyed && g.Live) yield return g; }
         }
 
-        internal static List<Object> FindObjects(Type type, bool all)
+        /// <summary>The objects of the type, in an array of that type.</summary>
+        internal static Object[] FindObjects(Type type, bool all)
         {
             var list = new List<Object>();
             foreach (var g in s_Objects.ToArray())
@@ -193,7 +195,9 @@ namespace UnityEngine
                 foreach (var c in g.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
             }
             foreach (var a in Resources.s_Cache.Values) if (Object.Alive(a) && !(a is GameObject) && type.IsInstanceOfType(a)) list.Add(a);
-            return list;
+            var array = (Object[])Array.CreateInstance(type, list.Count);
+            list.CopyTo(array);
+            return array;
         }
 
         /// <summary>Brings a behaviour's Awake/OnEnable/OnDisable in line with its object's state.</summary>

@@ -45,15 +45,14 @@ namespace UnityEngine
         // ---- find ----
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => EngineHost.FindObjects(type, false).ToArray();
+        public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
+        /// <summary>An array of the asked type (a Texture[] for typeof(Texture)), as the engine returns.</summary>
+        public static Object[] FindObjectsOfType(Type type) => EngineHost.FindObjects(type, false);
 
         // ---- instantiate ----
         public static Object Instantiate(Object original) => Cloner.Clone(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
     }
-
-    public enum SendMessageOptions { RequireReceiver = 0 }
 
     public class Component : Object
     {
@@ -166,8 +165,7 @@ namespace UnityEngine
             if (type == typeof(Transform)) return m_Transform;
             if (type == typeof(RectTransform)) return MakeRect();
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+                if (rc.m_Type0 != null && !rc.m_Type0.IsAbstract && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             AttachComponent(c);
             return c;
@@ -233,14 +231,12 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName)
         {
             bool any = false;
             foreach (var c in m_Components.ToArray())
-                if (c is MonoBehaviour mb && !mb.m_Destroyed) any |= EngineHost.SendTo(mb, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                if (c is MonoBehaviour mb && !mb.m_Destroyed) any |= EngineHost.SendTo(mb, methodName, null);
+            if (!any) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         // ---- finding ----

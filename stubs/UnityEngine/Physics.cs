@@ -5,16 +5,15 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        internal virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
-        public override Bounds bounds
+        internal override Bounds bounds
         {
             get
             {
@@ -37,7 +36,7 @@ namespace UnityEngine
             {
                 if (g.m_Destroyed || !g.LiveActive) continue;
                 foreach (var c in g.m_Components)
-                    if (c is Collider col && col.enabled && !col.m_Destroyed) { cols.Add(col); boxes.Add(col.bounds); }
+                    if (c is Collider col && !col.m_Destroyed) { cols.Add(col); boxes.Add(col.bounds); }
             }
             var now = new Dictionary<(int, int), (Collider, Collider)>();
             var entered = new List<(Collider, Collider)>();

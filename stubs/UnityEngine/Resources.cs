@@ -13,7 +13,7 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal volatile bool m_Done;
-        public bool isDone => m_Done;
+        internal bool isDone => m_Done;
         internal static AsyncOperation Done() => new AsyncOperation { m_Done = true };
     }
 
@@ -109,7 +109,7 @@ namespace UnityEngine
                 if (ReferenceEquals(kv.Value, assetToUnload)) s_Cache.Remove(kv.Key);
         }
         public static AsyncOperation UnloadUnusedAssets() => AsyncOperation.Done();
-        public static Object[] FindObjectsOfTypeAll(Type type) => EngineHost.FindObjects(type, true).ToArray();
+        public static Object[] FindObjectsOfTypeAll(Type type) => EngineHost.FindObjects(type, true);
     }
 
     /// <summary>Kept in PlayerPrefs.json under Application.persistentDataPath; loaded on first use, written on each change.</summary>
@@ -186,14 +186,11 @@ namespace UnityEngine
         byte[] m_Bytes = new byte[0];
         string m_Error;
         AssetBundle m_Bundle;
-        public string url { get; }
-        public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, (HttpContent)null) { }
         public WWW(string url, WWWForm form) : this(url, form?.Content()) { }
         WWW(string url, HttpContent post)
         {
-            this.url = url;
             m_Task = Task.Run(async () =>
             {
                 try
@@ -204,8 +201,6 @@ namespace UnityEngine
                     {
                         using var resp = post == null ? await s_Http.GetAsync(url) : await s_Http.PostAsync(url, post);
                         m_Bytes = await resp.Content.ReadAsByteArrayAsync();
-                        lock (responseHeaders)
-                            foreach (var h in resp.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                         if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                     }
                 }
@@ -215,8 +210,8 @@ namespace UnityEngine
         }
 
         bool Wait() { if (!m_IsDone) m_Task.Wait(); return m_IsDone; }
-        public bool isDone => Wait();
-        public override bool keepWaiting => !Wait();
+        internal bool isDone => Wait();
+        internal override bool keepWaiting => !Wait();
         public string error => Wait() ? m_Error : null;
         public string text => Wait() ? TextAsset.Decode(m_Bytes) : "";
         public AssetBundle assetBundle => m_Bundle ??= (Wait() && m_Error == null ? new AssetBundle(m_Bytes) : null);
@@ -235,7 +230,7 @@ namespace UnityEngine
         public static void Log(object message) => Emit(Str(message), "", LogType.Log);
         public static void LogWarning(object message) => Emit(Str(message), "", LogType.Warning);
         public static void LogError(object message) => Emit(Str(message), Environment.StackTrace, LogType.Error);
-        public static void LogException(Exception exception) => Emit(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
+        internal static void LogException(Exception exception) => Emit(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
         static string Str(object o) => o == null ? "Null" : o.ToString();
     }
 
@@ -245,8 +240,7 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        internal static void Raise(string c, string s, LogType t) { logMessageReceived?.Invoke(c, s, t); logMessageReceivedThreaded?.Invoke(c, s, t); }
+        internal static void Raise(string c, string s, LogType t) => logMessageReceived?.Invoke(c, s, t);
 
         /// <summary>GAME_DATA_PATH if set, else PersistentData beside the program; created on use.</summary>
         public static string persistentDataPath
