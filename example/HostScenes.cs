@@ -262,13 +262,17 @@ public static class HostScenes
             Prefab("Prefabs/Monster/MonsterPrefab" + i, m);
         }
 
-        // The gun: its shoot animation carries the "fire" event; the muzzle is the "GJ" bone.
+        // The gun: its shoot animation carries the "fire" event and turns the barrel back and
+        // forth (a rotate timeline, as the skeleton file holds it); the muzzle is the "GJ" bone.
         var gun = Go("GunAvatar");
         var gunAnim = Skeleton(gun, "gun");
         var gd = gunAnim.skeletonDataAsset.GetSkeletonData(false);
         gd.AddBone("GJ", 0f, 0.5f);
+        gd.AddBone("barrel");
         gd.AddAnimation("idle", 1f);
-        gd.AddAnimation("shoot", 0.3f).AddEvent(0.1f, "fire");
+        var recoil = new Spine.RotateTimeline(3) { BoneIndex = 1 };
+        recoil.SetFrame(0, 0f, 0f); recoil.SetFrame(1, 0.1f, -8f); recoil.SetFrame(2, 0.3f, 0f);
+        gd.AddAnimation("shoot", 0.3f).AddEvent(0.1f, "fire").Timelines.Add(recoil);
         gunAnim.Initialize(true);
         gun.AddComponent<GunAvatarController>();
         Prefab("Prefabs/Cannon/GunAvatar", gun);

@@ -250,25 +250,25 @@ namespace UnityEngine
         Escape = 27, Home = 278, Menu = 319, Mouse0 = 323
     }
 
-    /// <summary>Keys and mouse buttons are state the host sets (SetKey, SetMouseButton); "Down"/"Up" last one frame.</summary>
+    /// <summary>Keys and mouse buttons are state the host sets (SetKey, SetMouseButton); "Down" lasts one frame.</summary>
     public static class Input
     {
-        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>();
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         internal static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 
-        /// <summary>Host: press (true) or release (false) a key; the change shows as GetKeyDown/GetKeyUp during the next frame.</summary>
+        /// <summary>Host: press (true) or release (false) a key; a press shows as GetKeyDown during the next frame.</summary>
         public static void SetKey(KeyCode key, bool down)
         {
             if (down && s_Held.Add(key)) s_Down.Add(key);
-            else if (!down && s_Held.Remove(key)) s_Up.Add(key);
+            else if (!down) s_Held.Remove(key);
         }
         /// <summary>Host: press or release mouse button 0..6.</summary>
         public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
 
-        internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); }
+        internal static void EndFrame() { s_Down.Clear(); }
         internal static void Reset() { s_Held.Clear(); EndFrame(); GUI.Reset(); }
     }
 
