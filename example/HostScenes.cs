@@ -339,6 +339,7 @@ public static class HostScenes
             map.m_MapID = id;
             map.m_BattleAnim = Skeleton(Go("Map" + id + "Anim", mapGo.transform), "map");
             map.m_WaveNumber = Txt(mapGo.transform); map.m_WaveName = Txt(mapGo.transform);
+            map.m_Path = Go("Path", mapGo.transform);
             Click(mapGo, mapGo, "BtnClick");
         }
         Guides(main.transform, guide);

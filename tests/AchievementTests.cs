@@ -23,7 +23,7 @@ public class AchievementTests
 
     static AchievementCellController[] OpenList()
     {
-        MetaUi.RegisterTextTips();
+        HostScenes.RegisterDialogs();
         GameObject cell = MetaUi.Prefab("AchievementCell");
         AchievementCellController c = cell.AddComponent<AchievementCellController>();
         c.m_Logo = MetaUi.Image(cell);

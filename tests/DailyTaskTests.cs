@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>J10: the daily task screen.</summary>
 public class DailyTaskTests : IDisposable
 {
-    public DailyTaskTests() { TestGame.Reset(); EngineHost.s_Rethrow = true; MetaUi.RegisterTextTips(); }
+    public DailyTaskTests() { TestGame.Reset(); EngineHost.s_Rethrow = true; HostScenes.RegisterDialogs(); }
     public void Dispose() { EngineHost.s_Rethrow = false; }
 
     /// <summary>The map's bottom bar with the daily task panel as its prefab.</summary>

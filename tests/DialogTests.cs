@@ -22,7 +22,7 @@ public class DialogTests
     public void MessageBoxRunsTheClickedButtonsCallbackAndCloses()
     {
         EngineHost.Reset();
-        TestGame.RegisterMessageBox();
+        HostScenes.RegisterDialogs();
         string clicked = "";
         MessageBox.Show("Title", "Sure?", () => clicked += "left", () => clicked += "right");
         MessageBoxController box = Object.FindObjectOfType<MessageBoxController>();
@@ -49,10 +49,7 @@ public class DialogTests
     public void TextTipsRisesUnderItsParentThenFadesAway()
     {
         EngineHost.Reset();
-        GameObject prefab = new GameObject("TextTips");
-        prefab.AddComponent<Text>();
-        prefab.AddComponent<TextTips>();
-        EngineHost.RegisterPrefab("Prefabs/TextTips", prefab);
+        HostScenes.RegisterDialogs();
         Transform parent = new GameObject("Panel").transform;
         parent.localScale = new Vector3(2, 2, 2);
 

@@ -56,7 +56,7 @@ public class GunBuffTests
     static void Start(int selectedGun)
     {
         TestGame.Reset();
-        GunKit.RegisterDialogs();
+        HostScenes.RegisterDialogs();
         Singleton<GlobalVariableManager>.Instance.m_SelectedGunID = selectedGun;
         Singleton<GlobalVariableManager>.Instance.m_DownBarSelectIndex = UITypes.UIT_None;
         Singleton<GlobalVariableManager>.Instance.m_DestroyGun.Clear();

@@ -56,15 +56,6 @@ static class GunKit
         return sub.transform;
     }
 
-    /// <summary>The dialog MessageBox loads, and the tip TextTips loads.</summary>
-    public static void RegisterDialogs()
-    {
-        TestGame.RegisterMessageBox();
-        GameObject tip = Make<TextTips>().gameObject;
-        tip.AddComponent<Text>();
-        EngineHost.RegisterPrefab("Prefabs/TextTips", tip);
-    }
-
     public static MessageBoxController Dialog()
     {
         return UnityEngine.Object.FindObjectOfType<MessageBoxController>();
@@ -223,7 +214,7 @@ public class GunLevelTests
     public void ObtainFullStudyItemPaysDiamondsForTheMissingItemsAndStudies()
     {
         TestGame.Reset();
-        GunKit.RegisterDialogs();
+        HostScenes.RegisterDialogs();
         PlayerManager player = Singleton<PlayerManager>.Instance;
         Transform sub = GunKit.SubWindow();
         GunCellController cell;

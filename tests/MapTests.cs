@@ -14,57 +14,25 @@ public class MapTests : IDisposable
     {
         TestGame.Reset();
         EngineHost.s_Rethrow = true;
-        MetaUi.RegisterTextTips();
-        TestGame.RegisterMessageBox();
+        EngineHost.ClearPrefabs();
+        HostScenes.RegisterPrefabs();
         Singleton<GlobalVariableManager>.Instance.m_IsBegin = false;
-        // Scene 4 is the scene-change screen with its tip and bar.
-        EngineHost.BuildScene = index =>
-        {
-            _Loaded.Add(index);
-            if (index != 4) return;
-            GameObject go = MetaUi.Root("ChangeScene");
-            ChangeSceneController change = go.AddComponent<ChangeSceneController>();
-            change.m_Help = MetaUi.Add<Text>(go);
-            change.m_LoadingPrograss = MetaUi.Add<Slider>(go);
-            go.SetActive(true);
-        };
+        // The scene-change screen (4) and the battle (1) as the start builds them.
+        EngineHost.BuildScene = index => { _Loaded.Add(index); HostScenes.Build(index); };
     }
 
     public void Dispose() { EngineHost.s_Rethrow = false; EngineHost.BuildScene = null; }
 
     static MessageBoxController Box() { return UnityEngine.Object.FindObjectOfType<MessageBoxController>(); }
 
-    static MapMainController OpenMapScene()
+    /// <summary>The map scene as the start builds it; its maps 1..3 (before their Start may hide them).</summary>
+    static MapController[] OpenMapScene()
     {
-        GameObject panel = MetaUi.Prefab("Test/EnterBattle");
-        EnterBattleController enter = panel.AddComponent<EnterBattleController>();
-        enter.m_BattleName = MetaUi.Add<Text>(panel);
-        enter.m_BattleNum = MetaUi.Add<Text>(panel);
-        enter.m_FireEffect = MetaUi.Prefab("Test/Fire");
-
-        GameObject go = MetaUi.Root("MapMain");
-        MapMainController main = go.AddComponent<MapMainController>();
-        main.m_Top = MetaUi.Add<RectTransform>(go).gameObject;
-        main.m_Bottom = MetaUi.Add<RectTransform>(go).gameObject;
-        main.m_EnterBattleParent = MetaUi.Add<RectTransform>(go).gameObject;
-        main.m_EnterBattlePrefab = panel;
-        go.SetActive(true);
-        return main;
+        HostScenes.Build(2);
+        return new[] { Map(1), Map(2), Map(3) };
     }
 
-    static MapController Map(int id)
-    {
-        GameObject go = MetaUi.Root("Map" + id);
-        MapController map = go.AddComponent<MapController>();
-        map.m_MapID = id;
-        map.m_BattleAnim = MetaUi.Add<SkeletonAnimation>(go);
-        map.m_WaveNumber = MetaUi.Add<Text>(go);
-        map.m_WaveName = MetaUi.Add<Text>(go);
-        map.m_Path = new GameObject("Path");
-        map.m_Path.transform.SetParent(go.transform);
-        go.SetActive(true);
-        return map;
-    }
+    static MapController Map(int id) { return GameObject.Find("Map" + id).GetComponent<MapController>(); }
 
     static string Map(int id, string field) { return DataManager.MapDB.GetDataByNameByID<string>(id, field); }
 
@@ -74,8 +42,7 @@ public class MapTests : IDisposable
         PlayerManager player = Singleton<PlayerManager>.Instance;
         player.SaveGuide(4);
         player.PassMaxWaveID = 100203;
-        MapController[] maps = { Map(1), Map(2), Map(3) };
-        OpenMapScene();
+        MapController[] maps = OpenMapScene();
         Assert.True(EngineHost.RunUntil(() => Singleton<GlobalVariableManager>.Instance.m_IsBegin, 2f));
         EngineHost.Step();
 
@@ -102,8 +69,7 @@ public class MapTests : IDisposable
     public void BackOnTheMapWithNoProgressTheFirstMapFightsAndLockedMapsOnlyShowATip()
     {
         Singleton<GlobalVariableManager>.Instance.m_IsBegin = true;
-        MapController[] maps = { Map(1), Map(2) };
-        OpenMapScene();
+        MapController[] maps = OpenMapScene();
         EngineHost.Step();
 
         Assert.Equal(Map(1, "FightingAction"), maps[0].m_BattleAnim.AnimationName);
@@ -124,19 +90,6 @@ public class MapTests : IDisposable
         return time;
     }
 
-    static void OpenMainUI()
-    {
-        GameObject prefab = MetaUi.Prefab("AutoFightUI");
-        GameObject anim = new GameObject("Anim");
-        anim.transform.SetParent(prefab.transform);
-        prefab.AddComponent<AutoFightController>().m_Anim = anim.AddComponent<SkeletonAnimation>();
-
-        new GameObject("Guide").tag = "Guide";
-        GameObject go = MetaUi.Root("MainUI");
-        go.AddComponent<MainUIController>();
-        go.SetActive(true);
-    }
-
     static int GoldStacks(int waveID) { return DataManager.WaveDB.GetDataByNameByID<int>(waveID, "GoldStacks"); }
 
     static long CollectReward()
@@ -155,7 +108,6 @@ public class MapTests : IDisposable
     public void TwoDaysAwayTheMapOpensTheOfflineRewardCappedAtADay()
     {
         string left = LeftAgo(2 * 86400);
-        OpenMainUI();
         Singleton<PlayerManager>.Instance.SaveGuide(4);
         OpenMapScene();
         Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<AutoFightController>() != null, 2f));
@@ -178,7 +130,7 @@ public class MapTests : IDisposable
     public void OfflineRewardNeedsMoreThan180SecondsAwayAndPaysAtThePassedWaveRate()
     {
         LeftAgo(100);
-        OpenMainUI();
+        OpenMapScene();
         LeaveAndReturnAfter(100);
         Assert.Null(UnityEngine.Object.FindObjectOfType<AutoFightController>());
 

@@ -23,8 +23,7 @@ public class MarketTests
     /// <summary>The market screen with its three cells, after its Start.</summary>
     static MarketController OpenMarket()
     {
-        TestGame.RegisterMessageBox();
-        MetaUi.RegisterTextTips();
+        HostScenes.RegisterDialogs();
         GameObject root = MetaUi.Root("Market");
         MarketController market = root.AddComponent<MarketController>();
         market.m_CostDiamond = MetaUi.Add<Text>(root);

@@ -10,16 +10,10 @@ public class SettingTests : IDisposable
     {
         TestGame.Reset();
         EngineHost.s_Rethrow = true;
-        TestGame.RegisterMessageBox();
+        HostScenes.RegisterDialogs();
         Singleton<GlobalVariableManager>.Instance.m_ResetGame = false;
-        // Scene 3 is the loading scene: its loading bar.
-        EngineHost.BuildScene = index =>
-        {
-            if (index != 3) return;
-            GameObject go = MetaUi.Root("Loading");
-            go.AddComponent<LoadingController>().m_LoadingPrograss = MetaUi.Add<Slider>(go);
-            go.SetActive(true);
-        };
+        // Scene 3 is the loading scene, as the start builds it.
+        EngineHost.BuildScene = index => { if (index == 3) HostScenes.Build(3); };
     }
 
     public void Dispose() { EngineHost.s_Rethrow = false; EngineHost.BuildScene = null; }

@@ -260,11 +260,4 @@ static class MetaUi
     public static void Click(ButtonController b) => b.OnPointerClick(new PointerEventData(EventSystem.current));
     public static bool Enabled(ButtonController b) => b.GetComponent<Button>().interactable;
     public static string Label(ButtonController b) => b.GetComponentInChildren<Text>().text;
-
-    public static void RegisterTextTips()
-    {
-        GameObject go = Prefab("TextTips");
-        go.AddComponent<Text>();
-        go.AddComponent<TextTips>();
-    }
 }

@@ -40,10 +40,4 @@ public static class TestGame
     {
         return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
     }
-
-    /// <summary>Registers the host's "Prefabs/MessageBox" and "Prefabs/TextTips".</summary>
-    public static void RegisterMessageBox()
-    {
-        HostScenes.RegisterDialogs();
-    }
 }
