@@ -313,7 +313,7 @@ public static class HostScenes
         Place(root);
     }
 
-    static GuideController Guides(Transform parent, Transform guideLayer)
+    public static GuideController Guides(Transform parent, Transform guideLayer)
     {
         var g = Ui<GuideController>("Guide", parent);
         g.m_GuideParent = guideLayer;

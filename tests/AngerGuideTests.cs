@@ -8,37 +8,12 @@ public class AngerGuideTests
 {
     static PlayerManager Player { get { return Singleton<PlayerManager>.Instance; } }
 
-    /// <summary>The battle scene's guide controller, with a prefab for every guide type.</summary>
+    /// <summary>The scenes' guide controller as the start builds it, with a prefab for every guide type.</summary>
     static GuideController Guides()
     {
-        GameObject click = B2.Prefab("t/GuideClick", typeof(GuideClickController));
-        GuideClickController gcc = click.GetComponent<GuideClickController>();
-        gcc.m_ClickArea = B2.Child(click, "Area"); gcc.m_ClickArea.AddComponent<RectTransform>();
-        gcc.m_GuideImage = B2.Child<Image>(click); gcc.m_BG = B2.Child<Image>(click);
-        GameObject avatar = B2.Prefab("t/GuideAvatar", typeof(GuideAvatarController));
-        avatar.GetComponent<GuideAvatarController>()._GuideAnimation = B2.Child<SkeletonAnimation>(avatar);
-        avatar.GetComponent<GuideAvatarController>().m_BG = B2.Child<Image>(avatar);
-        GameObject touch = B2.Prefab("t/GuideTouch", typeof(GuideTouchController));
-        touch.GetComponent<GuideTouchController>().m_PathIcon = B2.Child<Image>(touch);
-        touch.GetComponent<GuideTouchController>().m_GuideImage = B2.Child<Image>(touch);
-        GameObject dbl = B2.Prefab("t/GuideDouble", typeof(GuideDoubleController));
-        dbl.GetComponent<GuideDoubleController>().m_Frame = B2.Child<FrameAnimation>(dbl);
-        GameObject image = B2.Prefab("t/GuideImage", typeof(GuideImageController));
-        image.GetComponent<GuideImageController>().m_Block = B2.Child(image, "Block");
-        GameObject blank = B2.Prefab("Prefabs/Guide/GuideBlank", typeof(GuideBlankController));
-        blank.GetComponent<GuideBlankController>().m_Animation = B2.Child<SkeletonAnimation>(blank);
-        GameObject story = B2.Prefab("Prefabs/Guide/GuideStory", typeof(GuideStoryController));
-        story.GetComponent<GuideStoryController>().m_StoryImage = B2.Child<RawImage>(story);
-        story.GetComponent<GuideStoryController>().m_Dialog = B2.Child<Text>(story);
-        GameObject input = B2.Prefab("t/InputName", typeof(InputNameController));
-        InputNameController inc = input.GetComponent<InputNameController>();
-        inc.m_Tips = B2.Child<Text>(input); inc.m_Holder = B2.Child<Text>(input); inc.m_Input = B2.Child<InputField>(input);
-
-        GuideController gc = TestGame.Add<GuideController>();
-        gc.m_GuideClickPrefab = click; gc.m_GuideAvatarPrefab = avatar; gc.m_GuideTouchPrefab = touch;
-        gc.m_GuideDoublePrefab = dbl; gc.m_GuideImagePrefab = image; gc.m_InputPrefab = input;
-        gc.m_GuideParent = gc.transform;
-        return gc;
+        HostScenes.RegisterPrefabs();
+        Transform root = new GameObject("GuideLayer").transform;
+        return HostScenes.Guides(root, root);
     }
 
     /// <summary>The battle scene with gun 10006 (given manual skill 2: attack +20, 10 s) in slot 1.</summary>

@@ -3,31 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Small builders shared by BuffTests, MonsterSkillTests and AngerGuideTests.</summary>
-public static class B2
-{
-    /// <summary>A registered prefab (out of the scene: its scripts wake only in clones).</summary>
-    public static GameObject Prefab(string path, params Type[] components)
-    {
-        GameObject go = new GameObject(path);
-        EngineHost.RegisterPrefab(path, go);
-        foreach (Type t in components) go.AddComponent(t);
-        return go;
-    }
-
-    public static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    public static T Child<T>(GameObject parent) where T : Component
-    {
-        return Child(parent, typeof(T).Name).AddComponent<T>();
-    }
-}
-
 /// <summary>J25: buffs on monsters and guns.</summary>
 public class BuffTests
 {
