@@ -15,6 +15,7 @@ public class BoardTests
     void Build(params int[] numbers)
     {
         TestGame.Reset();
+        BattleScene.PassGuides();
         List<GridModel> saved = Singleton<PlayerManager>.Instance.GridList;
         saved.Clear();
         for (int i = 0; i < 16; i++)
@@ -26,6 +27,7 @@ public class BoardTests
         BuildBoard();
     }
 
+    /// <summary>The battle scene's board; it starts on the first frame.</summary>
     void BuildBoard()
     {
         GlobalVariableManager global = Singleton<GlobalVariableManager>.Instance;
@@ -33,28 +35,8 @@ public class BoardTests
         global.m_StopWorking = 0;
         global.m_MonsterSkillNumber = 0;
         global.m_SwipeDirect = SwipeDirections.SD_None;
-
-        GameObject board = new GameObject("Board");
-        board.SetActive(false);
-        _Grids = board.AddComponent<GridsController>();
-        _Grids.m_GridCells = new GridCellController[16];
-        for (int i = 0; i < 16; i++)
-        {
-            GameObject go = new GameObject("Cell" + i);
-            go.transform.SetParent(board.transform);
-            go.transform.localPosition = new Vector3(i % 4 * 100 - 150, 150 - i / 4 * 100, 0);
-            GridCellController cell = go.AddComponent<GridCellController>();
-            cell.m_Border = new GameObject("Border");
-            cell.m_Sprites = new Sprite[] { new Sprite() };
-            cell.m_CellImage = new GameObject("Image").AddComponent<Image>();
-            cell.m_CellImage.transform.SetParent(go.transform);
-            _Grids.m_GridCells[i] = cell;
-        }
-        _Grids.m_MonsterSkillEffect = new GameObject("SkillEffect");
-        _Grids.m_DisapearEffect = new GameObject("Disapear");
-        _Touch = board.AddComponent<GridTouchController>();
-        _Touch.m_Grids = _Grids;
-        board.SetActive(true);
+        _Grids = BattleScene.Build().Grids;
+        _Touch = _Grids.GetComponent<GridTouchController>();
         EngineHost.Step();
     }
 
@@ -115,7 +97,7 @@ public class BoardTests
         EngineHost.Run(1);
 
         // A restart: the profile is read again and a new board starts from it.
-        Object.DestroyImmediate(_Grids.gameObject);
+        EngineHost.Reset();
         Singleton<PlayerManager>.Instance.GridList.Clear();
         Singleton<PlayerManager>.Instance.Init();
         BuildBoard();
