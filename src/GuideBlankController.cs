@@ -19,7 +19,11 @@ public class GuideBlankController : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		Singleton<GlobalVariableManager>.Instance.m_CanSwipeGrid	=	true;
+		// Swiping comes back only when no other screen, such as the next guide, holds m_StopWorking.
+		if(Singleton<GlobalVariableManager>.Instance.m_StopWorking <= 0)
+		{
+			Singleton<GlobalVariableManager>.Instance.m_CanSwipeGrid	=	true;
+		}
 		m_Animation.enabled	=	false;
 		// The atlas texture is cleared from the shared material and unloaded. SetData reloads it
 		// when it finds the texture null.

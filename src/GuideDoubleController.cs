@@ -19,8 +19,11 @@ public class GuideDoubleController : MonoBehaviour
         Singleton<DelegetManager>.Instance.FinishGuide -= HandleFinishGuide;
         Singleton<GlobalVariableManager>.Instance.m_StopWorking--;
         // Clears the double-tap touch lock set in SetData, so input is not left locked once this
-        // step is gone.
-        DelegetManager.DoGuideLockTouch(GuideLockTouchTypes.GLTT_None);
+        // step is gone; a next guide still holding m_StopWorking keeps the lock its SetData set.
+        if (Singleton<GlobalVariableManager>.Instance.m_StopWorking <= 0)
+        {
+            DelegetManager.DoGuideLockTouch(GuideLockTouchTypes.GLTT_None);
+        }
     }
 
     public void SetData(int guideID)

@@ -58,10 +58,10 @@ public class GuideStoryController : MonoBehaviour
                     StartCoroutine("PlayNextLine");
                 }
             }
-            else
+            else if (_PlayNextFlag)
             {
-                // Update keeps starting PopUp on each frame once all lines are shown, until the
-                // object is destroyed after its one-second wait.
+                // Once all lines are shown PopUp starts once, not on each frame of its wait.
+                _PlayNextFlag = false;
                 StartCoroutine("PopUp");
             }
         }

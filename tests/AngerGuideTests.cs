@@ -161,6 +161,25 @@ public class AngerGuideTests
     }
 
     [Fact]
+    public void ABlankGuideChainedToAnImageGuideLeavesSwipingOffUntilTheImageGuideEnds()
+    {
+        TestGame.Reset();
+        Singleton<GlobalVariableManager>.Instance.m_StopWorking = 0;
+        Guides();
+        Player.LastPassWaveID = 100105;
+        DataManager.GuideDB.GetDataLineByID(32).m_Line[DataManager.GuideDB.GetFieldByName("NextGuideID")] = 31;
+
+        DelegetManager.DoGuidePopUp(32);
+        Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuideBlankController>() == null, 10f));
+        GuideImageController image = UnityEngine.Object.FindObjectOfType<GuideImageController>();
+        Assert.NotNull(image);
+        Assert.False(Singleton<GlobalVariableManager>.Instance.m_CanSwipeGrid);
+        image.BtnClick();
+        EngineHost.Run(2.1f);
+        Assert.True(Singleton<GlobalVariableManager>.Instance.m_CanSwipeGrid);
+    }
+
+    [Fact]
     public void PassedWaveWithAnAnimationGuideHoldsTheBattleUntilTheGuideEnds()
     {
         TestGame.Reset();

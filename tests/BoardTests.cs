@@ -16,6 +16,12 @@ public class BoardTests
     {
         TestGame.Reset();
         BattleScene.PassGuides();
+        SaveBoard(numbers);
+        BuildBoard();
+    }
+
+    static void SaveBoard(int[] numbers)
+    {
         List<GridModel> saved = Singleton<PlayerManager>.Instance.GridList;
         saved.Clear();
         for (int i = 0; i < 16; i++)
@@ -24,7 +30,6 @@ public class BoardTests
             model.SetData(i < numbers.Length ? numbers[i] : 0, i, 0, 0, false, 0);
             saved.Add(model);
         }
-        BuildBoard();
     }
 
     /// <summary>The battle scene's board; it starts on the first frame.</summary>
@@ -161,6 +166,31 @@ public class BoardTests
         // Without the lock the paused battle takes no swipe.
         Swipe(Vector2.up);
         Assert.Equal(SwipeDirections.SD_None, Singleton<GlobalVariableManager>.Instance.m_SwipeDirect);
+    }
+
+    [Fact]
+    public void ADoubleTapGuideChainedToAnotherKeepsTheNextStepsLock()
+    {
+        TestGame.Reset();
+        for (int row = 0; row < DataManager.GuideDB.GetDataCount(); row++)
+        {
+            int id = DataManager.GuideDB.GetDataByNameByRow<int>(row, "ID");
+            if (id != 23 && id != 43) Singleton<PlayerManager>.Instance.SaveGuide(id);
+        }
+        SaveBoard(new[] { 8, 8, 8 });
+        BuildBoard();
+        GData guides = DataManager.GuideDB;                // guide 43 made a second double-tap step after 23
+        guides.GetDataLineByID(23).m_Line[guides.GetFieldByName("NextGuideID")] = 43;
+        guides.GetDataLineByID(43).m_Line[guides.GetFieldByName("GuideType")] = (int)GuideTypes.GT_DoubleClick;
+
+        DelegetManager.DoGuidePopUp(23);
+        DoubleTap(0);
+        EngineHost.Step();
+        Assert.True(Singleton<PlayerManager>.Instance.IsPassGuideID(23));
+        DoubleTap(1);
+        Assert.True(_Grids.m_GridCells[1].IsBlank);
+        EngineHost.Step();
+        Assert.True(Singleton<PlayerManager>.Instance.IsPassGuideID(43));
     }
 
     [Fact]
