@@ -191,15 +191,15 @@ public class DataManager : Singleton<DataManager>
 
 
     /// <summary>
-    /// Replaces every table with a fresh GData and starts a background parse for each. Calling it
-    /// again swaps in new objects, so a caller holding an old table keeps the old one.
+    /// Replaces every table with a fresh GData and parses each on its own thread, returning once
+    /// every table is filled. Calling it again swaps in new objects, so a caller holding an old
+    /// table keeps the old one.
     /// </summary>
     public void Init()
     {
         m_Map = new GData();
-        // Each table is parsed on its own thread, started and never joined, so Init returns before
-        // any table is ready. A table's fields exist at once but may still be filling while it is
-        // read.
+        // Each table is parsed on its own thread; the threads are joined at the end, so Init
+        // returns only when every table is ready.
         System.Threading.Thread thread = new System.Threading.Thread(m_Map.AnalyzeJson);
         // The file text is read here on the calling thread; only the parsing done by AnalyzeJson
         // runs on the new thread.
@@ -297,6 +297,13 @@ public class DataManager : Singleton<DataManager>
         m_Doc = new GData();
         System.Threading.Thread thread31 = new System.Threading.Thread(m_Doc.AnalyzeJson);
         thread31.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Doc.txt"));
+
+        foreach (System.Threading.Thread t in new System.Threading.Thread[] { thread, thread2, thread3, thread4,
+            thread5, thread7, thread8, thread9, thread11, thread12, thread14, thread15, thread18, thread19,
+            thread20, thread21, thread24, thread25, thread26, thread27, thread28, thread29, thread30, thread31 })
+        {
+            t.Join();
+        }
     }
 
     /// <summary>
@@ -324,7 +331,7 @@ public class DataManager : Singleton<DataManager>
 
     /// <summary>
     /// Each static accessor returns whatever the singleton holds now. It is null before any Init
-    /// runs for that table, and it may be partly parsed while Init's thread is still running.
+    /// runs for that table.
     /// </summary>
     public static GData MapDB
     {
