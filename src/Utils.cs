@@ -427,17 +427,17 @@ public class Utils
     public static string ToHexColor(Color color)
     {
         var temp = "0";
-        var sR = System.Convert.ToString((int)color.r, 16);
+        var sR = System.Convert.ToString((int)(color.r * 255 + 0.5f), 16).PadLeft(2, '0');
         if (sR == temp)
         {
             sR = "00";
         }
-        var sG = System.Convert.ToString((int)color.g, 16);
+        var sG = System.Convert.ToString((int)(color.g * 255 + 0.5f), 16).PadLeft(2, '0');
         if (sG == temp)
         {
             sG = "00";
         }
-        var sB = System.Convert.ToString((int)color.b, 16);
+        var sB = System.Convert.ToString((int)(color.b * 255 + 0.5f), 16).PadLeft(2, '0');
         if (sB == temp)
         {
             sB = "00";
@@ -504,10 +504,10 @@ public class Utils
     //概率函数
     public static bool RandomRate(int rate)
     {
-        // Range(0, 100) yields 0 to 99 and the test is <=, so rate n succeeds with probability
-        // (n+1)/100.
+        // Range(0, 100) yields 0 to 99 and the test is <, so rate n succeeds with probability
+        // n/100.
         var b = UnityEngine.Random.Range(0, 100);
-        if(b <= rate)
+        if(b < rate)
         {
             return true;
         }

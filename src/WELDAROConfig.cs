@@ -35,8 +35,8 @@ public class WELDAROConfig : Singleton<WELDAROConfig>
                 var array = data.Split(new[] { ' ', '=' },StringSplitOptions.RemoveEmptyEntries);
                 if (array.Length == 2)
                 {
-                    // Dictionary.Add throws on a repeated key.
-                    this.m_ParamDict.Add(array[0], array[1]);
+                    // A repeated key keeps the later line's value.
+                    this.m_ParamDict[array[0]] = array[1];
                 }
                 else if (array.Length > 2)
                 {
@@ -55,7 +55,7 @@ public class WELDAROConfig : Singleton<WELDAROConfig>
                         }
 
                     }
-                    this.m_ParamDict.Add(array[0], sTemp);
+                    this.m_ParamDict[array[0]] = sTemp;
                 }
             }
         }
@@ -66,8 +66,9 @@ public class WELDAROConfig : Singleton<WELDAROConfig>
         var temp = string.Empty;
         if (m_ParamDict.TryGetValue(name, out temp))
         {
-            // Convert.ToSingle uses the current culture and throws on text that is not numeric.
-            return Convert.ToSingle(temp);
+            // Read with '.' as the decimal point whatever the current culture; throws on text that
+            // is not numeric.
+            return Convert.ToSingle(temp, System.Globalization.CultureInfo.InvariantCulture);
         }
         return defaultValue;
     }
@@ -85,7 +86,7 @@ public class WELDAROConfig : Singleton<WELDAROConfig>
             returnTemp = new float[tempArray.Length];
             for(int i = 0; i < tempArray.Length; i++)
             {
-                returnTemp[i] = Convert.ToSingle(tempArray[i]);
+                returnTemp[i] = Convert.ToSingle(tempArray[i], System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         return returnTemp;

@@ -109,6 +109,28 @@ public class UtilityTests
     }
 
     [Fact]
+    public void WELDAROConfigReadsDottedDecimalsUnderACommaCulture()
+    {
+        System.Globalization.CultureInfo old = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            WELDAROConfig config = Singleton<WELDAROConfig>.Instance;
+            config.Init("speed = 2.5\nrates = 0.5,1.25");
+            Assert.Equal(2.5f, config.GetFloat("speed", 0f));
+            Assert.Equal(new[] { 0.5f, 1.25f }, config.GetFloats("rates"));
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = old; }
+    }
+
+    [Fact]
+    public void ToHexColorGivesTwoDigitsPerChannel()
+    {
+        Assert.Equal("#ff8000", Utils.ToHexColor(new Color(1f, 0.5f, 0f)));
+        Assert.Equal("#0a80ff", Utils.ToHexColor(Utils.ToRGBColor("0a80ff")));
+    }
+
+    [Fact]
     public void MiniJsonRoundTripsTablesListsAndDictionaries()
     {
         Hashtable data = new Hashtable { { "userId", 12 }, { "name", "Zoë \"Z\"" }, { "ranks", new ArrayList { 1, 2 } } };
