@@ -37,7 +37,9 @@ public class PingPangEffect : MonoBehaviour
 
     void OnDisable ()
     {
-		// Removing itself on disable means re-enabling the object does not restart the bob.
+		// Removing itself on disable means re-enabling the object does not restart the bob, so
+		// the endless tween is killed here.
+		StopTween();
 		Destroy(this);		
 	}
 }

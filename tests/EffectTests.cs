@@ -111,6 +111,24 @@ public class EffectTests
     }
 
     [Fact]
+    public void BlinkAndPingPangStopWhenDisabledMidLoop()
+    {
+        EngineHost.Reset();
+        BlinkEffect blink = TestGame.Add<Image>().gameObject.AddComponent<BlinkEffect>();
+        Image image = blink.GetComponent<Image>();
+        GameObject bob = new GameObject("Bob");
+        bob.AddComponent<PingPangEffect>();
+        EngineHost.Run(0.2f);
+
+        blink.gameObject.SetActive(false);
+        bob.SetActive(false);
+        float alpha = image.color.a, y = bob.transform.localPosition.y;
+        EngineHost.Run(0.3f);
+        Assert.Equal(alpha, image.color.a);
+        Assert.Equal(y, bob.transform.localPosition.y);
+    }
+
+    [Fact]
     public void ShakeShakesThenSettlesAndRemovesItself()
     {
         EngineHost.Reset();
