@@ -53,9 +53,8 @@ public class LocalizationContent : MonoBehaviour
             && true == _IsLoadDB
             && _DocID != 0)
         {
-            // Cleared before the lookup, so if the database is not ready the text is not retried
-            // until the ID changes again.
-            _DocIDChanged = false;
+            // Stays set while the database is not ready, so the lookup is retried on a later frame.
+            _DocIDChanged = null == DataManager.DocDB;
             ChangedCurrentText();
         }
     }
