@@ -35,7 +35,7 @@ public class ParallaxObj
         }
         else if (m_type == ParallaxTypes.PT_NearLayer)
         {
-            m_Speed = 0.1f;
+            m_Speed = 0.07f;
         }
 
         // The respawn point sits just past the opposite edge of a 640-wide area (±320), offset by
