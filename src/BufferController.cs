@@ -234,10 +234,8 @@ public class BufferController : MonoBehaviour {
                 case BuffTypes.BT_PoisonAttackRate:
                 case BuffTypes.BT_WoodAttackRate:
                     if (_AttackController != null) {
-                        // The element-rate buffs are never added to m_Buffers, so they never
-                        // expire. Their rate bonus stays for good, and a repeat of the same ID
-                        // creates and applies a new instance.
                         _AttackController.GetGun().SetElementValue( buffer.BufferType, buffer.BufferPercent );
+                        m_Buffers.Add( buffer );
                     }
                     break;
                 case BuffTypes.BT_Attack:
@@ -382,12 +380,11 @@ public class BufferController : MonoBehaviour {
                 case BuffTypes.BT_ThunderAttackRate:
                 case BuffTypes.BT_PoisonAttackRate:
                 case BuffTypes.BT_WoodAttackRate:
-                    // There is no expiry check or removal here, and these buffs never reach the
-                    // list anyway; reaching this case would take the rate off on every call.
-                    if (_AttackController != null) {
+                    if (_AttackController != null && buffer.IsTimeOver()) {
                         if ( buffer.BufferPercent > 0 ) {
                             _AttackController.GetGun().SetElementValue( buffer.BufferType, buffer.BufferPercent * -1 );
                         }
+                        RemoveBuffer( buffer );
                     }
                     break;
                 case BuffTypes.BT_Attack:

@@ -78,4 +78,17 @@ public class BuffTests
         DelegetManager.DoAddBuffToGun(101, 0);     // attack +5 replaces +20
         Assert.Equal(attack + 5, gun.Attack);
     }
+
+    [Fact]
+    public void AnElementRateBuffGivenAgainOnlyRestarts()
+    {
+        BattleScene s;
+        Chief(out s);
+        GunModel gun = s.Slots[0].GetGun();
+        gun.AddBuffs(new[] { 142 });              // the gun's burn element (as a train stone gives it)
+        int rate = gun.ElementRateValue;
+        DelegetManager.DoAddBuffToGun(152, 1);     // burn rate +3000
+        DelegetManager.DoAddBuffToGun(152, 1);
+        Assert.Equal(rate + 3000, gun.ElementRateValue);
+    }
 }
