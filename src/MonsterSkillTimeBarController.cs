@@ -44,9 +44,9 @@ public class MonsterSkillTimeBarController : MonoBehaviour
             Destroy(_BlinkGo);
         }
 
-        // If a cancel number was announced, destroying the bar mid-cast withdraws it and clears
-        // the global slot.
-        if (_CancelTimeGroupID > 0)
+        // If a cancel number is still announced, destroying the bar mid-cast withdraws it and
+        // clears the global slot.
+        if (_SkillTimeNumber > 0)
         {
             DelegetManager.DoMonsterSkillNumber(_SkillTimeNumber, false);
             Singleton<GlobalVariableManager>.Instance.m_MonsterSkillNumber = 0;
@@ -116,16 +116,18 @@ public class MonsterSkillTimeBarController : MonoBehaviour
         {
             _SkillTimeDelta += Time.deltaTime;
             IncreaseSlider();
-            // The timer runs once: after firing, _Working stays false, so the attack is never
-            // repeated by this bar.
+            // The timer runs once: after firing, _SkillTime is 0 and _Working stays false, so the
+            // attack is never repeated by this bar.
             if (_SkillTimeDelta >= _SkillTime)
             {
                 _SkillTimeDelta = 0;
                 _Working = false;
+                _SkillTime = 0;
                 if (_SkillTimeNumber > 0)
                 {
                     DelegetManager.DoMonsterSkillNumber(_SkillTimeNumber, false);
                     Singleton<GlobalVariableManager>.Instance.m_MonsterSkillNumber = 0;
+                    _SkillTimeNumber = 0;
                 }
                 DelegetManager.DoMonsterSkillAttack(_MonsterIndex);
             }
@@ -146,15 +148,16 @@ public class MonsterSkillTimeBarController : MonoBehaviour
         {
             DelegetManager.DoMonsterSkillNumber(_SkillTimeNumber, false);
             Singleton<GlobalVariableManager>.Instance.m_MonsterSkillNumber = 0;
+            _SkillTimeNumber = 0;
             DelegetManager.DoCancelSkillAttack(_MonsterIndex);
         }
     }
 
     public void FrozenSkillTime(bool flag)
     {
-        // Freezing only pauses accumulation, and unfreezing resumes from the same elapsed time.
-        // Unfreezing also sets _Working to true, even after the skill has fired.
-        _Working = !flag;
+        // Freezing only pauses accumulation, and unfreezing resumes from the same elapsed time;
+        // a bar with no skill time left, or none at all, stays stopped.
+        _Working = !flag && _SkillTime > 0;
     }
 
     private void SetBlink()

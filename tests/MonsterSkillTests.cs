@@ -200,4 +200,22 @@ public class MonsterSkillTests
         Assert.Equal(330f, s.Battle.m_BuildList.GetComponentInChildren<BuildingController>().transform.localPosition.y);
         Assert.True(EngineHost.RunUntil(() => s.Monsters.Count < 2 || s.Monsters.Any(m => BattleScene.Hp(m) < 1f), 10f));
     }
+
+    [Fact]
+    public void CallingACastBarsNumberKeepsTheShieldNumberOfTheBoss()
+    {
+        BattleScene s = BattleScene.Begin(100109);     // wave 100110: the Slime King casts from group 620
+        OnlySkill(620, 1);                             // MST_Invincible: a shield with a number from group 9100
+        OnlySkill(9100, 16);
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<MonsterSkillTimeBarController>() != null, 30f));
+        OnlySkill(620, 2);                             // next, a cast bar that its own number cancels
+        Assert.True(EngineHost.RunUntil(() => Vars.m_MonsterSkillNumber == 16, 10f));
+        OnlySkill(9100, 32);
+        Assert.True(EngineHost.RunUntil(() => Vars.m_MonsterSkillNumber == 32, 30f));
+
+        DelegetManager.DoCancelMonsterSkill(32);       // the cast is called off; the shield's number stands again
+        EngineHost.Run(0.5f);
+        Assert.Null(Object.FindObjectOfType<MonsterSkillTimeBarController>());
+        Assert.Equal(16, Vars.m_MonsterSkillNumber);
+    }
 }
