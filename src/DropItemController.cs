@@ -47,9 +47,9 @@ public class DropItemController : MonoBehaviour
 				// times.
 				int jumpCount = Random.Range (1, 3);
 				float startPos = transform.localPosition.y;
-				// The end point keeps the current height plus a random 40..59 sideways; the second
-				// argument is passed as the jump power, measured from the start height.
-				Sequence mySequence = transform.DOLocalJump (transform.localPosition + new Vector3 (xValue * xFlag, monsterY - startPos, 0), startPos + yValue, jumpCount, 0.5f);
+				// The end point is the monster's height plus a random 40..59 sideways; the hop rises
+				// a random 40..59 above the path.
+				Sequence mySequence = transform.DOLocalJump (transform.localPosition + new Vector3 (xValue * xFlag, monsterY - startPos, 0), yValue, jumpCount, 0.5f);
 				if (dropType == ItemTypes.IT_Gold) {
 						// Gold spins endlessly around Y; the loop ends only when the object is
 						// destroyed.

@@ -22,7 +22,11 @@ public class GunAvatarController : MonoBehaviour
 
     private void HandlerActionComplete(Spine.AnimationState state, int trackIndex, int loop)
     {
-        DelegetManager.DoFireActionComplete(_GunID);
+        // Only the shot on track 1 completes a fire action; the idle loops on track 0.
+        if (trackIndex == 1)
+        {
+            DelegetManager.DoFireActionComplete(_GunID);
+        }
     }
 
     private void HandlerShootEvent(Spine.AnimationState state, int trackIndex, Spine.Event e)

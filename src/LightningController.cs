@@ -71,8 +71,7 @@ public class LightningController : BaseBulletController
             if (_Hurtdelta > _LightningTime)
             {
                 _Hurtdelta = 0f;
-                // With a null target the bolt stays alive and keeps flying, because only the hit
-                // branch destroys it.
+                // A bolt whose target is gone ends without a hit.
                 if (_Target != null)
                 {
                     _Target.Hit(GetBulletAttack(), GetCrit(), GetBulletBuff(), GetAttackEffect1(), GetAttackEffect2());
@@ -83,6 +82,11 @@ public class LightningController : BaseBulletController
                         DelegetManager.DoLightningChain(_Bullet, _Target);
                     }
 
+                    _IsMoving = false;
+                    Destroy(gameObject);
+                }
+                else
+                {
                     _IsMoving = false;
                     Destroy(gameObject);
                 }

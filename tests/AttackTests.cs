@@ -115,4 +115,52 @@ public class AttackTests
             Singleton<DelegetManager>.Instance.AddAnger -= onAnger;
         }
     }
+
+    [Fact]
+    public void ADropHopsALittleAboveWhereItLeavesTheMonster()
+    {
+        BattleScene s = BattleScene.Begin(100103, 10006);
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<DropItemController>() != null, 15f));
+        Transform drop = Object.FindObjectOfType<DropItemController>().transform;
+        float start = drop.localPosition.y, top = start;
+        for (int i = 0; i < 18; i++)
+        {
+            EngineHost.Step();
+            top = Mathf.Max(top, drop.localPosition.y);
+        }
+        Assert.True(top - start < 60f, "the hop rose " + (top - start));   // a 40..59 hop, whatever the height
+    }
+
+    [Fact]
+    public void ALightningBoltWhoseTargetIsGoneEnds()
+    {
+        BattleScene s = BattleScene.Begin(100103, 10008);
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<LightningController>() != null, 15f));
+        DelegetManager.DoClearMonster(true);            // as a lost wave does: every monster on the field is removed at once
+        Singleton<GlobalVariableManager>.Instance.m_HasEngery = false;   // and the gun fires no new bolt
+        EngineHost.Run(1f);
+        Assert.Null(Object.FindObjectOfType<LightningController>());
+    }
+
+    [Fact]
+    public void OnlyTheShotCompletesAFireAction()
+    {
+        BattleScene s = BattleScene.Begin(100103, 10006);
+        var completed = new List<int>();
+        DelegetManager.OnFireActionComplete onComplete = id => completed.Add(id);
+        Singleton<DelegetManager>.Instance.FireActionComplete += onComplete;
+        try
+        {
+            EngineHost.Step();
+            Singleton<GlobalVariableManager>.Instance.m_HasEngery = false;   // the gun idles and holds fire
+            EngineHost.Run(4f);
+            Assert.Empty(completed);
+            Singleton<GlobalVariableManager>.Instance.m_HasEngery = true;
+            Assert.True(EngineHost.RunUntil(() => completed.Contains(10006), 10f));
+        }
+        finally
+        {
+            Singleton<DelegetManager>.Instance.FireActionComplete -= onComplete;
+        }
+    }
 }
