@@ -222,6 +222,11 @@ public class AttackController : MonoBehaviour
         MessageBox.Show(DataManager.GetDocText(1), str, null,
             () =>
             {
+                // The timer may have restored the gun while the dialog stood open.
+                if (_State != CannonStates.CS_Destroy)
+                {
+                    return;
+                }
                 if (Singleton<PlayerManager>.Instance.HasEnoughDiamond(5))
                 {
                     Singleton<PlayerManager>.Instance.CostDiamond(5);
@@ -231,7 +236,7 @@ public class AttackController : MonoBehaviour
                     m_GunInfo.SetActive(true);
                     m_DestroyClock.SetActive(false);
 
-                    _GunAvatar.gameObject.SetActive(true);
+                    _GunAvatar.gameObject.SetActive(_ShowParticle);
                     _GunAvatar.PlayAction(_GunPipe.IdleAction);
 
                     // The ID is removed from the shared destroyed-gun list so that
@@ -270,7 +275,10 @@ public class AttackController : MonoBehaviour
                 {
                     m_LockParent.SetActive(true);
                     m_Arrow.transform.localPosition = new Vector3(0, 100);
-                    m_Arrow.AddComponent<PingPangEffect>();
+                    if (m_Arrow.GetComponent<PingPangEffect>() == null)
+                    {
+                        m_Arrow.AddComponent<PingPangEffect>();
+                    }
                 }
                 else
                 {
@@ -382,7 +390,7 @@ public class AttackController : MonoBehaviour
                     continue;
                 }
 
-                Quaternion rot = Quaternion.LookRotation(m_GunParent.transform.position, mc.GetHitPosition());
+                Quaternion rot = Quaternion.LookRotation(Vector3.forward, mc.GetHitPosition() - m_GunParent.transform.position);
                 float rotAngle = rot.eulerAngles.z;
 
                 // The arc test works on the z Euler angle in the range 0 to 360. For example, with
@@ -404,7 +412,7 @@ public class AttackController : MonoBehaviour
         {
             if (_Target.IsInScreen())
             {
-                Quaternion rot = Quaternion.LookRotation(m_GunParent.transform.position, _Target.GetHitPosition());
+                Quaternion rot = Quaternion.LookRotation(Vector3.forward, _Target.GetHitPosition() - m_GunParent.transform.position);
                 float rotAngle = rot.eulerAngles.z;
 
                 if (rotAngle < attackStart + attackAngle - 90 || rotAngle > 270 + attackStart)
@@ -477,7 +485,7 @@ public class AttackController : MonoBehaviour
     {
         if (_GunPipe.GunRotation == GunRotates.GR_Rotate && _Target != null)
         {
-            Quaternion rot = Quaternion.LookRotation(m_GunParent.transform.position, _Target.GetHitPosition());
+            Quaternion rot = Quaternion.LookRotation(Vector3.forward, _Target.GetHitPosition() - m_GunParent.transform.position);
             _CannonAngle = rot.eulerAngles.z;
         }
     }
@@ -551,7 +559,7 @@ public class AttackController : MonoBehaviour
                 continue;
             }
 
-            Quaternion rot = Quaternion.LookRotation(m_GunParent.transform.position, mc.GetHitPosition());
+            Quaternion rot = Quaternion.LookRotation(Vector3.forward, mc.GetHitPosition() - m_GunParent.transform.position);
             float rotAngle = rot.eulerAngles.z;
 
             if (rotAngle < attackStart + attackAngle - 90 || rotAngle > 270 + attackStart)
@@ -701,7 +709,7 @@ public class AttackController : MonoBehaviour
                 {
                     _State = CannonStates.CS_Active;
 
-                    _GunAvatar.gameObject.SetActive(true);
+                    _GunAvatar.gameObject.SetActive(_ShowParticle);
                     _GunAvatar.PlayAction(_GunPipe.IdleAction);
 
                     if (Singleton<GlobalVariableManager>.Instance.m_DestroyGun.Contains(_Gun.ID))

@@ -78,7 +78,7 @@ public class CurveBulletController : BaseBulletController
             if (IsRotate)
             {
                 //面条炸弹追踪
-                Quaternion rotation = Quaternion.LookRotation(transform.position, transform.parent.TransformPoint(pos));
+                Quaternion rotation = Quaternion.LookRotation(Vector3.forward, transform.parent.TransformPoint(pos) - transform.position);
                 m_BulletIcon.transform.rotation = rotation;
             }
             if (IsRotate360)

@@ -61,7 +61,7 @@ public class EmitterController : MonoBehaviour
         else if (type == ShootTypes.ST_AxeCurve)
         {
             bc.IsRotate360 = true;
-            Quaternion qua = Quaternion.LookRotation(cannon.transform.position, target.GetHitPosition());
+            Quaternion qua = Quaternion.LookRotation(Vector3.forward, target.GetHitPosition() - cannon.transform.position);
             // A LookRotation z angle above 180 spins the axe clockwise.
             if (qua.eulerAngles.z > 180)
             {
