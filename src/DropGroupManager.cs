@@ -11,8 +11,8 @@ public class DropGroupManager : Singleton<DropGroupManager>
     {
         string id_group = DataManager.DropGroupDB.GetDataByNameByID<string>(groupID, "IdGroup");
         string rate_group = DataManager.DropGroupDB.GetDataByNameByID<string>(groupID, "RateGroup");
-        // Roll is 0..9999, compared with the running sum using >=, so rates 3000;7000 give the
-        // first id for rolls 0..3000. If the weights total less than the roll, the result is 0.
+        // Roll is 0..9999, compared with the running sum using >, so rates 3000;7000 give the
+        // first id for rolls 0..2999. If the weights total no more than the roll, the result is 0.
         int random = UnityEngine.Random.Range(0, 10000);
         string[] ratelist = rate_group.Split(';');
         string[] idlist = id_group.Split(';');
@@ -25,7 +25,7 @@ public class DropGroupManager : Singleton<DropGroupManager>
             if (!string.IsNullOrEmpty(ratelist[i]))
             {
                 sum_rate += Convert.ToInt32(ratelist[i]);
-                if(sum_rate >= random)
+                if(sum_rate > random)
                 {
                     result_id = Convert.ToInt32(idlist[i]);
                     break;

@@ -61,9 +61,7 @@ public class EnergyBarController : MonoBehaviour
 				FullAngerFire (_CurAnger >= _MaxAnger);
 				
 				Singleton<GlobalVariableManager>.Instance.m_HasEngery = _CurEnergy > 0;
-				// The label starts at 0 whatever the saved rage is, until the next change rewrites
-				// it.
-				m_AngerNumber.text = string.Format ("{0}/{1}", 0, _MaxAnger);
+				m_AngerNumber.text = string.Format ("{0}/{1}", _CurAnger, _MaxAnger);
 
 				// With no energy the battle waits for the purchase prompt, whose close starts it
 				// instead.

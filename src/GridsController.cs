@@ -631,9 +631,9 @@ public class GridsController : MonoBehaviour
 		GameObject window	=	GameObject.FindGameObjectWithTag("BulletWindow");
 		for(int i=0;i<count;i++)
 		{
-			int maxCount	=	sequence.Count -1;
-			// The upper bound of Random.Range with ints is exclusive, so the last remaining entry
-			// is never picked. When only one entry is left, index 0 is used.
+			int maxCount	=	sequence.Count;
+			// The upper bound of Random.Range with ints is exclusive, so any remaining entry may
+			// be picked.
 			int gridIndex	=	Random.Range(0,maxCount);
 			int index		=	sequence[gridIndex];
 			sequence.RemoveAt(gridIndex);
