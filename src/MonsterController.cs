@@ -694,17 +694,7 @@ public class MonsterController : MonoBehaviour
 		CreateEffect (attackEffect1, false, 0, GetMonsterEffectPos());
 		CreateEffect (attackEffect2, false, 0, Vector3.zero);
 
-		// Random.Range(1, 100) yields 1 to 99, so values 1 to 10 give a 10 in 99 chance to crit.
-		int demage = UnityEngine.Random.Range (1, 100);
-
-        if (demage > 10)
-        {
-			Hurt_Crit (damage, false);
-		}
-		else
-		{
-			Hurt_Crit (damage, true);
-		}
+		Hurt_Crit (damage, isCrit);
 	}
 
 	#endregion

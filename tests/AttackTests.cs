@@ -55,6 +55,22 @@ public class AttackTests
     }
 
     [Fact]
+    public void ABulletCritsWhenItsGunRolledACrit()
+    {
+        BattleScene s = BattleScene.Begin(100103, 10006);   // 100104: three bats (15 HP); pistol, attack 10
+        EngineHost.Step();
+        s.Slots[0].GetGun().SetAddCritRate(10000);            // every shot crits: 20 damage, one hit a bat
+        int kills = Player.GetTodayConditionNum(AchieveCompleteTypes.AT_KillMonsterCount, 0);
+        bool wounded = false;
+        Assert.True(EngineHost.RunUntil(() =>
+        {
+            wounded |= s.Monsters.Any(m => BattleScene.Hp(m) > 0f && BattleScene.Hp(m) < 1f);
+            return Player.GetTodayConditionNum(AchieveCompleteTypes.AT_KillMonsterCount, 0) == kills + 3;
+        }, 20f));
+        Assert.False(wounded);
+    }
+
+    [Fact]
     public void BoomSplashesTheMonsterBehind()
     {
         // 100104 Path1 "100102;100102": two bats 80 apart; the missile's splash radius is 100.
