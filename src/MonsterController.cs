@@ -90,7 +90,8 @@ public class MonsterController : MonoBehaviour
 		if (m_MonsterAnimation.AnimationName == _Monster.SkillAction)
 		{
 			// When frozen or stunned the skill effect is skipped and the animation is left as is,
-			// but _StopFlag still clears; CanMove stays false through the ice or thunder flag.
+			// but _StopFlag and _SkillID still clear; CanMove stays false through the ice or
+			// thunder flag.
 			if (!_IceFlag && !_ThunderFlag)
 			{
 				SkillAttack ();
@@ -103,6 +104,7 @@ public class MonsterController : MonoBehaviour
 			}
 
 			_StopFlag = false;
+			_SkillID = 0;
 		}
 		else if (m_MonsterAnimation.AnimationName == _Monster.MountDeathAction() && _Monster.MonsterType == MonsterTypes.MT_Mount)
 		{
@@ -1258,7 +1260,7 @@ public class MonsterController : MonoBehaviour
 			{
 				_SkillTimeBar.FrozenSkillTime(true);
 			}
-			else
+			else if (!_StopFlag)
 			{
 				m_MonsterAnimation.state.SetAnimation (0, _Monster.IdleAction (), true);
 			}
@@ -1275,7 +1277,7 @@ public class MonsterController : MonoBehaviour
 			{
 				_SkillTimeBar.FrozenSkillTime(false);
 			}
-			else
+			else if (!_StopFlag)
 			{
 				m_MonsterAnimation.state.SetAnimation (0, _Monster.WalkAction (), true);
 			}
@@ -1291,7 +1293,7 @@ public class MonsterController : MonoBehaviour
 			{
 				_SkillTimeBar.FrozenSkillTime(true);
 			}
-			else
+			else if (!_StopFlag)
 			{
 				m_MonsterAnimation.state.SetAnimation (0, _Monster.IdleAction (), true);
 			}
@@ -1307,7 +1309,7 @@ public class MonsterController : MonoBehaviour
 			{
 				_SkillTimeBar.FrozenSkillTime(false);
 			}
-			else
+			else if (!_StopFlag)
 			{
 				m_MonsterAnimation.state.SetAnimation (0, _Monster.WalkAction (), true);
 			}

@@ -171,6 +171,22 @@ public class MonsterSkillTests
     }
 
     [Fact]
+    public void AMonsterStunnedWhileItsSkillPlaysWalksAndCastsAgainOnceTheStunEnds()
+    {
+        BattleScene s = BattleScene.Begin(100207);    // wave 100208: the Assassin hides 3 s every 4 s
+        MonsterController assassin = null;
+        Assert.True(EngineHost.RunUntil(() => (assassin = s.Monsters.FirstOrDefault(m => m.PathType == MonsterPathTypes.MPT_MiddlePath)) != null
+            && assassin.m_MonsterAnimation.AnimationName == "skill", 15f));
+        DelegetManager.DoAddBuffToMonster(143, MonsterSkillAttackAreaTypes.MSAAT_Self, assassin.MonsterIndex);   // stun 1 s
+        EngineHost.Run(1.2f);                         // the skill ends while stunned: it does not hide
+        Assert.True(assassin.IsVisiable());
+        System.Threading.Thread.Sleep(1600);          // buff time is wall-clock time
+        EngineHost.Step();
+        Assert.True(assassin.CanMove());
+        Assert.True(EngineHost.RunUntil(() => !assassin.IsVisiable(), 5f));   // its next timed cast
+    }
+
+    [Fact]
     public void TheBuilderRaisesAndUpgradesATowerAndTrapsHurtMonstersInTheirArea()
     {
         BattleScene s = BattleScene.Begin(100204);    // wave 100205: the Builder casts BuildingUpdate (tower 1) past x 100
