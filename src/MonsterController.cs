@@ -1168,9 +1168,12 @@ public class MonsterController : MonoBehaviour
 				this.m_HpBar.gameObject.SetActive (false);
 
 				StartCoroutine(Utils.DelayFunction (showTime, delegate{
-					_Monster.State = MonsterStates.MS_Live;
-					this.m_MonsterAnimation.gameObject.SetActive (true);
-					this.m_HpBar.gameObject.SetActive (true);
+					if (_Monster.State == MonsterStates.MS_Hide)
+					{
+						_Monster.State = MonsterStates.MS_Live;
+						this.m_MonsterAnimation.gameObject.SetActive (true);
+						this.m_HpBar.gameObject.SetActive (true);
+					}
 				}));
 				break;
 			}

@@ -187,6 +187,20 @@ public class MonsterSkillTests
     }
 
     [Fact]
+    public void AMonsterClearedWhileHiddenStaysDead()
+    {
+        BattleScene s = BattleScene.Begin(100207);    // wave 100208: the Assassin hides 3 s every 4 s
+        MonsterController assassin = null;
+        Assert.True(EngineHost.RunUntil(() => (assassin = s.Monsters.FirstOrDefault(m => m.PathType == MonsterPathTypes.MPT_MiddlePath)) != null
+            && !assassin.IsVisiable(), 15f));
+        DelegetManager.DoExitBattle(true);            // leaving the battle clears its monsters
+        EngineHost.Run(3.5f);
+        Assert.True(assassin.IsDead());
+        Assert.False(assassin.m_MonsterAnimation.gameObject.activeSelf);
+        Assert.False(assassin.m_HpBar.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void TheBuilderRaisesAndUpgradesATowerAndTrapsHurtMonstersInTheirArea()
     {
         BattleScene s = BattleScene.Begin(100204);    // wave 100205: the Builder casts BuildingUpdate (tower 1) past x 100
