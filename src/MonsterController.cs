@@ -312,7 +312,7 @@ public class MonsterController : MonoBehaviour
 		// The collider size comes from the collider bone's scale, not its position.
 		_ColliderSize = new Vector3 (colliderBone.ScaleX, colliderBone.scaleY, 0);
 
-		_Box.center = _ColliderPos;
+		_Box.center = GetMonsterColliderPos ();
 		_Box.size = _ColliderSize;
 
 		_AreaArray = new string[0];
@@ -1410,6 +1410,7 @@ public class MonsterController : MonoBehaviour
 
 		GameObject retn = Utils.CreatePrefab (m_EffectPrefab, this.transform);
 		EffectController controller = retn.GetComponent<EffectController> ();
+		_FootCircle = controller;
 		if (_Monster.MonsterType == MonsterTypes.MT_Boss)
 		{
 			controller.CreateEffect(-1, _MonsterIndex, "quan_boss", true, _OrderNumber-1);
