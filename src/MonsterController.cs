@@ -90,7 +90,8 @@ public class MonsterController : MonoBehaviour
 		if (m_MonsterAnimation.AnimationName == _Monster.SkillAction)
 		{
 			// When frozen or stunned the skill effect is skipped and the animation is left as is,
-			// but _StopFlag still clears; CanMove stays false through the ice or thunder flag.
+			// but _StopFlag and _SkillID still clear; CanMove stays false through the ice or
+			// thunder flag.
 			if (!_IceFlag && !_ThunderFlag)
 			{
 				SkillAttack ();
@@ -103,6 +104,7 @@ public class MonsterController : MonoBehaviour
 			}
 
 			_StopFlag = false;
+			_SkillID = 0;
 		}
 		else if (m_MonsterAnimation.AnimationName == _Monster.MountDeathAction() && _Monster.MonsterType == MonsterTypes.MT_Mount)
 		{
@@ -310,7 +312,7 @@ public class MonsterController : MonoBehaviour
 		// The collider size comes from the collider bone's scale, not its position.
 		_ColliderSize = new Vector3 (colliderBone.ScaleX, colliderBone.scaleY, 0);
 
-		_Box.center = _ColliderPos;
+		_Box.center = GetMonsterColliderPos ();
 		_Box.size = _ColliderSize;
 
 		_AreaArray = new string[0];
@@ -694,17 +696,7 @@ public class MonsterController : MonoBehaviour
 		CreateEffect (attackEffect1, false, 0, GetMonsterEffectPos());
 		CreateEffect (attackEffect2, false, 0, Vector3.zero);
 
-		// Random.Range(1, 100) yields 1 to 99, so values 1 to 10 give a 10 in 99 chance to crit.
-		int demage = UnityEngine.Random.Range (1, 100);
-
-        if (demage > 10)
-        {
-			Hurt_Crit (damage, false);
-		}
-		else
-		{
-			Hurt_Crit (damage, true);
-		}
+		Hurt_Crit (damage, isCrit);
 	}
 
 	#endregion
@@ -1176,9 +1168,12 @@ public class MonsterController : MonoBehaviour
 				this.m_HpBar.gameObject.SetActive (false);
 
 				StartCoroutine(Utils.DelayFunction (showTime, delegate{
-					_Monster.State = MonsterStates.MS_Live;
-					this.m_MonsterAnimation.gameObject.SetActive (true);
-					this.m_HpBar.gameObject.SetActive (true);
+					if (_Monster.State == MonsterStates.MS_Hide)
+					{
+						_Monster.State = MonsterStates.MS_Live;
+						this.m_MonsterAnimation.gameObject.SetActive (true);
+						this.m_HpBar.gameObject.SetActive (true);
+					}
 				}));
 				break;
 			}
@@ -1268,7 +1263,7 @@ public class MonsterController : MonoBehaviour
 			{
 				_SkillTimeBar.FrozenSkillTime(true);
 			}
-			else
+			else if (!_StopFlag)
 			{
 				m_MonsterAnimation.state.SetAnimation (0, _Monster.IdleAction (), true);
 			}
@@ -1285,7 +1280,7 @@ public class MonsterController : MonoBehaviour
 			{
 				_SkillTimeBar.FrozenSkillTime(false);
 			}
-			else
+			else if (!_StopFlag)
 			{
 				m_MonsterAnimation.state.SetAnimation (0, _Monster.WalkAction (), true);
 			}
@@ -1301,7 +1296,7 @@ public class MonsterController : MonoBehaviour
 			{
 				_SkillTimeBar.FrozenSkillTime(true);
 			}
-			else
+			else if (!_StopFlag)
 			{
 				m_MonsterAnimation.state.SetAnimation (0, _Monster.IdleAction (), true);
 			}
@@ -1317,7 +1312,7 @@ public class MonsterController : MonoBehaviour
 			{
 				_SkillTimeBar.FrozenSkillTime(false);
 			}
-			else
+			else if (!_StopFlag)
 			{
 				m_MonsterAnimation.state.SetAnimation (0, _Monster.WalkAction (), true);
 			}
@@ -1415,6 +1410,7 @@ public class MonsterController : MonoBehaviour
 
 		GameObject retn = Utils.CreatePrefab (m_EffectPrefab, this.transform);
 		EffectController controller = retn.GetComponent<EffectController> ();
+		_FootCircle = controller;
 		if (_Monster.MonsterType == MonsterTypes.MT_Boss)
 		{
 			controller.CreateEffect(-1, _MonsterIndex, "quan_boss", true, _OrderNumber-1);
