@@ -100,11 +100,12 @@ public class EquipBuffLockCellController : MonoBehaviour
 		//解锁所有Buff
 		private void ChangeLock ()
 		{
-				// A gun buff change unlocks every row and allows locking again.
+				// A gun buff change unlocks every row and allows locking again; an empty row shows
+				// no lock icon.
 				_IsLock = false;
 				_IsAllowedLock = true;
 				m_LockIcon.SetActive (false);
-				m_UnLockIcon.SetActive (true);
+				m_UnLockIcon.SetActive (_BuffIndex >= 0);
 		}
 
 	

@@ -24,6 +24,7 @@ public class GunBuffController : MonoBehaviour
     public GameObject m_FireEffect;
 
     private GunModel _Model;
+    private GameObject[] _Fires;
 
     private int _RefreshCost;
     private bool _RefreshFlag;
@@ -51,12 +52,12 @@ public class GunBuffController : MonoBehaviour
     private void OnEnable()
     {
         m_SuccessEffect.gameObject.SetActive(false);
-        // Two fire effects are created on every enable and are not removed by this class, so each
-        // enable adds two more.
+        // Two fire effects are created on every enable and removed again on disable.
         GameObject fire1 = Utils.CreatePrefab(m_FireEffect, transform);
         fire1.transform.localPosition = new Vector3(-225, 340, 0);
         GameObject fire2 = Utils.CreatePrefab(m_FireEffect, transform);
         fire2.transform.localPosition = new Vector3(218, 345, 0);
+        _Fires = new GameObject[] { fire1, fire2 };
 
         int gunID = Singleton<GlobalVariableManager>.Instance.m_SelectedGunID;
 
@@ -107,6 +108,8 @@ public class GunBuffController : MonoBehaviour
     {
         Singleton<GlobalVariableManager>.Instance.m_SelectedGunID = 0;
         DelegetManager.DoChangeGunAvatar(0);
+        Destroy(_Fires[0]);
+        Destroy(_Fires[1]);
     }
 
     private void InitBuffData()
@@ -169,6 +172,10 @@ public class GunBuffController : MonoBehaviour
     //重置buff
     public void RefreshRandomBuff()
     {
+        if (_Model == null)
+        {
+            return;
+        }
         int OpenBuffLevel = DataManager.GunPipeDB.GetDataByNameByID<int>(_Model.ID, "OpenBuffLevel");
         if (_Model.CurLevel >= OpenBuffLevel)
         {
@@ -270,6 +277,10 @@ public class GunBuffController : MonoBehaviour
 
     public void SaveBuff()
     {
+        if (_Model == null)
+        {
+            return;
+        }
         int OpenBuffLevel = DataManager.GunPipeDB.GetDataByNameByID<int>(_Model.ID, "OpenBuffLevel");
         if (_Model.CurLevel >= OpenBuffLevel)
         {

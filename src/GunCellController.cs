@@ -166,9 +166,9 @@ public class GunCellController : MonoBehaviour
 
     private void CheckLevelUp()
     {
-        // Runs on every gold change; skipped while the study button is showing, since the cost
-        // only matters for the level-up button.
-        if (m_LevelUpBtn.gameObject.activeInHierarchy)
+        // Runs on every gold change; skipped for a gun the player does not own and while the
+        // study button is showing, since the cost only matters for the level-up button.
+        if (_Model != null && m_LevelUpBtn.gameObject.activeInHierarchy)
         {
             int quality = DataManager.ItemDB.GetDataByNameByID<int>(_Model.ID, "Quality");
             var goldKey = string.Format("CannonGold{0}", quality);
@@ -283,7 +283,7 @@ public class GunCellController : MonoBehaviour
 
     /// <summary>
     /// Studying a skill may turn the gun into another gun ID; the row then follows the new ID and
-    /// reloads its model before refreshing.
+    /// reloads its model, name, icon and skills before refreshing.
     /// </summary>
     private void StudySkillDone(int gunID, int skillID, int newGunID)
     {
@@ -291,8 +291,7 @@ public class GunCellController : MonoBehaviour
         {
             if (_GunID != newGunID)
             {
-                _GunID = newGunID;
-                _Model = Singleton<PlayerManager>.Instance.GetGunByID(newGunID);
+                SetData(newGunID);
             }
             CheckStudySkill();
             m_Attack.text = Utils.FormatGold(_Model.Attack.ToString());

@@ -77,7 +77,7 @@ public class GunFormationCellController : MonoBehaviour
         }
         m_ChangeBtn.Content(DataManager.GetDocText(29));
         // Guns listed as destroyed cannot be swapped in, so their button stays disabled.
-        if (Singleton<GlobalVariableManager>.Instance.m_DestroyGun.Contains(_Model.ID))
+        if (Singleton<GlobalVariableManager>.Instance.m_DestroyGun.Contains(_GunID))
         {
             m_ChangeBtn.BtnDisable();
         }
@@ -159,7 +159,7 @@ public class GunFormationCellController : MonoBehaviour
         }
         else
         {
-            if (Singleton<GlobalVariableManager>.Instance.m_DestroyGun.Contains(_Model.ID))
+            if (Singleton<GlobalVariableManager>.Instance.m_DestroyGun.Contains(_GunID))
             {
                 m_ChangeBtn.BtnDisable();
             }

@@ -106,11 +106,11 @@ public class GunFormationSlotController : MonoBehaviour
         if (_ChangeGunID != _GunID && _ChangeGunID > 0)
         {
             GunModel oldModel = Singleton<PlayerManager>.Instance.GetGunBySlotIndex(_Index);
-            if (oldModel != null)
+            GunModel newModel = Singleton<PlayerManager>.Instance.GetGunByID(_ChangeGunID);
+            if (oldModel != null && newModel != null)
             {
                 // 替换上场的枪
                 // 查看被替换的枪是否上场
-                GunModel newModel = Singleton<PlayerManager>.Instance.GetGunByID(_ChangeGunID);
                 int slotIndex = newModel.SlotIndex;
                 // The chosen gun already sits in another slot, so the two guns swap slots.
                 if (slotIndex > 0)

@@ -255,8 +255,9 @@ public class GunModel
     }
 
     /// <summary>
-    /// Ignored when skillID is 0 or less. Only SET_Me and SET_Cannon skills buff this gun right
-    /// away; SET_All reaches other guns only through EquipGun.
+    /// Ignored when skillID is 0 or less. SET_Me and SET_Cannon skills buff this gun right away;
+    /// SET_All reaches the other slotted guns right away if this gun is equipped, else through
+    /// EquipGun.
     /// </summary>
     public void StudySkill(int skillID) 
     {
@@ -269,6 +270,16 @@ public class GunModel
             if (effect_type == (int)SkillEffectTypes.SET_Me || effect_type == (int)SkillEffectTypes.SET_Cannon)
             {
                 AddBuffToGun(buff_id);
+            }
+            else if (effect_type == (int)SkillEffectTypes.SET_All && SlotIndex > 0)
+            {
+                for (int n = 1; n <= 5; ++n)
+                {
+                    if (SlotIndex != n)
+                    {
+                        SetSkillToSlot(n, buff_id, true);
+                    }
+                }
             }
             //是否转换枪
             int gun_id = DataManager.SkillDB.GetDataByNameByID<int>(skillID, "GunID");

@@ -46,7 +46,7 @@ public class SkillIconCellController : MonoBehaviour, IPointerEnterHandler, IPoi
             {
                 Sprite sender = m_Sp[i];
                 if (sender.name == colorIconName &&
-                    m_SkillLogo.sprite.name != colorIconName)
+                    (m_SkillLogo.sprite == null || m_SkillLogo.sprite.name != colorIconName))
                 {
                     m_SkillLogo.sprite = sender;
                     break;

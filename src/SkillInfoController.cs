@@ -53,11 +53,11 @@ public class SkillInfoController : MonoBehaviour
             int unlockLevel = DataManager.SkillDB.GetDataByNameByID<int>(skillID, "UnLockLevel");
             m_UnStudyText.text = DataManager.GetDocText(121);
 
-            // Reached the level but not learned yet: the level label is cleared, and the mask
-            // keeps whatever state it had before.
+            // Reached the level but not learned yet: the level label and the mask are cleared.
             if (cannonLevel >= unlockLevel)
             {
                 m_UnlockLevel.text = string.Empty;
+                m_Mask.SetActive(false);
             }
             else
             {

@@ -78,4 +78,35 @@ public class FormationTests
             Singleton<DelegetManager>.Instance.RefreshGun -= onRefresh;
         }
     }
+
+    // J18 and J19: an equipped gun that studies an all-guns skill buffs the other slotted guns at
+    // once; unequipped, it takes the buff back.
+    [Fact]
+    public void AnAllGunsSkillStudiedWhileEquippedReachesTheOtherSlotsUntilUnequipped()
+    {
+        TestGame.Reset();
+        Singleton<GlobalVariableManager>.Instance.m_DestroyGun.Clear();
+        PlayerManager player = Singleton<PlayerManager>.Instance;
+        player.AddDefaultGun();
+        player.GetGunByID(10006).CurLevel = 5;
+        player.SaveGunPackageList(new GunModel(10001));
+        GunModel second = new GunModel(10002);
+        second.SlotIndex = 2;
+        second.EquipGun(2);
+        player.SaveGunPackageList(second);
+        player.AddItem(30002, 1);
+        Transform sub = GunKit.SubWindow();
+
+        GunCellController pistol = GunKit.GunScreen().m_PrefabParent.GetComponentsInChildren<GunCellController>().Single(c => c.m_GunName.text == "Pistol");
+        pistol.OpenStudySkill();
+        sub.GetComponentInChildren<StudySkillController>().Study();
+        Assert.Equal(new[] { 1002 }, player.GetGunByID(10006).SkillList);
+        Assert.Equal(1000, second.AddAttackRatePer);
+
+        GunFormationUIController screen = GunKit.Show(FormationScreen());
+        Cell(screen, 10001).UploadGun();
+        screen.m_GunSlots[0].ClickGun();
+        Assert.Equal(0, player.GetGunByID(10006).SlotIndex);
+        Assert.Equal(0, second.AddAttackRatePer);
+    }
 }

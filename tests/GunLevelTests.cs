@@ -167,6 +167,21 @@ public class GunLevelTests
         }
     }
 
+    // J17: a skill icon whose logo holds no sprite yet takes the skill's sprite and shows the
+    // unlock level.
+    [Fact]
+    public void ASkillIconWithoutASpriteTakesTheSkillsSprite()
+    {
+        TestGame.Reset();
+        Singleton<PlayerManager>.Instance.AddDefaultGun();
+        GunUIController screen = GunKit.GunScreen();
+        SkillIconCellController icon = screen.m_PrefabParent.GetComponentsInChildren<SkillIconCellController>().First();
+        icon.m_Sp = new[] { new Sprite { name = "skill_evolve" } };
+        DelegetManager.DoRefreshGun();
+        Assert.Equal("skill_evolve", icon.m_SkillLogo.sprite.name);
+        Assert.Equal("lv.3", icon.m_Cost.text);
+    }
+
     static StudySkillController OpenStudy(out GunCellController cell, Transform sub)
     {
         PlayerManager player = Singleton<PlayerManager>.Instance;
@@ -198,6 +213,7 @@ public class GunLevelTests
         Assert.Equal(1, gun.ManualSkillID);
         Assert.Equal(2000, gun.AddAttackPer);
         Assert.Equal(GunKit.Table(DataManager.CannonLevelDB, 3, "Attack2"), gun.BaseAttack);
+        Assert.Equal(DataManager.ItemDB.GetDataByNameByID<string>(11006, "ItemName"), cell.m_GunName.text);
         Assert.Equal(1, player.GetLevelMaterialCount(30001));
         Assert.Equal("999999899", player.Gold);
         Assert.True(cell.m_LevelUpBtn.gameObject.activeSelf);
