@@ -16,8 +16,8 @@ public class ItemController : MonoBehaviour, IPointerClickHandler, IPointerEnter
 	int _ItemID;
 	int _ItemQuality;
 	/// <summary>
-	/// Reset to false on each SetData call. Only None, Number, or stock that meets the requirement
-	/// set it back to true; Stock mode always leaves it false.
+	/// Reset to false on each SetData call and each StockAndNumber refresh. Only None, Number, or
+	/// stock that meets the requirement set it back to true; Stock mode always leaves it false.
 	/// </summary>
 	bool _HasEnoughCount = true;
 	bool _DisplayTips;
@@ -214,9 +214,10 @@ public class ItemController : MonoBehaviour, IPointerClickHandler, IPointerEnter
 			_HasEnoughCount = true;
 			break;
 		case ItemCountDisplayTypes.ICDT_Stock:
-			m_ItemCount.text = GetItemCountByTypeNoGold( itemID );
+			m_ItemCount.text = GetItemCountByTypeNoGold( _ItemID );
 			break;
 		case ItemCountDisplayTypes.ICDT_StockAndNumber:
+			_HasEnoughCount = false;
 			GetItemCountByType( _ItemID );
 			break;
 		}

@@ -60,12 +60,9 @@ public class MarketCellController : MonoBehaviour
             }
         }
 
-        // _CanObtain is set only here or by the diamond purchase, and never cleared, so once true
-        // it stays true after a claim.
-        if (m_Item1.HasEnoughCount() && m_Item2.HasEnoughCount())
-        {
-            _CanObtain = true;
-        }
+        // _CanObtain is set only here or by the diamond purchase, and cleared by a claim: a row
+        // is obtainable while it is unclaimed and both items are held.
+        _CanObtain = m_Item1.HasEnoughCount() && m_Item2.HasEnoughCount() && !Singleton<MarketManager>.Instance.m_MarketList[_Index].m_IsObtainAward;
     }
 
     /// <summary>
@@ -77,6 +74,7 @@ public class MarketCellController : MonoBehaviour
         if (_CanObtain)
         {
             Singleton<MarketManager>.Instance.ObtainMarketAward(_Index);
+            _CanObtain = false;
 
             m_ObtainBtn.BtnDisable();
             m_ObtainBtn.Content(DataManager.GetDocText(105));

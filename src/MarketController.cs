@@ -96,6 +96,7 @@ public class MarketController : MonoBehaviour
         if (Singleton<MarketManager>.Instance.CanObtainExtraAward())
         {
             m_ExtraAwardBtn.BtnDisable();
+            Singleton<MarketManager>.Instance.ObtainMarketAward(0);
 
             var model = Singleton<MarketManager>.Instance.m_MarketList[0];
             Singleton<PlayerManager>.Instance.AddItem(model.m_AwardItemID, model.m_AwardItemCount);

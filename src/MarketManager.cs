@@ -59,10 +59,10 @@ public class MarketManager : Singleton<MarketManager>
             m_MarketList[i].SetAwardData(i, itemID, count);
             //是否消耗2种物品
             int neddTwo = DataManager.MarketDB.GetDataByNameByID<int>(1, string.Format("NeedItemNumRate{0}", i));
-            // Roll is 1..9999 against a rate out of 10000. Despite the column name, a hit sets
-            // only the first cost and clears the second; a miss gives both.
+            // Roll is 1..9999 against a rate out of 10000: a roll above the rate sets only the
+            // first cost and clears the second; a roll within it gives both.
             int randomIndex = UnityEngine.Random.Range(1, 10000);
-            if (randomIndex <= neddTwo)
+            if (randomIndex > neddTwo)
             {
                 //第一种物品
                 int IDItem1 = DataManager.MarketDB.GetDataByNameByID<int>(1, string.Format("NeedItemGroup{0}_1", i));
@@ -101,7 +101,8 @@ public class MarketManager : Singleton<MarketManager>
     /// <returns></returns>
     public bool CanObtainExtraAward()
     {
-        bool isOpen = true;
+        // Open once every trade is claimed, until the extra award itself is claimed.
+        bool isOpen = !m_MarketList[0].m_IsObtainAward;
         //第一个不是物品是额外物品
         for (int i = 1; i < m_MarketList.Length; ++i)
         {

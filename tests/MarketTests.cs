@@ -94,6 +94,7 @@ public class MarketTests
             int[] ids = new[] { m.m_AwardItemID, m.m_ItemID1, m.m_ItemID2 }.Where(id => id > 0).Distinct().ToArray();
             long[] before = ids.Select(Stock).ToArray();
             cell.ObtainAward();
+            cell.ObtainAward();   // claimed: the second gives nothing
             for (int k = 0; k < ids.Length; k++)
             {
                 int id = ids[k];
@@ -104,11 +105,34 @@ public class MarketTests
             Assert.Equal(DataManager.GetDocText(105), MetaUi.Label(cell.m_ObtainBtn));
         }
 
-        // All three claimed: the extra award opens.
+        // A claimed row, refreshed by the later claims, gives nothing again.
+        long[] stocks = new[] { 30001, 30002, 20001, 20002 }.Select(id => Stock(id)).ToArray();
+        screen.m_Cells[0].ObtainAward();
+        Assert.Equal(stocks, new[] { 30001, 30002, 20001, 20002 }.Select(id => Stock(id)).ToArray());
+
+        // All three claimed: the extra award opens, once.
         Assert.True(MetaUi.Enabled(screen.m_ExtraAwardBtn));
         long extraBefore = Stock(offers[0].m_AwardItemID);
         screen.ObtainExtraAward();
         Assert.Equal(extraBefore + offers[0].m_AwardItemCount, Stock(offers[0].m_AwardItemID));
+        DelegetManager.DoCheckExtraAward();
+        Assert.False(MetaUi.Enabled(screen.m_ExtraAwardBtn));
+        screen.ObtainExtraAward();
+        Assert.Equal(extraBefore + offers[0].m_AwardItemCount, Stock(offers[0].m_AwardItemID));
+    }
+
+    [Fact]
+    public void TheTwoItemRateIsTheChanceOfASecondCost()
+    {
+        TestGame.Reset();
+        GData table = DataManager.MarketDB;
+        foreach (int rate in new[] { 10000, 0 })
+        {
+            for (int i = 1; i <= 3; i++)
+                table.GetDataLineByID(1).m_Line[table.GetFieldByName("NeedItemNumRate" + i)] = rate;
+            Market.RefreshTime();
+            Assert.All(Market.m_MarketList.Skip(1), m => Assert.Equal(rate > 0, m.m_ItemID2 > 0));
+        }
     }
 
     [Fact]
