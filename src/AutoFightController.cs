@@ -99,9 +99,9 @@ public class AutoFightController : MonoBehaviour
         // A player who has passed no wave earns at the rate of the first wave.
         if (waveID == 0) { waveID = 100101; }
         int perSec = DataManager.WaveDB.GetDataByNameByID<int>(waveID, "GoldStacks");
-        // Gold is seconds times the per-second rate, for example 3600 × 5 = 18000. A large rate
-        // times 86400 can overflow int.
-        int curGold = _Times * perSec;
+        // Gold is seconds times the per-second rate, for example 3600 × 5 = 18000, in long so a
+        // large rate times 86400 does not overflow.
+        long curGold = (long)_Times * perSec;
         string content = string.Format(DataManager.GetDocText(5), Utils.FormatGold(curGold.ToString()));
 
         MessageBox.ShowSingle(DataManager.GetDocText(6), content, string.Empty, 

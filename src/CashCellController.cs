@@ -32,7 +32,7 @@ public class CashCellController : MonoBehaviour
 
 			// One day of seconds times the stack rate; for example, 5 stacks gives 86400 * 5 =
 			// 432000 gold.
-			var gold = 60 * 60 * 24 * tGoldStacks;
+			var gold = 60L * 60 * 24 * tGoldStacks;
 			m_GoldNumber.text = Utils.FormatGold(gold.ToString());
 			m_BuyBtn.Content(DataManager.GetDocText(58));
 		}
@@ -85,7 +85,7 @@ public class CashCellController : MonoBehaviour
 
 				var tGoldStacks = DataManager.WaveDB.GetDataByNameByID<int>(maxWaveID, "GoldStacks");
 
-				var gold = 60 * 60 * 24 * tGoldStacks;
+				var gold = 60L * 60 * 24 * tGoldStacks;
 				Singleton<PlayerManager>.Instance.AddGold(gold);
 			}
 		}
@@ -94,8 +94,8 @@ public class CashCellController : MonoBehaviour
 			if (CheckTime())
 			{
 				Singleton<PlayerManager>.Instance.AddDiamond(60);
-				// The cooldown here is 60 seconds.
-				Singleton<PlayerManager>.Instance.SetGoldLotteryTime(60);
+				// The cooldown is a day (86400 seconds), shared with the cash screen.
+				Singleton<PlayerManager>.Instance.SetGoldLotteryTime(60 * 60 * 24);
 				_Seconds = Singleton<PlayerManager>.Instance.GetGoldLotteryTime();
 				m_BuyBtn.BtnDisable();
 			}

@@ -243,7 +243,7 @@ public class MainUIController : MonoBehaviour
 			learnMaxWaveID = 100101;
 		}
 		int goldStack 	= DataManager.WaveDB.GetDataByNameByID<int>(learnMaxWaveID, "GoldStacks");
-		int curGold		= waveNumber * goldStack;		
+		long curGold	= (long)waveNumber * goldStack;		
 		string fightTimeStr = string.Format(DataManager.GetDocText(135), DataManager.GetDocText(217), curGold);
 		MessageBox.ShowSingle(DataManager.GetDocText(12), fightTimeStr, DataManager.GetDocText(58), delegate()
 		{

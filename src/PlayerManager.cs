@@ -236,7 +236,7 @@ public class PlayerManager : Singleton<PlayerManager>
 	/// 添加金币
 	/// </summary>
 	/// <param name="number">Number.</param>
-	public void AddGold(int number)
+	public void AddGold(long number)
 	{
 		// Gold is kept as a digit string and changed only through Utils string arithmetic. It is
 		// never parsed into an int here.

@@ -173,9 +173,9 @@ public class ShopItemController : MonoBehaviour
                             waveID = 100101;
                         }
                         int timeFactor = DataManager.WaveDB.GetDataByNameByID<int>(waveID, "GoldStacks");
-                        // 86400 times GoldStacks, e.g. GoldStacks 3 gives 259200 gold. A large
-                        // factor can overflow int.
-                        int gold = 86400 * timeFactor;
+                        // 86400 times GoldStacks, e.g. GoldStacks 3 gives 259200 gold, in long so
+                        // a large factor does not overflow.
+                        long gold = 86400L * timeFactor;
                         Singleton<PlayerManager>.Instance.AddGold(gold);
                     }
                     break;

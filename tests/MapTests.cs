@@ -108,6 +108,8 @@ public class MapTests : IDisposable
     public void TwoDaysAwayTheMapOpensTheOfflineRewardCappedAtADay()
     {
         string left = LeftAgo(2 * 86400);
+        // A late wave's rate: a day of it passes the int range.
+        DataManager.WaveDB.GetDataLineByID(100101).m_Line[DataManager.WaveDB.GetFieldByName("GoldStacks")] = 50000;
         Singleton<PlayerManager>.Instance.SaveGuide(4);
         OpenMapScene();
         Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<AutoFightController>() != null, 2f));

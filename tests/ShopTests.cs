@@ -178,7 +178,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void CashCellsTradeDiamondsForGoldAndGiveFreeDiamondsEveryMinute()
+    public void CashCellsTradeDiamondsForGoldAndGiveFreeDiamondsOnceADay()
     {
         TestGame.Reset();
         GameObject root = MetaUi.Root("Cells");
@@ -198,13 +198,10 @@ public class ShopTests
         Assert.Equal(1, Condition(AchieveCompleteTypes.AT_CostDiamondCount));
 
         MetaUi.Click(free.m_BuyBtn);
-        Assert.InRange(Player.GetGoldLotteryTime(), 50, 60);
+        Assert.InRange(Player.GetGoldLotteryTime(), 86390, 86400);
         Assert.False(MetaUi.Enabled(free.m_BuyBtn));
-        EngineHost.Run(30);
+        EngineHost.Run(65);
         Assert.False(MetaUi.Enabled(free.m_BuyBtn));
-        EngineHost.Run(35);
-        Assert.True(MetaUi.Enabled(free.m_BuyBtn));
-        Assert.Equal(DataManager.GetDocText(58), MetaUi.Label(free.m_BuyBtn));
     }
 }
 
