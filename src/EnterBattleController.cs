@@ -41,13 +41,13 @@ public class EnterBattleController : MonoBehaviour
 				int lastWaveID = Singleton<PlayerManager>.Instance.PassMaxWaveID;
 				int number = 0;
 				// The progress number counts earlier maps as full; e.g. mapID 3, 10 waves per map,
-				// wave index 4 gives 4 + 10*2 = 24.
+				// wave index 4 gives 4 + 10*2 = 24, and a finished map 3 gives 10*3 = 30.
 				if (lastWaveID > 0) {
 						if (lastWaveID >= startWaveID && lastWaveID <= endWaveID) { 
 								int index = DataManager.WaveDB.GetDataByNameByID<int> (lastWaveID, "WaveIndex");
 								number = index + waveMaxNumber * (mapID - 1);
 						} else if (lastWaveID >= endWaveID) {
-								number = waveMaxNumber * (mapID - 1);
+								number = waveMaxNumber * mapID;
 						}
 				}
 		

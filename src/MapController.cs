@@ -41,6 +41,10 @@ public class MapController : MonoBehaviour
 	void RefreshMap()
 	{
 		gameObject.SetActive(true);
+		if(m_Path != null)
+		{
+			m_Path.SetActive(true);
+		}
 		m_WaveNumber.text 	= string.Empty;
 		string mapName 		= DataManager.MapDB.GetDataByNameByID<string>(m_MapID, "MapName");
 		string waveName 	= string.Empty;
@@ -174,7 +178,7 @@ public class MapController : MonoBehaviour
 			}
 			else if(learnWaveMax >= endWaveID)
 			{
-				waveNumber = (waveMax * (m_MapID-1));
+				waveNumber = (waveMax * m_MapID);
 			}
 		}
 		m_WaveNumber.text = string.Format("{0}", waveNumber);
