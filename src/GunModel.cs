@@ -256,8 +256,8 @@ public class GunModel
 
     /// <summary>
     /// Ignored when skillID is 0 or less. SET_Me and SET_Cannon skills buff this gun right away;
-    /// SET_All reaches the other slotted guns right away if this gun is equipped, else through
-    /// EquipGun.
+    /// SET_All and SET_Cannon reach the other slotted guns right away if this gun is equipped,
+    /// else through EquipGun.
     /// </summary>
     public void StudySkill(int skillID) 
     {
@@ -278,6 +278,19 @@ public class GunModel
                     if (SlotIndex != n)
                     {
                         SetSkillToSlot(n, buff_id, true);
+                    }
+                }
+            }
+            if (effect_type == (int)SkillEffectTypes.SET_Cannon && SlotIndex > 0)
+            {
+                string gunList = DataManager.SkillDB.GetDataByNameByID<string>(skillID, "GunGroups");
+                string[] gunarray = gunList.Split(';');
+                for (int j = 0; j < gunarray.Length; ++j)
+                {
+                    int group_gun_id = Convert.ToInt32(gunarray[j]);
+                    if (group_gun_id != ID)
+                    {
+                        SetSkillToGun(group_gun_id, buff_id, true);
                     }
                 }
             }

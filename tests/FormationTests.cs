@@ -79,34 +79,45 @@ public class FormationTests
         }
     }
 
-    // J18 and J19: an equipped gun that studies an all-guns skill buffs the other slotted guns at
-    // once; unequipped, it takes the buff back.
+    // J18 and J19: equipped guns that study skills for other guns (all guns, pistols) buff the
+    // other slotted guns at once; unequipped, they take the buffs back.
     [Fact]
-    public void AnAllGunsSkillStudiedWhileEquippedReachesTheOtherSlotsUntilUnequipped()
+    public void SkillsForOtherGunsStudiedWhileEquippedReachThemUntilUnequipped()
     {
         TestGame.Reset();
         Singleton<GlobalVariableManager>.Instance.m_DestroyGun.Clear();
         PlayerManager player = Singleton<PlayerManager>.Instance;
         player.AddDefaultGun();
-        player.GetGunByID(10006).CurLevel = 5;
+        GunModel pistol = player.GetGunByID(10006);
+        pistol.CurLevel = 5;
+        int crit = pistol.CritRate;
         player.SaveGunPackageList(new GunModel(10001));
         GunModel second = new GunModel(10002);
         second.SlotIndex = 2;
+        second.CurLevel = 3;
         second.EquipGun(2);
         player.SaveGunPackageList(second);
         player.AddItem(30002, 1);
+        player.AddItem(30001, 1);
         Transform sub = GunKit.SubWindow();
 
-        GunCellController pistol = GunKit.GunScreen().m_PrefabParent.GetComponentsInChildren<GunCellController>().Single(c => c.m_GunName.text == "Pistol");
-        pistol.OpenStudySkill();
-        sub.GetComponentInChildren<StudySkillController>().Study();
-        Assert.Equal(new[] { 1002 }, player.GetGunByID(10006).SkillList);
+        GunCellController[] cells = GunKit.GunScreen().m_PrefabParent.GetComponentsInChildren<GunCellController>();
+        foreach (GunCellController cell in cells)
+        {
+            cell.OpenStudySkill();
+            sub.GetComponentInChildren<StudySkillController>().Study();
+            EngineHost.Step();
+        }
+        Assert.Equal(new[] { 1002 }, pistol.SkillList);      // all guns attack faster
+        Assert.Equal(new[] { 1003 }, second.SkillList);      // pistols crit more
         Assert.Equal(1000, second.AddAttackRatePer);
+        Assert.Equal(crit + GunKit.Table(DataManager.BufferDB, 3, "BuffPercent"), pistol.CritRate);
 
         GunFormationUIController screen = GunKit.Show(FormationScreen());
         Cell(screen, 10001).UploadGun();
-        screen.m_GunSlots[0].ClickGun();
-        Assert.Equal(0, player.GetGunByID(10006).SlotIndex);
+        screen.m_GunSlots[1].ClickGun();
+        Assert.Equal(0, second.SlotIndex);
         Assert.Equal(0, second.AddAttackRatePer);
+        Assert.Equal(crit, pistol.CritRate);
     }
 }
