@@ -81,16 +81,10 @@ public class LightningController : BaseBulletController
                     {
                         DelegetManager.DoLightningChain(_Bullet, _Target);
                     }
+                }
 
-                    _IsMoving = false;
-                    Destroy(gameObject);
-                }
-                else
-                {
-                    _IsMoving = false;
-                    Destroy(gameObject);
-                }
-                
+                _IsMoving = false;
+                Destroy(gameObject);
             }
         }
     }
