@@ -43,14 +43,14 @@ public class GuideAvatarController : MonoBehaviour
 	public void SetData(int guideID)
 	{
 		_GuideID	=	guideID;
-		int	guideType	=	DataManager.GuideDB.GetDataByNameByID<int>(_GuideID,"HasBG");
+		int	hasBGType	=	DataManager.GuideDB.GetDataByNameByID<int>(_GuideID,"HasBG");
 		// HasBG 2 gives a backdrop that is almost clear (alpha 2/255) but still covers the screen.
 		// 3 is opaque black. Other values keep the prefab's colour.
-		if(guideType == 2)
+		if(hasBGType == 2)
 		{
 			m_BG.color	=	_Color;
 		}
-		else if(guideType == 3)
+		else if(hasBGType == 3)
 		{
 			m_BG.color	=	Color.black;
 		}
