@@ -255,8 +255,8 @@ public class GuideController : MonoBehaviour
     private void HandleStudySkill(int gunID, int skillID, int newGunID)
     {
         // A skill whose SkillID column is 0 or less is not a manual skill and triggers no guide.
-        int isManuSkill = DataManager.SkillDB.GetDataByNameByID<int>(skillID, "SkillID");
-        if (isManuSkill > 0)
+        int manualSkillID = DataManager.SkillDB.GetDataByNameByID<int>(skillID, "SkillID");
+        if (manualSkillID > 0)
         {
             int guideCnt = DataManager.GuideDB.GetDataCount();
             for (int i = 0; i < guideCnt; ++i)
@@ -424,8 +424,8 @@ public class GuideController : MonoBehaviour
             // first in table order wins.
             if (trigerType == GuideTrigerTypes.GTT_WaveID)
             {
-                int waveLevel = DataManager.GuideDB.GetDataByNameByID<int>(guideID, "ConditionParam");
-                if (Singleton<PlayerManager>.Instance.PassWave(waveLevel)  && !Singleton<PlayerManager>.Instance.IsPassGuideID(guideID))
+                int triggerWaveID = DataManager.GuideDB.GetDataByNameByID<int>(guideID, "ConditionParam");
+                if (Singleton<PlayerManager>.Instance.PassWave(triggerWaveID)  && !Singleton<PlayerManager>.Instance.IsPassGuideID(guideID))
                 {
                     ShowGuide(guideID);
                     break;
