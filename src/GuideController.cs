@@ -278,7 +278,7 @@ public class GuideController : MonoBehaviour
     /// </summary>
     private void HandlePassWave()
     {
-        bool isNeedBreak = true;
+        bool needContinueBattle = true;
         int curPassMaxWaveID = Singleton<PlayerManager>.Instance.PassMaxWaveID;
         int guideCnt = DataManager.GuideDB.GetDataCount();
         for (int i = 0; i < guideCnt; ++i)
@@ -295,7 +295,7 @@ public class GuideController : MonoBehaviour
                     {
                         // These guide types are then responsible for calling DoContinueBattle when
                         // they close.
-                        isNeedBreak = false;
+                        needContinueBattle = false;
                     }
                     ShowGuide(guideID);
                     break;
@@ -303,7 +303,7 @@ public class GuideController : MonoBehaviour
             }
         }
 
-        if (isNeedBreak)
+        if (needContinueBattle)
         {
             DelegetManager.DoContinueBattle();
         }
@@ -311,7 +311,7 @@ public class GuideController : MonoBehaviour
 
     private void HandlePassBossWave()
     {
-        bool isNeedBreak = true;
+        bool needContinueBattle = true;
         int curPassMaxWaveID = Singleton<PlayerManager>.Instance.PassMaxWaveID;
         int guideCnt = DataManager.GuideDB.GetDataCount();
         for (int i = 0; i < guideCnt; ++i)
@@ -328,7 +328,7 @@ public class GuideController : MonoBehaviour
                     // guide type; that guide must resume the boss battle itself.
                     if (!string.IsNullOrEmpty(storyAction))
                     {
-                        isNeedBreak = false;
+                        needContinueBattle = false;
                     }
                     ShowGuide(guideID);
                     break;
@@ -336,7 +336,7 @@ public class GuideController : MonoBehaviour
             }
         }
 
-        if (isNeedBreak)
+        if (needContinueBattle)
         {
             DelegetManager.DoContinueBossBattle();
         }
