@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J9 achievements: counters, the toast, the list and claiming a stage.</summary>
+/// <summary>Achievements: counters, the toast, the list and claiming a stage.</summary>
 public class AchievementTests
 {
     static PlayerManager Player => Singleton<PlayerManager>.Instance;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J28 (anger, manual skill, devil) and J29 (tutorial guide).</summary>
+/// <summary>Anger, the manual skill and the devil; the tutorial guide.</summary>
 public class AngerGuideTests
 {
     static PlayerManager Player { get { return Singleton<PlayerManager>.Instance; } }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J23 guns attack and J24 death and drops, on the battle scene of BattleScene.</summary>
+/// <summary>Guns attacking, and monsters dying and dropping, on the battle scene of BattleScene.</summary>
 public class AttackTests
 {
     static PlayerManager Player { get { return Singleton<PlayerManager>.Instance; } }

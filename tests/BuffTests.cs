@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J25: buffs on monsters and guns.</summary>
+/// <summary>Buffs on monsters and guns.</summary>
 public class BuffTests
 {
     /// <summary>Wave 100108 with gun 10006 in slot 1; returns its Orc Chief (80 hp), moved on screen.</summary>

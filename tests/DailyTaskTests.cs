@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J10: the daily task screen.</summary>
+/// <summary>The daily task screen.</summary>
 public class DailyTaskTests : IDisposable
 {
     public DailyTaskTests() { TestGame.Reset(); EngineHost.s_Rethrow = true; HostScenes.RegisterDialogs(); }

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J33: the debug and platform scripts run when attached and do what they say.</summary>
+/// <summary>The debug and platform scripts run when attached and do what they say.</summary>
 public class DebugScriptTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J16: message boxes, floating text tips and item tool tips, through the game's own calls.</summary>
+/// <summary>Message boxes, floating text tips and item tool tips, through the game's own calls.</summary>
 public class DialogTests
 {
     static T Child<T>(GameObject parent, string name) where T : Component

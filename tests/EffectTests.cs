@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J30: each effect script, attached as a prefab would carry it, reaches its end state.</summary>
+/// <summary>Each effect script, attached as a prefab would carry it, reaches its end state.</summary>
 public class EffectTests
 {
     static GameObject Inactive(string name)

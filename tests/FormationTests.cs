@@ -27,7 +27,7 @@ public class FormationTests
         return screen.m_PrefabParent.GetComponentsInChildren<GunFormationCellController>().Single(c => c.m_GunName.text == name);
     }
 
-    // J19: a chosen bag gun clicked onto a slot takes it (the old gun goes to the bag, the skill
+    // A chosen bag gun clicked onto a slot takes it (the old gun goes to the bag, the skill
     // buffs follow equip and unequip); a chosen equipped gun swaps slots; saved, guns refreshed.
     [Fact]
     public void ChosenGunTakesTheClickedSlotOrSwapsWithIt()
@@ -79,7 +79,7 @@ public class FormationTests
         }
     }
 
-    // J18 and J19: equipped guns that study skills for other guns (all guns, pistols) buff the
+    // Equipped guns that study skills for other guns (all guns, pistols) buff the
     // other slotted guns at once; unequipped, they take the buffs back.
     [Fact]
     public void SkillsForOtherGunsStudiedWhileEquippedReachThemUntilUnequipped()

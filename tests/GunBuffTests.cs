@@ -62,7 +62,7 @@ public class GunBuffTests
         Singleton<GlobalVariableManager>.Instance.m_DestroyGun.Clear();
     }
 
-    // J20: a free daily roll draws slot i from the gun's DropGroups entry i; SaveBuff puts the
+    // A free daily roll draws slot i from the gun's DropGroups entry i; SaveBuff puts the
     // rolled buffs on the gun and saves it.
     [Fact]
     public void FreeRollDrawsFromTheDropGroupsAndSaveBuffPutsThemOnTheGun()
@@ -89,7 +89,7 @@ public class GunBuffTests
         Assert.Equal(saved, player.GetGunByID(10006).GunBufferList);
     }
 
-    // J20: with the free rolls gone a roll costs 10 diamonds and 5 more per lock, a lock held over
+    // With the free rolls gone a roll costs 10 diamonds and 5 more per lock, a lock held over
     // the last free roll included; a locked slot keeps its buff.
     [Fact]
     public void PaidRollCostsTenPlusFivePerLockAndKeepsLockedSlots()
@@ -120,7 +120,7 @@ public class GunBuffTests
         Assert.Equal(101, gun.GunBufferList[0]);
     }
 
-    // J20: the buff screen opened from the unlock popup chooses another gun through the gun
+    // The buff screen opened from the unlock popup chooses another gun through the gun
     // select screen (only guns at their OpenBuffLevel); leaving with unsaved rolls asks first:
     // one button saves and stays, the other leaves unsaved.
     [Fact]
@@ -168,7 +168,7 @@ public class GunBuffTests
         Assert.Equal(saved, pistol.GunBufferList);
     }
 
-    // J21: the detail popup shows the gun; below OpenBuffLevel a tip names that level, from it
+    // The detail popup shows the gun; below OpenBuffLevel a tip names that level, from it
     // five buff rows show the gun's buffs.
     [Fact]
     public void GunDetailShowsTheGunAndItsBuffRowsFromOpenBuffLevel()
@@ -196,7 +196,7 @@ public class GunBuffTests
         Assert.Equal(DataManager.GetDocText(17), rows[1].m_NoBuff.text);
     }
 
-    // J21: the strength menu opens the train stone screen only after wave 100110 and the buff
+    // The strength menu opens the train stone screen only after wave 100110 and the buff
     // screen only once a gun reached its OpenBuffLevel; otherwise a tip says why.
     [Fact]
     public void StrengthMenuGatesTrainStoneByWaveAndBuffsByGunLevel()
@@ -235,7 +235,7 @@ public class GunBuffTests
         Assert.Equal(UITypes.UIT_TrainStone, Singleton<GlobalVariableManager>.Instance.m_DownBarSelectIndex);
     }
 
-    // J21: the new-gun popup: equipped at once it offers one button, into the bag it offers to
+    // The new-gun popup: equipped at once it offers one button, into the bag it offers to
     // change the formation, which opens the formation screen through the down bar.
     [Fact]
     public void NewGunPopupShowsTheGunAndReplayOpensTheFormation()

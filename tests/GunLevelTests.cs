@@ -98,7 +98,7 @@ static class GunKit
 
 public class GunLevelTests
 {
-    // J17: the gun screen lists the equipped gun; level up pays the GunLevel gold of the current
+    // The gun screen lists the equipped gun; level up pays the GunLevel gold of the current
     // level, raises level and attack, saves, opens the unlock-buff popup at OpenBuffLevel and
     // offers Study once a skill unlocks.
     [Fact]
@@ -133,7 +133,7 @@ public class GunLevelTests
         Assert.Equal(3, player.GetGunByID(10006).CurLevel);
     }
 
-    // J17: short of gold alerts with the cost and changes nothing; the top level stops.
+    // Short of gold alerts with the cost and changes nothing; the top level stops.
     [Fact]
     public void LevelUpShortOfGoldAlertsAndTopLevelStops()
     {
@@ -167,7 +167,7 @@ public class GunLevelTests
         }
     }
 
-    // J17: a skill icon whose logo holds no sprite yet takes the skill's sprite and shows the
+    // A skill icon whose logo holds no sprite yet takes the skill's sprite and shows the
     // unlock level.
     [Fact]
     public void ASkillIconWithoutASpriteTakesTheSkillsSprite()
@@ -192,7 +192,7 @@ public class GunLevelTests
         return sub.GetComponentInChildren<StudySkillController>();
     }
 
-    // J18: Study spends the skill's items, the gun learns skill 1001, turns into Skill.GunID 11006
+    // Study spends the skill's items, the gun learns skill 1001, turns into Skill.GunID 11006
     // and takes manual skill 1; it is saved and the row follows the new gun.
     [Fact]
     public void StudySpendsItemsAndTheGunLearnsTurnsAndTakesTheManualSkill()
@@ -224,7 +224,7 @@ public class GunLevelTests
         Assert.Equal(new[] { 1001 }, player.GetGunByID(11006).SkillList);
     }
 
-    // J18: short of items the Study button is off; ObtainFullStudyItem asks for the diamonds the
+    // Short of items the Study button is off; ObtainFullStudyItem asks for the diamonds the
     // missing items cost and, confirmed, pays them and studies.
     [Fact]
     public void ObtainFullStudyItemPaysDiamondsForTheMissingItemsAndStudies()

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J14 map and entering battle, J15 offline reward.</summary>
+/// <summary>The map and entering battle, and the offline reward.</summary>
 public class MapTests : IDisposable
 {
     readonly List<int> _Loaded = new List<int>();

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J7 market and J8 gifts.</summary>
+/// <summary>The market and the gifts.</summary>
 public class MarketTests
 {
     static PlayerManager Player => Singleton<PlayerManager>.Instance;

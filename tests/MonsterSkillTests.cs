@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>J26: monster skills (triggers, cast bar, effects) and buildings.</summary>
+/// <summary>Monster skills (triggers, cast bar, effects) and buildings.</summary>
 public class MonsterSkillTests
 {
     static GlobalVariableManager Vars { get { return Singleton<GlobalVariableManager>.Instance; } }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J3 profile: PlayerManager's saves, the new-day reset and RestartPlayerData.</summary>
+/// <summary>The profile: PlayerManager's saves, the new-day reset and RestartPlayerData.</summary>
 public class ProfileTests
 {
     static PlayerManager Player => Singleton<PlayerManager>.Instance;

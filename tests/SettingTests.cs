@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J12 settings and J13 name entry.</summary>
+/// <summary>Settings and name entry.</summary>
 public class SettingTests : IDisposable
 {
     public SettingTests()

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J5 shop and J6 cash screen.</summary>
+/// <summary>The shop and the cash screen.</summary>
 public class ShopTests
 {
     static PlayerManager Player => Singleton<PlayerManager>.Instance;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J32: the game's utilities on the engine stand-in.</summary>
+/// <summary>The game's utilities on the engine stand-in.</summary>
 public class UtilityTests
 {
     static string TempFile(string name, byte[] bytes)

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J22 waves: from EnergyBarController's start through spawning, winning, losing, the boss and leaving.</summary>
+/// <summary>Waves: from EnergyBarController's start through spawning, winning, losing, the boss and leaving.</summary>
 public class WaveTests
 {
     static PlayerManager Player { get { return Singleton<PlayerManager>.Instance; } }
