@@ -10,7 +10,7 @@ public class MonsterSkillTests
 {
     static GlobalVariableManager Vars { get { return Singleton<GlobalVariableManager>.Instance; } }
 
-    /// <summary>The battle scene on the wave after waveID, with every guide passed and no gun.</summary>
+    /// <summary>The battle scene on the wave after lastPassWaveID, with every guide passed and no gun.</summary>
     static BattleScene Battle(int lastPassWaveID)
     {
         TestGame.Reset();

@@ -105,8 +105,8 @@ public class WaveTests
     public void BuildingWave_IsLostOnlyWhenItsListedBuildingsStand()
     {
         BattleScene s = BattleScene.Begin(100204, 10002, 10003);   // 100205: PT_Building
-        // The table lists building 1 only, the id the slip read for every entry; list the upgraded tower
-        // 2 here so that the entry read decides.
+        // The table lists building 1 only; list the upgraded tower 2 here, so that the entry read
+        // decides and not a building 1 taken for every entry.
         GData waves = DataManager.WaveDB;
         waves.GetDataLineByID(100205).m_Line[waves.GetFieldByName("PassBuilding")] = "2";
         EngineHost.Run(1.5f);
