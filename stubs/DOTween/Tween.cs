@@ -225,7 +225,7 @@ namespace DG.Tweening
     public static class DOTween
     {
         private static readonly List<Tween> _tweens = new List<Tween>();
-        private static DOTweenRunner _runner;
+        private static DOTweenComponent _runner;
 
         public static Sequence Sequence() { return new Sequence(); }
 
@@ -236,7 +236,7 @@ namespace DG.Tweening
             {
                 GameObject go = new GameObject("[DOTween]");
                 Object.DontDestroyOnLoad(go);
-                _runner = go.AddComponent<DOTweenRunner>();
+                _runner = go.AddComponent<DOTweenComponent>();
             }
         }
 
@@ -255,7 +255,7 @@ namespace DG.Tweening
         }
     }
 
-    internal sealed class DOTweenRunner : MonoBehaviour
+    internal sealed class DOTweenComponent : MonoBehaviour
     {
         private void Update() { DOTween.Step(Time.deltaTime); }
     }
