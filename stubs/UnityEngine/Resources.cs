@@ -124,7 +124,7 @@ namespace UnityEngine
         static Store s_Store;
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-        static Store S
+        static Store Prefs
         {
             get
             {
@@ -136,17 +136,17 @@ namespace UnityEngine
         }
         internal static void Unload() { s_Store = null; }
         static readonly JsonSerializerOptions s_Json = new JsonSerializerOptions { NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals };
-        static void Write() => File.WriteAllText(FilePath, JsonSerializer.Serialize(S, s_Json));
-        static void Remove(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
+        static void Write() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs, s_Json));
+        static void Remove(string key) { Prefs.ints.Remove(key); Prefs.floats.Remove(key); Prefs.strings.Remove(key); }
 
         public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
-        public static string GetString(string key, string defaultValue) => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; Write(); }
-        public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; Write(); }
-        public static void SetString(string key, string value) { Remove(key); S.strings[key] = value ?? ""; Write(); }
-        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
+        public static int GetInt(string key, int defaultValue) => Prefs.ints.TryGetValue(key, out var v) ? v : defaultValue;
+        public static float GetFloat(string key, float defaultValue) => Prefs.floats.TryGetValue(key, out var v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue) => Prefs.strings.TryGetValue(key, out var v) ? v : defaultValue;
+        public static void SetInt(string key, int value) { Remove(key); Prefs.ints[key] = value; Write(); }
+        public static void SetFloat(string key, float value) { Remove(key); Prefs.floats[key] = value; Write(); }
+        public static void SetString(string key, string value) { Remove(key); Prefs.strings[key] = value ?? ""; Write(); }
+        public static bool HasKey(string key) => Prefs.ints.ContainsKey(key) || Prefs.floats.ContainsKey(key) || Prefs.strings.ContainsKey(key);
         public static void DeleteAll() { s_Store = new Store(); Write(); }
         public static void Save() => Write();
     }
