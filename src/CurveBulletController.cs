@@ -13,7 +13,7 @@ public class CurveBulletController : BaseBulletController
     /// </summary>
     private int Distance = 20;
 
-    private float costTime;
+    private float _LaunchTime;
     private Bezier _bezier;
 
     public bool IsRotate //用于面条炸弹
@@ -53,7 +53,7 @@ public class CurveBulletController : BaseBulletController
 
         _Target = monster;
         _ToLocalPos = _Target.GetMonsterHitPos();
-        costTime = Time.time;
+        _LaunchTime = Time.time;
 
         IsRotate = false;
         IsRotate360 = false;
@@ -74,7 +74,7 @@ public class CurveBulletController : BaseBulletController
             _bezier = new Bezier(_FromLocalPos, new Vector3(dis, _Height, 0), Vector3.zero, _ToLocalPos);
 
             // Elapsed seconds since launch are used directly as the curve time.
-            Vector3 pos = _bezier.GetPointAtTime(Time.time - costTime);
+            Vector3 pos = _bezier.GetPointAtTime(Time.time - _LaunchTime);
             if (IsRotate)
             {
                 //面条炸弹追踪

@@ -17,7 +17,7 @@ public class TrapBulletController : BaseBulletController
 		_ToLocalPos = to.GetMonsterTrapPos();
 		// Launch time; the Bezier parameter is seconds since this, so the flight lasts roughly one
 		// second.
-		_CostTime = Time.time;
+		_LaunchTime = Time.time;
 	}
 
 	void Update()
@@ -26,17 +26,17 @@ public class TrapBulletController : BaseBulletController
 		{
 			// The control point is rebuilt every frame from fixed endpoints, so the curve never
 			// changes during flight.
-			var tmpMiddleV3 = (_FromLocalPos + _ToLocalPos)*0.5f;
-			var tmpX = tmpMiddleV3.x - _FromLocalPos.x;
+			var mid = (_FromLocalPos + _ToLocalPos)*0.5f;
+			var dis = mid.x - _FromLocalPos.x;
 
 
 
 			_bezier = new Bezier(_FromLocalPos,
-					new Vector3(tmpX, _Height, 0),
+					new Vector3(dis, _Height, 0),
 					Vector3.zero,
 					_ToLocalPos);
 
-			var pos = _bezier.GetPointAtTime(Time.time - _CostTime);
+			var pos = _bezier.GetPointAtTime(Time.time - _LaunchTime);
 			transform.localPosition = pos;
 
 			CheckHit();
@@ -65,7 +65,7 @@ public class TrapBulletController : BaseBulletController
 
 	private MonsterPathTypes _PathType;
 	private int _TrapID;
-	private float _CostTime;
+	private float _LaunchTime;
 
 	private Bezier _bezier;
 }
