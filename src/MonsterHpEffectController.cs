@@ -85,13 +85,13 @@ public class MonsterHpEffectController : MonoBehaviour
         Sequence s = DOTween.Sequence();
         // Random.Range with ints excludes 100, so values 51..99 (49 of 100) send the icon left and
         // 0..50 send it right.
-        int baseInt = Random.Range(0, 100);
-        int baseVector3 = 25;
-        if (baseInt > 50)
+        int roll = Random.Range(0, 100);
+        int offsetX = 25;
+        if (roll > 50)
         {
-            baseVector3 = -25;
+            offsetX = -25;
         }
-        s.Insert(0, m_BuffEffect.transform.DOLocalMove(new Vector3(baseVector3, 80, 0), 0.2f, false).SetEase(Ease.OutQuad).SetRelative(true));
+        s.Insert(0, m_BuffEffect.transform.DOLocalMove(new Vector3(offsetX, 80, 0), 0.2f, false).SetEase(Ease.OutQuad).SetRelative(true));
         s.Insert(0, m_BuffEffect.transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.Linear));
         s.Append(m_BuffEffect.DOFade(0, 0.2f).SetEase(Ease.Linear));
         // The number starts 0.1s after the icon. Its own sequence destroys the object, so the
@@ -125,13 +125,13 @@ public class MonsterHpEffectController : MonoBehaviour
         moveRect += offset;
 
         Sequence s = DOTween.Sequence();
-        int baseInt = Random.Range(0, 100);
-        int baseVector3 = 25;
-        if (baseInt > 50)
+        int roll = Random.Range(0, 100);
+        int offsetX = 25;
+        if (roll > 50)
         {
-            baseVector3 = -25;
+            offsetX = -25;
         }
-        s.Insert(0, m_CritEffect.transform.DOLocalMove(new Vector3(baseVector3, 100, 0), 0.2f, false).SetEase(Ease.OutQuad).SetRelative(true));
+        s.Insert(0, m_CritEffect.transform.DOLocalMove(new Vector3(offsetX, 100, 0), 0.2f, false).SetEase(Ease.OutQuad).SetRelative(true));
         s.Insert(0, m_CritEffect.transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.Linear));
         s.Append(m_CritEffect.DOFade(0, 0.2f).SetEase(Ease.Linear));
         StartCoroutine(Utils.DelayFunction(0.1f, () =>
