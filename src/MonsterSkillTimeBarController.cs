@@ -165,16 +165,16 @@ public class MonsterSkillTimeBarController : MonoBehaviour
         // The blink overlay is parented to the canvas tagged "MainCvs" and stretched to fill it
         // with zero offsets.
         var cvs = GameObject.FindGameObjectWithTag("MainCvs");
-        _BlinkGo = Instantiate(m_BlinkPrefab) as GameObject;
+        _BlinkGo = Instantiate(m_BlinkPrefab);
         _BlinkGo.transform.SetParent(cvs.transform);
 
         var rt = _BlinkGo.transform as RectTransform;
         rt.offsetMax = new Vector2(0, 0);
         rt.offsetMin = new Vector2(0, 0);
         _BlinkGo.transform.localScale = Vector3.one;
-        var go = _BlinkGo.transform.localPosition;
+        var pos = _BlinkGo.transform.localPosition;
         // Zeroing z keeps the overlay in the canvas plane after reparenting.
-        go.z = 0;
-        _BlinkGo.transform.localPosition = go;
+        pos.z = 0;
+        _BlinkGo.transform.localPosition = pos;
     }
 }
