@@ -514,11 +514,11 @@ public class AttackController : MonoBehaviour
             for (int j = 0; j < _GunPipe.ShootBulletNum; j++)
             {
                 Bullet bullet = new Bullet(_GunPipe, angle, _Gun);
-                Vector3 newV3 = pos;
+                Vector3 bulletPos = pos;
                 // Bullets in a row are spaced along x: an offset of Param1 and then Param2 per
                 // bullet. Every column repeats the same layout.
-                newV3.x = _GunPipe.Param1 + j * _GunPipe.Param2 + pos.x;
-                DelegetManager.DoShootBullet(newV3, bullet);
+                bulletPos.x = _GunPipe.Param1 + j * _GunPipe.Param2 + pos.x;
+                DelegetManager.DoShootBullet(bulletPos, bullet);
             }
         }
     }
@@ -658,7 +658,7 @@ public class AttackController : MonoBehaviour
         // An empty slot (CS_None) cannot be disabled.
         if (slotIndex == m_SlotIndex && _State != CannonStates.CS_None)
         {
-            GameObject go = Instantiate(m_MonsterSkillEffect) as GameObject;
+            GameObject go = Instantiate(m_MonsterSkillEffect);
             startPos.z = 0;
             go.transform.localPosition = startPos;
 
@@ -676,7 +676,7 @@ public class AttackController : MonoBehaviour
                     }
 
                     GameObject bulletWindow = GameObject.FindGameObjectWithTag("BulletWindow");
-                    GameObject effectGo = Instantiate(m_DestroyEffect) as GameObject;
+                    GameObject effectGo = Instantiate(m_DestroyEffect);
                     effectGo.transform.SetParent(bulletWindow.transform);
                     effectGo.transform.localPosition = transform.localPosition + new Vector3(0, 50);
                     effectGo.transform.localScale = new Vector3(1.8f, 1.8f, 1.8f);
