@@ -91,7 +91,7 @@ public class BattleController : MonoBehaviour
 	/// Seconds left, as shown on the clock; BeginBattle loads it from LimitTime and CheckPassTime
 	/// lowers it by one per elapsed second, never below 0.
 	/// </summary>
-	private int _TimeText;
+	private int _TimeLeft;
 	private AudioClip _BgMusic;
 
 	/// <summary>
@@ -229,8 +229,8 @@ public class BattleController : MonoBehaviour
 			_PassTimeStep = DataManager.WaveDB.GetDataByNameByID<int> (_CurWaveID, "LimitTime");
 			// The clock starts at the full limit; _PassTimeStep of 0 means no time limit, and
 			// CheckWin then stops adding to _PassTimeDelta.
-			_TimeText = _PassTimeStep;
-			m_BattleTime.text = string.Format ("{0}s", _TimeText);
+			_TimeLeft = _PassTimeStep;
+			m_BattleTime.text = string.Format ("{0}s", _TimeLeft);
 		}
 		else
 		{
@@ -254,7 +254,7 @@ public class BattleController : MonoBehaviour
 			WaveTypes waveType = (WaveTypes)DataManager.WaveDB.GetDataByNameByID<int> (_CurWaveID, "WaveType");
 			// After a boss wave is lost, a clock at 70 seconds or less shows the lose tip;
 			// otherwise the summary step runs at once.
-			if (waveType == WaveTypes.WT_Boss && _TimeText <= 70)
+			if (waveType == WaveTypes.WT_Boss && _TimeLeft <= 70)
 			{
 				GameObject guideParent = GameObject.FindGameObjectWithTag("Guide");
 				Utils.CreatePrefab (m_LoseTipsPrefab, guideParent.transform);
@@ -303,11 +303,11 @@ public class BattleController : MonoBehaviour
 			_BattleState = BattleStates.BS_Monster_Walk;
 		}
 
-		int se = Utils.GetMax (Utils.GetMax (pd1, pd2), pd3);
+		int maxTime = Utils.GetMax (Utils.GetMax (pd1, pd2), pd3);
 		// Win checks begin 200 ms after the last lane spawns, so the last formation is in the list
 		// before an empty list can count as a win.
-		se += 200;
-		StartCoroutine (Utils.DelayFunction (se * 0.001f, delegate() 
+		maxTime += 200;
+		StartCoroutine (Utils.DelayFunction (maxTime * 0.001f, delegate() 
 		{
 			_BattleState = BattleStates.BS_Monster_End;
 
@@ -508,17 +508,17 @@ public class BattleController : MonoBehaviour
 	public void BuildFormation2()
 	{
 		string formation = DataManager.WaveDB.GetDataByNameByID<string> (_CurWaveID, "Path2");
-		string[] path1Array = formation.Split(new char[]{';'});
+		string[] path2Array = formation.Split(new char[]{';'});
 
 		int formationDistance = 0;
-		for (int i = 0; i < path1Array.Length; ++i)
+		for (int i = 0; i < path2Array.Length; ++i)
 		{
-			if(!string.IsNullOrEmpty(path1Array[i]))
+			if(!string.IsNullOrEmpty(path2Array[i]))
 			{
-				int monsterID = Convert.ToInt32(path1Array[i]);
+				int monsterID = Convert.ToInt32(path2Array[i]);
 				if (i > 0)
 				{
-					int preMonsterID = Convert.ToInt32(path1Array[i-1]);
+					int preMonsterID = Convert.ToInt32(path2Array[i-1]);
 					formationDistance += DataManager.MonsterDB.GetDataByNameByID<int> (preMonsterID, "MonsterDistance");
 				}
 				if (monsterID > 0)
@@ -537,17 +537,17 @@ public class BattleController : MonoBehaviour
 	public void BuildFormation3()
 	{
 		string formation = DataManager.WaveDB.GetDataByNameByID<string> (_CurWaveID, "Path3");
-		string[] path1Array = formation.Split(new char[]{';'});
+		string[] path3Array = formation.Split(new char[]{';'});
 
 		int formationDistance = 0;
-		for (int i = 0; i < path1Array.Length; ++i)
+		for (int i = 0; i < path3Array.Length; ++i)
 		{
-			if(!string.IsNullOrEmpty(path1Array[i]))
+			if(!string.IsNullOrEmpty(path3Array[i]))
 			{
-				int monsterID = Convert.ToInt32(path1Array[i]);
+				int monsterID = Convert.ToInt32(path3Array[i]);
 				if (i > 0)
 				{
-					int preMonsterID = Convert.ToInt32(path1Array[i-1]);
+					int preMonsterID = Convert.ToInt32(path3Array[i-1]);
 					formationDistance += DataManager.MonsterDB.GetDataByNameByID<int> (preMonsterID, "MonsterDistance");
 				}
 				if (monsterID > 0)
@@ -685,8 +685,8 @@ public class BattleController : MonoBehaviour
 		{
 			case PassTypes.PT_Building:
 				bool allBuildingHas = true;
-				string notExists = DataManager.WaveDB.GetDataByNameByID<string> (_CurWaveID, "PassBuilding");
-				string[] array = notExists.Split(new char[]{';'});
+				string passBuilding = DataManager.WaveDB.GetDataByNameByID<string> (_CurWaveID, "PassBuilding");
+				string[] array = passBuilding.Split(new char[]{';'});
 				for (int i = 0; i < array.Length; ++i)
 				{
 					int buildID = Convert.ToInt32 (array[i]);
@@ -730,8 +730,8 @@ public class BattleController : MonoBehaviour
 		{
 		case PassTypes.PT_Building:
 			bool allBuildingHas = true;
-			string notExists = DataManager.WaveDB.GetDataByNameByID<string> (_CurWaveID, "PassBuilding");
-			string[] array = notExists.Split(new char[]{';'});
+			string passBuilding = DataManager.WaveDB.GetDataByNameByID<string> (_CurWaveID, "PassBuilding");
+			string[] array = passBuilding.Split(new char[]{';'});
 			for (int i = 0; i < array.Length; ++i)
             {
 				int buildID = Convert.ToInt32 (array[i]);
@@ -752,7 +752,7 @@ public class BattleController : MonoBehaviour
 
 	void CheckPassTime()
 	{
-		if (_PassType == PassTypes.PT_LimitTime && _TimeText >= 0)
+		if (_PassType == PassTypes.PT_LimitTime && _TimeLeft >= 0)
 		{
 			_CheckTimeDelta += Time.deltaTime;
 			// Leftover time past one second carries over, so the clock drops one step per real
@@ -760,12 +760,12 @@ public class BattleController : MonoBehaviour
 			if (_CheckTimeDelta > 1f)
 			{
 				_CheckTimeDelta -= 1f;
-				_TimeText--;
-				if (_TimeText < 0)
+				_TimeLeft--;
+				if (_TimeLeft < 0)
 				{
-					_TimeText = 0;
+					_TimeLeft = 0;
 				}
-				m_BattleTime.text = string.Format ("{0}s", _TimeText);
+				m_BattleTime.text = string.Format ("{0}s", _TimeLeft);
 
 				if (_PassTimeDelta > _PassTimeStep)
 				{
