@@ -460,28 +460,28 @@ public class MonsterController : MonoBehaviour
 			int dropProductID  = Singleton<DropGroupManager>.Instance.GetRandomId (groupID);
 			if (dropProductID > 0)
 			{
-				int dropNumberID = Convert.ToInt32(dropNumber[i]);
+				int dropCount = Convert.ToInt32(dropNumber[i]);
 				// DoubleDrop acts as a multiplier, not a flag. A value of 3 triples the amount,
 				// and 0 or less leaves it unchanged.
 				if (DoubleDrop > 0)
 				{
-					dropNumberID *= DoubleDrop;
+					dropCount *= DoubleDrop;
 				}
 
 				ItemTypes productType = (ItemTypes)DataManager.ItemDB.GetDataByNameByID<int>(dropProductID, "ItemType");
 
 				if (productType == ItemTypes.IT_Gold)
 				{
-					DropGold (dropProductID, dropNumberID);
+					DropGold (dropProductID, dropCount);
 				}
 				else
 				{
-					DropItem (dropProductID, productType, dropNumberID);
+					DropItem (dropProductID, productType, dropCount);
 				}
 
 				if (_Monster.MonsterType == MonsterTypes.MT_Boss)
 				{
-					Singleton<GlobalVariableManager>.Instance.m_BossDrop.Add (dropProductID, dropNumberID);
+					Singleton<GlobalVariableManager>.Instance.m_BossDrop.Add (dropProductID, dropCount);
 				}
 			}
 		}
@@ -644,10 +644,10 @@ public class MonsterController : MonoBehaviour
 	{
 		if (Hurt (damage))
 		{
-			GameObject demageObj = Utils.CreatePrefab (m_HpEffectPrefab, this.transform);
-			MonsterHpEffectController demage = demageObj.GetComponent<MonsterHpEffectController> ();
+			GameObject hpEffectObj = Utils.CreatePrefab (m_HpEffectPrefab, this.transform);
+			MonsterHpEffectController hpEffect = hpEffectObj.GetComponent<MonsterHpEffectController> ();
 
-			demage.SetBuffData (damage,_HitPos);
+			hpEffect.SetBuffData (damage,_HitPos);
 		}
 	}
 
@@ -655,16 +655,16 @@ public class MonsterController : MonoBehaviour
     {
 		if (Hurt (damage))
 		{
-			GameObject demageObj = Utils.CreatePrefab (m_HpEffectPrefab, this.transform);
-			MonsterHpEffectController demage = demageObj.GetComponent<MonsterHpEffectController> ();
+			GameObject hpEffectObj = Utils.CreatePrefab (m_HpEffectPrefab, this.transform);
+			MonsterHpEffectController hpEffect = hpEffectObj.GetComponent<MonsterHpEffectController> ();
 
 			if (damage > 0)
 			{
-				demage.SetInjuredData (damage,_HitPos);
+				hpEffect.SetInjuredData (damage,_HitPos);
 			}
 			else
 			{
-				demage.SetTreatmentData (damage * -1, _HitPos);
+				hpEffect.SetTreatmentData (damage * -1, _HitPos);
 			}
 		}
     }
@@ -677,10 +677,10 @@ public class MonsterController : MonoBehaviour
 			damage *= 2;
 			if (Hurt (damage))
 			{
-				GameObject demageObj = Utils.CreatePrefab (m_HpEffectPrefab, this.transform);
-				MonsterHpEffectController demage = demageObj.GetComponent<MonsterHpEffectController> ();
+				GameObject hpEffectObj = Utils.CreatePrefab (m_HpEffectPrefab, this.transform);
+				MonsterHpEffectController hpEffect = hpEffectObj.GetComponent<MonsterHpEffectController> ();
 
-				demage.SetCritData (damage, _HitPos);
+				hpEffect.SetCritData (damage, _HitPos);
 			}
 		}
 		else
@@ -1143,8 +1143,8 @@ public class MonsterController : MonoBehaviour
 				int num = Singleton<DropGroupManager>.Instance.GetRandomId (dropNum);
 				for (int i = 0; i < num; i++)
 				{
-					int buffID = Singleton<DropGroupManager>.Instance.GetRandomId (dropGroup);
-					DelegetManager.DoMonsterDestroyCannon(buffID, showTime, GetHitPosition());
+					int slotIndex = Singleton<DropGroupManager>.Instance.GetRandomId (dropGroup);
+					DelegetManager.DoMonsterDestroyCannon(slotIndex, showTime, GetHitPosition());
 				}
 				break;
 			}
@@ -1224,8 +1224,8 @@ public class MonsterController : MonoBehaviour
 		// Picks shield variant 1 or 2; the upper bound 3 is excluded.
 		_InvinciblePos = UnityEngine.Random.Range (1, 3);
 
-		string designString = string.Format("defskill{0}_live({1})",_InvinciblePos,_InvincibleNumber);
-		DelegetManager.DoAddEffect (_MonsterIndex, _MonsterIndex, designString, true);
+		string effectName = string.Format("defskill{0}_live({1})",_InvinciblePos,_InvincibleNumber);
+		DelegetManager.DoAddEffect (_MonsterIndex, _MonsterIndex, effectName, true);
 
 		Singleton<GlobalVariableManager>.Instance.m_MonsterSkillNumber = _InvincibleNumber;
 		DelegetManager.DoMonsterSkillNumber (_InvincibleNumber, true);
@@ -1241,8 +1241,8 @@ public class MonsterController : MonoBehaviour
 			{
 				_Monster.State = MonsterStates.MS_Live;
 
-				string designString = string.Format("defskill{0}_die({1})",_InvinciblePos,_InvincibleNumber);
-				DelegetManager.DoStopAddEffect (_MonsterIndex, _MonsterIndex, designString);
+				string effectName = string.Format("defskill{0}_die({1})",_InvinciblePos,_InvincibleNumber);
+				DelegetManager.DoStopAddEffect (_MonsterIndex, _MonsterIndex, effectName);
 
 				DelegetManager.DoMonsterSkillNumber (_InvincibleNumber, false);
 				Singleton<GlobalVariableManager>.Instance.m_MonsterSkillNumber = 0;
@@ -1382,15 +1382,15 @@ public class MonsterController : MonoBehaviour
 
 		if (IsVisiable ())
 		{
-			GameObject retn = Utils.CreatePrefab (m_EffectPrefab, this.transform);
+			GameObject effectObj = Utils.CreatePrefab (m_EffectPrefab, this.transform);
 			// A zero position means keep the prefab's default placement, so an effect exactly at
 			// the origin cannot be placed.
 			if (pos != Vector3.zero)
             {
-                retn.transform.localPosition = pos;
+                effectObj.transform.localPosition = pos;
             }
 
-			EffectController controller = retn.GetComponent<EffectController> ();
+			EffectController controller = effectObj.GetComponent<EffectController> ();
 
 			int orderNum = _OrderNumber;
 			if (_Monster.Direction < 0)
@@ -1408,8 +1408,8 @@ public class MonsterController : MonoBehaviour
 			return;
 		}
 
-		GameObject retn = Utils.CreatePrefab (m_EffectPrefab, this.transform);
-		EffectController controller = retn.GetComponent<EffectController> ();
+		GameObject effectObj = Utils.CreatePrefab (m_EffectPrefab, this.transform);
+		EffectController controller = effectObj.GetComponent<EffectController> ();
 		_FootCircle = controller;
 		if (_Monster.MonsterType == MonsterTypes.MT_Boss)
 		{
@@ -1427,10 +1427,10 @@ public class MonsterController : MonoBehaviour
 		{
 			_StopFlag = true;
 
-			GameObject retn = Utils.CreatePrefab (m_SkillTimePrefab, this.transform);
-			retn.transform.localPosition = new Vector3 (0, -10, 0);
+			GameObject barObj = Utils.CreatePrefab (m_SkillTimePrefab, this.transform);
+			barObj.transform.localPosition = new Vector3 (0, -10, 0);
 
-			_SkillTimeBar = retn.GetComponent<MonsterSkillTimeBarController> ();
+			_SkillTimeBar = barObj.GetComponent<MonsterSkillTimeBarController> ();
 			_SkillTimeBar.SetData (_SkillID, _MonsterIndex, _Monster.MonsterType);
 		}
 	}
