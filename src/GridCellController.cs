@@ -288,15 +288,15 @@ Sequence sequence = DOTween.Sequence();
 
     public void UnlockImage(int type)
     {
-        bool isWoodLock = false;
-        // An unlock of type 3 also releases types 1 and 2.
-        if(type == 3){
-            if(_LockType == 1 || _LockType == 2){
-                isWoodLock = true;
+        bool releasedByEvil = false;
+        // An evil unlock also releases ice and wood locks.
+        if(type == (int)GunUnlockTypes.GULT_EvilLock){
+            if(_LockType == (int)GunUnlockTypes.GULT_IceLock || _LockType == (int)GunUnlockTypes.GULT_WoodLock){
+                releasedByEvil = true;
             }
         }
 
-        if(_LockType == type || isWoodLock)
+        if(_LockType == type || releasedByEvil)
         {
             ChangeImage(_LockNumber);
             _LockType = 0;
@@ -322,7 +322,7 @@ Sequence sequence = DOTween.Sequence();
         {
             m_Border.SetActive(false);
             Vector3 pos = transform.localPosition;
-            Vector3 pos2 = _ToPos - pos;
+            Vector3 offset = _ToPos - pos;
 
             // Moves the tile to the end of its parent's children so it draws over its neighbours
             // while sliding; indices past the end clamp to the last position.
@@ -330,7 +330,7 @@ Sequence sequence = DOTween.Sequence();
 
 // Offset is relative to the tile because the image, not the cell, is moved; ClearImage puts the
 // image back afterwards.
-m_CellImage.transform.DOLocalMove(pos2, 0.08f, true).SetEase(Ease.Linear).OnComplete(
+m_CellImage.transform.DOLocalMove(offset, 0.08f, true).SetEase(Ease.Linear).OnComplete(
                                                                                   delegate(){
                                                                                       
                                                                                       SequenceData();
