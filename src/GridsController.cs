@@ -274,17 +274,17 @@ public class GridsController : MonoBehaviour
 		{
 			for(int row=0;row<GRID_ROW_COUNT;row++)
 			{
-				int m_row	=	row;
-				int m_col	=	j;
+				int r	=	row;
+				int c	=	j;
 				GridCellController grid	=	m_GridArray[row,j];
 				bool isMove	=	true;
 				if(grid.IsObstruct)	isMove	=	false;	//如果是不能移动的块，跳出。
 				while(isMove)
 				{
-					m_row++;
-					if(m_row <GRID_ROW_COUNT)
+					r++;
+					if(r <GRID_ROW_COUNT)
 					{
-						GridCellController nextGrid	=	m_GridArray[m_row,m_col];
+						GridCellController nextGrid	=	m_GridArray[r,c];
 						if(grid.IsBlank)
 						{
 							if(!nextGrid.IsBlank)
@@ -331,9 +331,9 @@ public class GridsController : MonoBehaviour
 		{
 			for(int row=0;row<GRID_ROW_COUNT;row++)
 			{
-				int m_row	=	row;
-				int m_col	=	j;
-				GridCellController grid	=	m_GridArray[m_row,m_col];
+				int r	=	row;
+				int c	=	j;
+				GridCellController grid	=	m_GridArray[r,c];
 				grid.PlayMove();
 			}
 		}
@@ -351,17 +351,17 @@ public class GridsController : MonoBehaviour
 		{
 			for(int row=0;row<GRID_ROW_COUNT;row++)
 			{
-				int m_row	=	GRID_ROW_COUNT - 1 - row;
-				int m_col	=	j;
+				int r	=	GRID_ROW_COUNT - 1 - row;
+				int c	=	j;
 				GridCellController grid	=	m_GridArray[GRID_ROW_COUNT - 1 - row,j];
 				bool isMove	=	true;
 				if(grid.IsObstruct)	isMove	=	false;	//如果是不能移动的块，跳出。
 				while(isMove)
 				{
-					m_row--;
-					if(m_row >= 0)
+					r--;
+					if(r >= 0)
 					{
-						GridCellController nextGrid	=	m_GridArray[m_row,m_col];
+						GridCellController nextGrid	=	m_GridArray[r,c];
 						if(grid.IsBlank)
 						{
 							if(!nextGrid.IsBlank)
@@ -403,9 +403,9 @@ public class GridsController : MonoBehaviour
 		{
 			for(int row=0;row<GRID_ROW_COUNT;row++)
 			{
-				int m_row	=	GRID_ROW_COUNT - 1 - row;
-				int m_col	=	j;
-				GridCellController grid	=	m_GridArray[m_row,m_col];
+				int r	=	GRID_ROW_COUNT - 1 - row;
+				int c	=	j;
+				GridCellController grid	=	m_GridArray[r,c];
 				grid.PlayMove();
 			}
 		}
@@ -422,17 +422,17 @@ public class GridsController : MonoBehaviour
 		{
 			for(int col=0;col<GRID_ROW_COUNT;col++)
 			{
-				int m_row	=	i;
-				int m_col	=	col;
+				int r	=	i;
+				int c	=	col;
 				GridCellController grid	=	m_GridArray[i,col];
 				bool isMove	=	true;
 				if(grid.IsObstruct)	isMove	=	false;	//如果是不能移动的块，跳出。
 				while(isMove)
 				{
-					m_col++;
-					if(m_col < GRID_ROW_COUNT)
+					c++;
+					if(c < GRID_ROW_COUNT)
 					{
-						GridCellController nextGrid	=	m_GridArray[m_row,m_col];
+						GridCellController nextGrid	=	m_GridArray[r,c];
 						if(grid.IsBlank)
 						{
 							if(!nextGrid.IsBlank)
@@ -474,9 +474,9 @@ public class GridsController : MonoBehaviour
 		{
 			for(int col=0;col<GRID_ROW_COUNT;col++)
 			{
-				int m_row	=	i;
-				int m_col	=	col;
-				GridCellController grid	=	m_GridArray[m_row,m_col];
+				int r	=	i;
+				int c	=	col;
+				GridCellController grid	=	m_GridArray[r,c];
 				grid.PlayMove();
 			}
 		}
@@ -493,17 +493,17 @@ public class GridsController : MonoBehaviour
 		{
 			for(int col=0;col<GRID_ROW_COUNT;col++)
 			{
-				int m_row	=	i;
-				int m_col	=	GRID_ROW_COUNT - 1 - col;
+				int r	=	i;
+				int c	=	GRID_ROW_COUNT - 1 - col;
 				GridCellController grid	=	m_GridArray[i,GRID_ROW_COUNT - 1 - col];
 				bool isMove	=	true;
 				if(grid.IsObstruct)	isMove	=	false;	//如果是不能移动的块，跳出。
 				while(isMove)
 				{
-					m_col--;
-					if(m_col >=0)
+					c--;
+					if(c >=0)
 					{
-						GridCellController nextGrid	=	m_GridArray[m_row,m_col];
+						GridCellController nextGrid	=	m_GridArray[r,c];
 						if(grid.IsBlank)
 						{
 							if(!nextGrid.IsBlank)
@@ -545,9 +545,9 @@ public class GridsController : MonoBehaviour
 		{
 			for(int col=0;col<GRID_ROW_COUNT;col++)
 			{
-				int m_row	=	i;
-				int m_col	=	GRID_ROW_COUNT - 1 - col;
-				GridCellController grid	=	m_GridArray[m_row,m_col];
+				int r	=	i;
+				int c	=	GRID_ROW_COUNT - 1 - col;
+				GridCellController grid	=	m_GridArray[r,c];
 				grid.PlayMove();
 			}
 		}
@@ -713,7 +713,7 @@ public class GridsController : MonoBehaviour
 			int index		=	sequence[gridIndex];
 			sequence.RemoveAt(gridIndex);
 			// The replacement value is drawn now, when the projectile is fired, not when it lands.
-			int changeIndex	=	Singleton<DropGroupManager>.Instance.GetRandomId(groupID);
+			int newNumber	=	Singleton<DropGroupManager>.Instance.GetRandomId(groupID);
 			GridCellController cell	=	m_GridCells[index];
 			GameObject go	=	Instantiate(m_MonsterSkillEffect);
 			startPos.z		=	0;
@@ -721,7 +721,7 @@ public class GridsController : MonoBehaviour
 			Tweener	t =	go.transform.DOLocalMove(cell.transform.position,0.5f,false).SetEase(Ease.Linear);
 			t.OnComplete(delegate {
 				Destroy(go);
-				cell.ChangeImage(changeIndex);
+				cell.ChangeImage(newNumber);
 			});
 		}
 	}
@@ -736,7 +736,7 @@ public class GridsController : MonoBehaviour
 			int gridIndex	=	Random.Range(0,sequence.Count);
 			int index		=	sequence[gridIndex];
 			sequence.RemoveAt(gridIndex);
-			int changeIndex	=	Singleton<DropGroupManager>.Instance.GetRandomId(groupID);
+			int newNumber	=	Singleton<DropGroupManager>.Instance.GetRandomId(groupID);
 			GridCellController cell	=	m_GridCells[index];
 			GameObject go	=	Instantiate(m_MonsterSkillEffect);
 			startPos.z		=	0;
@@ -744,7 +744,7 @@ public class GridsController : MonoBehaviour
 			Tweener	t =	go.transform.DOLocalMove(cell.transform.position,0.5f,false).SetEase(Ease.Linear);
 			t.OnComplete(delegate {
 				Destroy(go);
-				cell.ChangeImage(changeIndex);
+				cell.ChangeImage(newNumber);
 			});
 		}
 	}
