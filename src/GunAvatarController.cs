@@ -57,17 +57,17 @@ public class GunAvatarController : MonoBehaviour
         if (gunID > 0)
         {
             _GunID = gunID;
-            string gunPipeIdle = DataManager.GunPipeDB.GetDataByNameByID<string>(gunID, "ShootAction");
+            string shootAction = DataManager.GunPipeDB.GetDataByNameByID<string>(gunID, "ShootAction");
             // The shot is queued once on track 1 over the idle on track 0; its completion fires
             // the Complete handler.
-            _GunPipeAnimation.state.AddAnimation(1, gunPipeIdle, false, 0);
+            _GunPipeAnimation.state.AddAnimation(1, shootAction, false, 0);
         }
     }
 
     public Vector3 GetFirePos()
     {
-        var boneFollowerGraphic = _GunPipeAnimation.GetComponent<SkeletonRenderer>();
-        var targetBone = boneFollowerGraphic.skeleton.FindBone("GJ");
+        var skeletonRenderer = _GunPipeAnimation.GetComponent<SkeletonRenderer>();
+        var targetBone = skeletonRenderer.skeleton.FindBone("GJ");
         // Bone position in skeleton space times 100; bone (0.5, 1.2) gives (50, 120).
         return new Vector3(targetBone.x * 100, targetBone.y * 100, 0);
     }
