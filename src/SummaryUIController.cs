@@ -105,25 +105,23 @@ public class SummaryUIController : MonoBehaviour
 
             for (int i = 0; i < m_Sp.Length; i++)
             {
-                Sprite sender = m_Sp[i];
-                if (sender.name == unlockIconName &&
+                Sprite sp = m_Sp[i];
+                if (sp.name == unlockIconName &&
                     m_GunIcon.sprite.name != unlockIconName)
                 {
-                    m_GunIcon.sprite = sender;
+                    m_GunIcon.sprite = sp;
                     break;
                 }
             }
         }
         int mapID = DataManager.WaveDB.GetDataByNameByID<int>(Singleton<PlayerManager>.Instance.LastPassWaveID, "MapID");
         int endWaveID = DataManager.MapDB.GetDataByNameByID<int>(mapID, "EndWaveID");
-        bool isEnd = false;
         // After the map's last wave there is no next wave, so the Next button hides and the Map
         // button moves to the centre.
         if (endWaveID == Singleton<PlayerManager>.Instance.LastPassWaveID)
         {
             m_NextBtn.gameObject.SetActive(false);
             m_MapBtn.transform.localPosition = new Vector3(0, m_MapBtn.transform.localPosition.y, 0);
-            isEnd = true;
         }
     }
 
