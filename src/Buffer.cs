@@ -216,6 +216,6 @@ public class Buffer {
     public string GetBuffColor() {
         // Quality must be 1 or more and within the size of m_EquipColors; a quality of 0 gives
         // index -1 and throws.
-        return Constants.m_EquipColors[(int)BufferQuality-1];
+        return Constants.m_EquipColors[BufferQuality-1];
     }
 }
