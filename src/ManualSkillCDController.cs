@@ -18,13 +18,13 @@ public class ManualSkillCDController : MonoBehaviour
 		int during = DataManager.BufferDB.GetDataByNameByID<int>(buffID, "During");
 		_BuffIcon = DataManager.ManualSkillDB.GetDataByNameByID<string>(skillID, "BuffIcon");
 		
-		UnityEngine.UI.Image heroIcon = gameObject.GetComponent<UnityEngine.UI.Image>();
+		UnityEngine.UI.Image iconImage = gameObject.GetComponent<UnityEngine.UI.Image>();
 		for(int index = 0; index < m_Sp.Length; index ++)
 		{
 			Sprite tempSp = m_Sp[index];
 			if(tempSp.name == _BuffIcon && m_CDIcon.sprite.name != _BuffIcon)
 			{
-				heroIcon.sprite = tempSp;
+				iconImage.sprite = tempSp;
 				break;
 			}
 		}
