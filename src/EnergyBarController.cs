@@ -66,8 +66,8 @@ public class EnergyBarController : MonoBehaviour
 				// With no energy the battle waits for the purchase prompt, whose close starts it
 				// instead.
 				if (Singleton<PlayerManager>.Instance.EmptyPlayerEnergy ()) {
-						GameObject btn = GameObject.FindGameObjectWithTag ("Guide");
-						Utils.CreatePrefab (m_BuyEnergyPrefab, btn.transform);
+						GameObject guideParent = GameObject.FindGameObjectWithTag ("Guide");
+						Utils.CreatePrefab (m_BuyEnergyPrefab, guideParent.transform);
 				} else {
 						DelegetManager.DoStartBattle ();
 				}
