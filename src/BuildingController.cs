@@ -285,9 +285,9 @@ public class BuildingController : MonoBehaviour
             int width = DataManager.BuildingDB.GetDataByNameByID<int>(_BuildingID, "AttackAreaWidth");
 
             // Half extents. For example, 200x100 centred at (0,0) spans (-100,-50) to (100,50).
-            Vector3 pos = new Vector3(width * 0.5f, height * 0.5f, 0);
-            Vector3 minPos = thisPos - pos;
-            Vector3 maxPos = thisPos + pos;
+            Vector3 halfSize = new Vector3(width * 0.5f, height * 0.5f, 0);
+            Vector3 minPos = thisPos - halfSize;
+            Vector3 maxPos = thisPos + halfSize;
 
             for (int i = 0; i < monsterList.Count; i++)
             {
