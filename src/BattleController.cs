@@ -334,17 +334,17 @@ public class BattleController : MonoBehaviour
         WaveTypes waveType = (WaveTypes)DataManager.WaveDB.GetDataByNameByID<int>(_CurWaveID, "WaveType");
         if (waveType == WaveTypes.WT_Boss || !Singleton<PlayerManager>.Instance.PassWave(_CurWaveID))
         {
-            string str = "waveBegin";
+            string effectName = "waveBegin";
             if (waveType == WaveTypes.WT_Boss)
             {
-                str = "bossBegin";
+                effectName = "bossBegin";
             }
             GameObject effectObj = Utils.CreatePrefab(m_EffectPrefab, transform);
             effectObj.transform.localPosition = new Vector3(0, 360f, 0);
             EffectController controller = effectObj.GetComponent<EffectController>();
             // The intro shows only for boss waves or waves not yet passed, so replayed normal
             // waves start without it.
-            controller.CreateEffect(0, 0, str, false, 500);
+            controller.CreateEffect(0, 0, effectName, false, 500);
         }
     }
 
@@ -374,8 +374,8 @@ public class BattleController : MonoBehaviour
 			// IDs are split on ';' and parsed with no check, so an empty or non-numeric entry
 			// throws here.
 			int buildID = Convert.ToInt32 (buildArray[i]);
-			GameObject buildPrefab = Utils.CreatePrefab (m_BuildingPrefab, transform);
-			BuildingController controller = buildPrefab.GetComponent<BuildingController> ();
+			GameObject buildingObj = Utils.CreatePrefab (m_BuildingPrefab, transform);
+			BuildingController controller = buildingObj.GetComponent<BuildingController> ();
 			controller.SetData (buildID);
 			_BuildingList.Add (buildID);
 		}
@@ -401,8 +401,8 @@ public class BattleController : MonoBehaviour
 		}
 		else
 		{
-			GameObject buildPrefab = Utils.CreatePrefab (m_BuildingPrefab, transform);
-			BuildingController controller = buildPrefab.GetComponent<BuildingController> ();
+			GameObject buildingObj = Utils.CreatePrefab (m_BuildingPrefab, transform);
+			BuildingController controller = buildingObj.GetComponent<BuildingController> ();
 			controller.SetData (buildID);
 			_BuildingList.Add (buildID);
 		}
@@ -415,8 +415,8 @@ public class BattleController : MonoBehaviour
 	/// </summary>
 	void TrapCreate(int buildID , Vector3 pos , MonsterPathTypes type , int attack , bool crit , int buffID , string effec1 , string effect2)
 	{
-		GameObject buildPrefab = Utils.CreatePrefab (m_BuildingPrefab, m_BuildList);
-		BuildingController controller = buildPrefab.GetComponent<BuildingController> ();
+		GameObject buildingObj = Utils.CreatePrefab (m_BuildingPrefab, m_BuildList);
+		BuildingController controller = buildingObj.GetComponent<BuildingController> ();
 		controller.SetTrapData (buildID, pos, type, attack , crit , buffID , effec1, effect2);
 		// Traps can be placed many times, but the ID is listed once, so the building win check
 		// sees it whatever the count.
@@ -465,8 +465,8 @@ public class BattleController : MonoBehaviour
 		{
 			monsterPrefab = Resources.Load(string.Format("Prefabs/Monster/{0}", prefabName)) as GameObject;
 		}
-		GameObject prefab = Utils.CreatePrefab (monsterPrefab, m_MonsterPool.transform);
-		MonsterController controller = prefab.GetComponent<MonsterController> ();
+		GameObject monsterObj = Utils.CreatePrefab (monsterPrefab, m_MonsterPool.transform);
+		MonsterController controller = monsterObj.GetComponent<MonsterController> ();
 		return controller;
 	}
 
