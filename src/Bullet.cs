@@ -21,12 +21,12 @@ public class Bullet
     public bool ShowTail;                   //子弹尾巴
     public int ChainNum;                    //全息子弹环绕怪物数
 
-    public Bullet(GunPipe gunPipe, float _angle, GunModel cannon)
+    public Bullet(GunPipe gunPipe, float angle, GunModel cannon)
     {
         Speed = gunPipe.BulletSpeed;
         // The stored angle is offset by +90; BulletController subtracts 90 again for the icon
         // rotation.
-        Angle = _angle + 90;
+        Angle = angle + 90;
         Icon = gunPipe.BulletIcon;
         FrameNum = gunPipe.BulletFrameNum;
         FrameFPS = gunPipe.BulletFrameFPS;
