@@ -46,10 +46,10 @@ public class DropItemController : MonoBehaviour
 				// Integer Range excludes the max, so the drop bounces once or twice, never three
 				// times.
 				int jumpCount = Random.Range (1, 3);
-				float startPos = transform.localPosition.y;
+				float startY = transform.localPosition.y;
 				// The end point is the monster's height plus a random 40..59 sideways; the hop rises
 				// a random 40..59 above the path.
-				Sequence mySequence = transform.DOLocalJump (transform.localPosition + new Vector3 (xValue * xFlag, monsterY - startPos, 0), yValue, jumpCount, 0.5f);
+				Sequence mySequence = transform.DOLocalJump (transform.localPosition + new Vector3 (xValue * xFlag, monsterY - startY, 0), yValue, jumpCount, 0.5f);
 				if (dropType == ItemTypes.IT_Gold) {
 						// Gold spins endlessly around Y; the loop ends only when the object is
 						// destroyed.
