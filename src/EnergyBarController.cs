@@ -22,8 +22,8 @@ public class EnergyBarController : MonoBehaviour
 		private int _CurAnger; //当前怒气
 		private int _MaxAnger; //最大怒气
 
-		private float _ConsumeDelta = 0; //累计时间
-		private float _ConsumeStep = 1; //增加怒气的间隔
+		private float _AngerDelta = 0; //累计时间
+		private float _AngerStep = 1; //增加怒气的间隔
 
 		private GameObject _FireObj;
 
@@ -84,11 +84,11 @@ public class EnergyBarController : MonoBehaviour
 		/// </summary>
 		private void AddAnger ()
 		{
-				_ConsumeDelta += Time.deltaTime;
+				_AngerDelta += Time.deltaTime;
 				// Passive gain of 40 rage about every second; the leftover time is dropped, so the
 				// real rate is a little slower.
-				if (_ConsumeDelta > _ConsumeStep) {
-						_ConsumeDelta = 0;
+				if (_AngerDelta > _AngerStep) {
+						_AngerDelta = 0;
 						AddCurAnger (40);
 				}
 		}
