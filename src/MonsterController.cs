@@ -500,10 +500,10 @@ public class MonsterController : MonoBehaviour
 			controller.DropSomthing (0, ItemTypes.IT_Gold, this.transform.localPosition.y, itemID);
 		}
 
-		GameObject di = Utils.CreatePrefab (m_DropPrefab, this.transform.parent);
-		di.transform.localPosition = GetMonsterHitPos();
-		DropItemController dic = di.GetComponent<DropItemController> ();
-		dic.DropSomthing (price, ItemTypes.IT_Gold, this.transform.localPosition.y, itemID);
+		GameObject goldItem = Utils.CreatePrefab (m_DropPrefab, this.transform.parent);
+		goldItem.transform.localPosition = GetMonsterHitPos();
+		DropItemController goldController = goldItem.GetComponent<DropItemController> ();
+		goldController.DropSomthing (price, ItemTypes.IT_Gold, this.transform.localPosition.y, itemID);
 	}
 
 	void DropItem(int itemID, ItemTypes type, int price)
