@@ -200,107 +200,108 @@ public class DataManager : Singleton<DataManager>
         m_Map = new GData();
         // Each table is parsed on its own thread; the threads are joined at the end, so Init
         // returns only when every table is ready.
-        System.Threading.Thread thread = new System.Threading.Thread(m_Map.AnalyzeJson);
+        System.Threading.Thread mapThread = new System.Threading.Thread(m_Map.AnalyzeJson);
         // The file text is read here on the calling thread; only the parsing done by AnalyzeJson
         // runs on the new thread.
-        thread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Map.txt"));
+        mapThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Map.txt"));
 
         m_Monster = new GData();
-        System.Threading.Thread thread2 = new System.Threading.Thread(m_Monster.AnalyzeJson);
-        thread2.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Monster.txt"));
+        System.Threading.Thread monsterThread = new System.Threading.Thread(m_Monster.AnalyzeJson);
+        monsterThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Monster.txt"));
 
         m_Wave = new GData();
-        System.Threading.Thread thread3 = new System.Threading.Thread(m_Wave.AnalyzeJson);
-        thread3.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Wave.txt"));
+        System.Threading.Thread waveThread = new System.Threading.Thread(m_Wave.AnalyzeJson);
+        waveThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Wave.txt"));
 
         m_DevilDrop = new GData();
-        System.Threading.Thread thread4 = new System.Threading.Thread(m_DevilDrop.AnalyzeJson);
-        thread4.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/DevilDrop.txt"));
+        System.Threading.Thread devilDropThread = new System.Threading.Thread(m_DevilDrop.AnalyzeJson);
+        devilDropThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/DevilDrop.txt"));
 
         m_GunLevel = new GData();
-        System.Threading.Thread thread5 = new System.Threading.Thread(m_GunLevel.AnalyzeJson);
-        thread5.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/GunLevel.txt"));
+        System.Threading.Thread gunLevelThread = new System.Threading.Thread(m_GunLevel.AnalyzeJson);
+        gunLevelThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/GunLevel.txt"));
 
         m_GunPipe = new GData();
-        System.Threading.Thread thread7 = new System.Threading.Thread(m_GunPipe.AnalyzeJson);
-        thread7.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/GunPipe.txt"));
+        System.Threading.Thread gunPipeThread = new System.Threading.Thread(m_GunPipe.AnalyzeJson);
+        gunPipeThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/GunPipe.txt"));
 
         m_Energy = new GData();
-        System.Threading.Thread thread8 = new System.Threading.Thread(m_Energy.AnalyzeJson);
-        thread8.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Energy.txt"));
+        System.Threading.Thread energyThread = new System.Threading.Thread(m_Energy.AnalyzeJson);
+        energyThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Energy.txt"));
 
         m_Buffer = new GData();
-        System.Threading.Thread thread9 = new System.Threading.Thread(m_Buffer.AnalyzeJson);
+        System.Threading.Thread bufferThread = new System.Threading.Thread(m_Buffer.AnalyzeJson);
         // The Buffer table is read from Buff.txt, so the field name and the file name differ.
-        thread9.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Buff.txt"));
+        bufferThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Buff.txt"));
 
         m_Skill = new GData();
-        System.Threading.Thread thread11 = new System.Threading.Thread(m_Skill.AnalyzeJson);
-        thread11.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Skill.txt"));
+        System.Threading.Thread skillThread = new System.Threading.Thread(m_Skill.AnalyzeJson);
+        skillThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Skill.txt"));
 
         m_DropGroup = new GData();
-        System.Threading.Thread thread12 = new System.Threading.Thread(m_DropGroup.AnalyzeJson);
-        thread12.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/DropGroup.txt"));
+        System.Threading.Thread dropGroupThread = new System.Threading.Thread(m_DropGroup.AnalyzeJson);
+        dropGroupThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/DropGroup.txt"));
 
         m_Actor = new GData();
-        System.Threading.Thread thread14 = new System.Threading.Thread(m_Actor.AnalyzeJson);
-        thread14.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Actor.txt"));
+        System.Threading.Thread actorThread = new System.Threading.Thread(m_Actor.AnalyzeJson);
+        actorThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Actor.txt"));
 
         m_MonsterSkill = new GData();
-        System.Threading.Thread thread15 = new System.Threading.Thread(m_MonsterSkill.AnalyzeJson);
-        thread15.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/MonsterSkill.txt"));
+        System.Threading.Thread monsterSkillThread = new System.Threading.Thread(m_MonsterSkill.AnalyzeJson);
+        monsterSkillThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/MonsterSkill.txt"));
 
         m_Building = new GData();
-        System.Threading.Thread thread18 = new System.Threading.Thread(m_Building.AnalyzeJson);
-        thread18.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Building.txt"));
+        System.Threading.Thread buildingThread = new System.Threading.Thread(m_Building.AnalyzeJson);
+        buildingThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Building.txt"));
 
         m_Achievement = new GData();
-        System.Threading.Thread thread19 = new System.Threading.Thread(m_Achievement.AnalyzeJson);
-        thread19.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Achievement.txt"));
+        System.Threading.Thread achievementThread = new System.Threading.Thread(m_Achievement.AnalyzeJson);
+        achievementThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Achievement.txt"));
 
         m_Item = new GData();
-        System.Threading.Thread thread20 = new System.Threading.Thread(m_Item.AnalyzeJson);
-        thread20.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Item.txt"));
+        System.Threading.Thread itemThread = new System.Threading.Thread(m_Item.AnalyzeJson);
+        itemThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Item.txt"));
 
         m_Shop = new GData();
-        System.Threading.Thread thread21 = new System.Threading.Thread(m_Shop.AnalyzeJson);
-        thread21.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Shop.txt"));
+        System.Threading.Thread shopThread = new System.Threading.Thread(m_Shop.AnalyzeJson);
+        shopThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Shop.txt"));
 
         m_ManualSkill = new GData();
-        System.Threading.Thread thread24 = new System.Threading.Thread(m_ManualSkill.AnalyzeJson);
-        thread24.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/ManualSkill.txt"));
+        System.Threading.Thread manualSkillThread = new System.Threading.Thread(m_ManualSkill.AnalyzeJson);
+        manualSkillThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/ManualSkill.txt"));
 
         m_Market = new GData();
-        System.Threading.Thread thread25 = new System.Threading.Thread(m_Market.AnalyzeJson);
-        thread25.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Market.txt"));
+        System.Threading.Thread marketThread = new System.Threading.Thread(m_Market.AnalyzeJson);
+        marketThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Market.txt"));
 
         m_TrainStone = new GData();
-        System.Threading.Thread thread26 = new System.Threading.Thread(m_TrainStone.AnalyzeJson);
-        thread26.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/TrainStone.txt"));
+        System.Threading.Thread trainStoneThread = new System.Threading.Thread(m_TrainStone.AnalyzeJson);
+        trainStoneThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/TrainStone.txt"));
 
         m_TrainRate = new GData();
-        System.Threading.Thread thread27 = new System.Threading.Thread(m_TrainRate.AnalyzeJson);
-        thread27.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/TrainRate.txt"));
+        System.Threading.Thread trainRateThread = new System.Threading.Thread(m_TrainRate.AnalyzeJson);
+        trainRateThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/TrainRate.txt"));
 
         m_DailyTask = new GData();
-        System.Threading.Thread thread28 = new System.Threading.Thread(m_DailyTask.AnalyzeJson);
-        thread28.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/DailyTask.txt"));
+        System.Threading.Thread dailyTaskThread = new System.Threading.Thread(m_DailyTask.AnalyzeJson);
+        dailyTaskThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/DailyTask.txt"));
 
         m_Gift = new GData();
-        System.Threading.Thread thread29 = new System.Threading.Thread(m_Gift.AnalyzeJson);
-        thread29.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Gift.txt"));
+        System.Threading.Thread giftThread = new System.Threading.Thread(m_Gift.AnalyzeJson);
+        giftThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Gift.txt"));
 
         m_Guide = new GData();
-        System.Threading.Thread thread30 = new System.Threading.Thread(m_Guide.AnalyzeJson);
-        thread30.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Guide.txt"));
+        System.Threading.Thread guideThread = new System.Threading.Thread(m_Guide.AnalyzeJson);
+        guideThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Guide.txt"));
 
         m_Doc = new GData();
-        System.Threading.Thread thread31 = new System.Threading.Thread(m_Doc.AnalyzeJson);
-        thread31.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Doc.txt"));
+        System.Threading.Thread docThread = new System.Threading.Thread(m_Doc.AnalyzeJson);
+        docThread.Start(BundleResources.Instance.LoadABText("Assets/Resources/Datas/Doc.txt"));
 
-        foreach (System.Threading.Thread t in new System.Threading.Thread[] { thread, thread2, thread3, thread4,
-            thread5, thread7, thread8, thread9, thread11, thread12, thread14, thread15, thread18, thread19,
-            thread20, thread21, thread24, thread25, thread26, thread27, thread28, thread29, thread30, thread31 })
+        foreach (System.Threading.Thread t in new System.Threading.Thread[] { mapThread, monsterThread, waveThread, devilDropThread,
+            gunLevelThread, gunPipeThread, energyThread, bufferThread, skillThread, dropGroupThread, actorThread, monsterSkillThread,
+            buildingThread, achievementThread, itemThread, shopThread, manualSkillThread, marketThread, trainStoneThread, trainRateThread,
+            dailyTaskThread, giftThread, guideThread, docThread })
         {
             t.Join();
         }
@@ -311,13 +312,12 @@ public class DataManager : Singleton<DataManager>
     /// </summary>
     GData LoadData(string fileName)
     {
-        // The value is the text returned by LoadABText, passed on as the parse input even though
-        // it is named path.
-        string path = BundleResources.Instance.LoadABText(fileName);
+        // The value is the text returned by LoadABText, passed on as the parse input.
+        string text = BundleResources.Instance.LoadABText(fileName);
         GData data = new GData();
         // Unlike Init, this parses on the calling thread, so the returned table is filled when the
         // method returns.
-        data.AnalyzeJson(path);
+        data.AnalyzeJson(text);
         return data;
     }
 
