@@ -532,7 +532,7 @@ public class DataManager : Singleton<DataManager>
     /// </summary>
     public static string GetDocText(int id)
     {
-        if (PlayerManager.Instance.Language == 1)
+        if (PlayerManager.Instance.Language == (int)Languages.LT_CN)
         {
             // Needs DocDB to be loaded; while it is null this call throws before any lookup.
             return DocDB.GetDataByNameByID<string>(id, "Content_zh");
