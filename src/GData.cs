@@ -61,7 +61,7 @@ public class GData
 		}
 		else
 		{
-			return (T)Activator.CreateInstance<T>();
+			return Activator.CreateInstance<T>();
 		}
 	}
 

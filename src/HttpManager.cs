@@ -89,7 +89,7 @@ public class HttpManager : Singleton<HttpManager> {
         Hashtable ht            = new Hashtable();
         ht["userId"]            = _UserID;
         ht["beSupportedUserId"] = beSupportedUserId;
-        ht["dev"] = (int)HttpConstants.DEV_TYPE_ANDROID;
+        ht["dev"] = HttpConstants.DEV_TYPE_ANDROID;
         m_Http.Send(HttpConstants.HTTP_OP_RANKING_SUPPORT, ht.toJson(), OnSupportRespond);
     }
     //为某用户投票

@@ -50,7 +50,7 @@ public class MessageBox
     public static void Show(string title, string message, string left, string right, OnLeftCallback onLeft, OnRightCallback onRight, bool showCloseBtn)
     {
         GameObject go = Resources.Load<GameObject>("Prefabs/MessageBox");
-        GameObject messageBox = MonoBehaviour.Instantiate(go) as GameObject;
+        GameObject messageBox = MonoBehaviour.Instantiate(go);
 
         if (messageBox != null)
         {
@@ -64,7 +64,7 @@ public class MessageBox
     public static void ShowSingle(string title, string message, string center, OnCenterCallback onCenter, bool showCloseBtn)
     {
         GameObject go = Resources.Load<GameObject>("Prefabs/MessageBox");
-        GameObject messageBox = MonoBehaviour.Instantiate(go) as GameObject;
+        GameObject messageBox = MonoBehaviour.Instantiate(go);
 
         if (messageBox != null)
         {

@@ -68,7 +68,7 @@ public class TextTips : MonoBehaviour {
 	{
 		// Each call loads and instantiates a fresh copy, so several tips can float at once.
 		GameObject prefab = Resources.Load<GameObject>("Prefabs/TextTips");
-		GameObject go = (GameObject)Instantiate(prefab);
+		GameObject go = Instantiate(prefab);
 		// With a null parent the tip stays at the scene root.
 		if(parent != null)
 		{

@@ -96,8 +96,8 @@ public class Utils
         // writes 2 and carries 1, then 9+0+1=10 writes 0 and carries 1, giving "102".
         StringBuilder sb = new StringBuilder();
 
-        int aLen = (int)a.Length;
-        int bLen = (int)b.Length;
+        int aLen = a.Length;
+        int bLen = b.Length;
         int addForwardBit = 0;
 
         if (aLen > bLen)
@@ -131,8 +131,8 @@ public class Utils
         // then trims it to "93".
         StringBuilder sb = new StringBuilder();
 
-        int aLen = (int)a.Length;
-        int bLen = (int)b.Length;
+        int aLen = a.Length;
+        int bLen = b.Length;
         int subForwardBit = 0;
 
         if (aLen > bLen)
