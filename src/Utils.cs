@@ -337,28 +337,28 @@ public class Utils
         var rate = GetRate((goldLen - 1) % 3);
         switch ((GoldUnit)goldUnit)
         {
-            case global::GoldUnit.GU_None:
+            case GoldUnit.GU_None:
                 formartGold = TrimLeftZero(gold);
                 break;
-            case global::GoldUnit.GU_K:
+            case GoldUnit.GU_K:
                 formartGold = string.Format("{0:0.00}k", Convert.ToInt32(gold.Substring(0, 4)) * rate);
                 break;
-            case global::GoldUnit.GU_M:
+            case GoldUnit.GU_M:
                 formartGold = string.Format("{0:0.00}m", Convert.ToInt32(gold.Substring(0, 4)) * rate);
                 break;
-            case global::GoldUnit.GU_B:
+            case GoldUnit.GU_B:
                 formartGold = string.Format("{0:0.00}b", Convert.ToInt32(gold.Substring(0, 4)) * rate);
                 break;
-            case global::GoldUnit.GU_T:
+            case GoldUnit.GU_T:
                 formartGold = string.Format("{0:0.00}t", Convert.ToInt32(gold.Substring(0, 4)) * rate);
                 break;
-            case global::GoldUnit.GU_aa:
+            case GoldUnit.GU_aa:
                 formartGold = string.Format("{0:0.00}aa", Convert.ToInt32(gold.Substring(0, 4)) * rate);
                 break;
-            case global::GoldUnit.GU_bb:
+            case GoldUnit.GU_bb:
                 formartGold = string.Format("{0:0.00}bb", Convert.ToInt32(gold.Substring(0, 4)) * rate);
                 break;
-            case global::GoldUnit.GU_cc:
+            case GoldUnit.GU_cc:
                 formartGold = string.Format("{0:0.00}cc", Convert.ToInt32(gold.Substring(0, 4)) * rate);
                 break;
         }
