@@ -20,12 +20,12 @@ public class WELDAROConfig : Singleton<WELDAROConfig>
         AnalyzeConfig(content);
     }
 
-    void AnalyzeConfig(string m_Config)
+    void AnalyzeConfig(string content)
     {
-        if (string.IsNullOrEmpty(m_Config)) return;
+        if (string.IsNullOrEmpty(content)) return;
         m_ParamDict.Clear();
         // Blank lines are removed. A line is a comment only when '#' is its very first character.
-        var strArray = m_Config.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        var strArray = content.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
         foreach (var data in strArray)
         {
             if (!data.StartsWith("#"))
