@@ -1,12 +1,12 @@
 public class G_Map
 {
-    public static readonly int Name;
+    public static readonly int FightingAction;
 
     /// <summary>
-    /// Name is read once, on first use of G_Map, so DataManager.MapDB must be ready by then.
+    /// FightingAction is read once, on first use of G_Map, so DataManager.MapDB must be ready by then.
     /// </summary>
     static G_Map()
     {
-        Name = DataManager.MapDB.GetFieldByName("FightingAction");
+        FightingAction = DataManager.MapDB.GetFieldByName("FightingAction");
     }
 }

@@ -60,7 +60,7 @@ public class MapController : MonoBehaviour
 			int fightingMap = m_MapID - 1;//the map before curMapID
 			if(fightingMap == 0 || CheckFightDone(fightingMap))
 			{
-				actionName = DataManager.MapDB.GetDataByFieldByID<string>(m_MapID, G_Map.Name);
+				actionName = DataManager.MapDB.GetDataByFieldByID<string>(m_MapID, G_Map.FightingAction);
 				_Flag = MapState.Fighting;
 				RefreshWaveNumber();
 				waveName = DataManager.GetDocText(137);
