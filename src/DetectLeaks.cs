@@ -39,8 +39,8 @@ public class DetectLeaks : MonoBehaviour {
 				// Compares exact types, so subclasses of Texture2D or AudioClip are listed without
 				// their name.
 				if( obj.GetType( ) == typeof( Texture2D ) ) {
-					Texture2D text = obj as Texture2D;
-					_writer.WriteLine( obj.GetType( ) + " name:" + text.name + ":" + size );
+					Texture2D texture = obj as Texture2D;
+					_writer.WriteLine( obj.GetType( ) + " name:" + texture.name + ":" + size );
 				}  else if( obj.GetType( ) == typeof( AudioClip ) ) {
 						AudioClip audio = obj as AudioClip;
 						_writer.WriteLine( obj.GetType( ) + " name:" + audio.name + ":" + size );

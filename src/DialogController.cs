@@ -50,11 +50,11 @@ public class DialogController : MonoBehaviour
 
         // Shown length is elapsed time over duration, clamped to 0..1, then multiplied by the text
         // length.
-        int tnCurCharLenth = (int)(Mathf.Clamp01((Time.time - _TimeElapsed) / _TimeUntilDisplay) * _CurrentText.Length);
-        if (tnCurCharLenth != _LastUpdateCharacter)
+        int displayCharacterCount = (int)(Mathf.Clamp01((Time.time - _TimeElapsed) / _TimeUntilDisplay) * _CurrentText.Length);
+        if (displayCharacterCount != _LastUpdateCharacter)
         {
-            m_Dialog.text = _CurrentText.Substring(0, tnCurCharLenth);
-            _LastUpdateCharacter = tnCurCharLenth;
+            m_Dialog.text = _CurrentText.Substring(0, displayCharacterCount);
+            _LastUpdateCharacter = displayCharacterCount;
         }
     }
 

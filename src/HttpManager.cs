@@ -129,11 +129,11 @@ public class HttpManager : Singleton<HttpManager> {
     //使用SupportPoints兑换钻石
     public void ExchangeDiamondBySupportPoints() {
         if(SupportPoints >= HttpConstants.EXCHANGE_SUPPORT_COUNT) {
-            int exchangeExe         = SupportPoints / HttpConstants.EXCHANGE_SUPPORT_COUNT;
+            int exchangeCount       = SupportPoints / HttpConstants.EXCHANGE_SUPPORT_COUNT;
 
             Hashtable ht            = new Hashtable();
             ht["userId"]            = _UserID;
-            ht["exchange"]          = exchangeExe;
+            ht["exchange"]          = exchangeCount;
 
             m_Http.Send(HttpConstants.HTTP_OP_SUPPORT_EXCHANGE, ht.toJson(), OnExchangeRespond);
         }
