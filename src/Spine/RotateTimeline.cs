@@ -77,22 +77,22 @@ namespace Spine {
 			percent = GetCurvePercent((frame >> 1) - 1, percent < 0 ? 0 : (percent > 1 ? 1 : percent));
 
 			// Calculate value for the shortest arc interpolation.
-			float amount2 = frames[frame + FRAME_VALUE] - prevRotation;
-			while (amount2 > 180)
-				amount2 -= 360;
+			float frameAmount = frames[frame + FRAME_VALUE] - prevRotation;
+			while (frameAmount > 180)
+				frameAmount -= 360;
 			//fix for "laggy hiccup effect in animation mixes: http://esotericsoftware.com/forum/Laggy-hiccup-effect-in-animation-mixes-6090
-			while (amount2 < -180)
-				amount2 += 360;
+			while (frameAmount < -180)
+				frameAmount += 360;
 			// Wrapped again after adding setup rotation and subtracting the current rotation, so
 			// mixing never spins the long way.
-			amount2 = bone.data.rotation + (prevRotation + amount2 * percent) - bone.rotation;
-			while (amount2 > 180)
-				amount2 -= 360;
-			while (amount2 < -180)
-				amount2 += 360;
+			frameAmount = bone.data.rotation + (prevRotation + frameAmount * percent) - bone.rotation;
+			while (frameAmount > 180)
+				frameAmount -= 360;
+			while (frameAmount < -180)
+				frameAmount += 360;
 
 			// Alpha 1 reaches the keyed pose; smaller values move only part of the way.
-			bone.rotation += (amount2 * alpha);
+			bone.rotation += (frameAmount * alpha);
 		}
 	}
 }
