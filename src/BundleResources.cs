@@ -10,18 +10,15 @@ public class BundleResources : Singleton<BundleResources>
 		/// </summary>
 		public string LoadABText (string filename)
 		{
-			string text = string.Empty;
 			if (m_www != null) {
 				AssetBundle assetBundle = m_www.assetBundle;
 				UnityEngine.Object obj = assetBundle.LoadAsset (filename, typeof (TextAsset));
-				text = (obj as TextAsset).text;
 
-				return text;
+				return (obj as TextAsset).text;
 			} else {
 				TextAsset textAsset = Resources.Load (filename) as TextAsset;
-				text = textAsset.text;
 
-				return text;
+				return textAsset.text;
 			}
 		
 		}
@@ -33,9 +30,7 @@ public class BundleResources : Singleton<BundleResources>
 		public string LoadText (string filename)
 		{
 			if (m_www != null) {
-				string text = m_www.text;
-
-				return text;
+				return m_www.text;
 			} else {
 				TextAsset textAsset = Resources.Load (filename) as TextAsset;
 
