@@ -9,18 +9,18 @@ using LitJson;
 /// </summary>
 public class GunBagCompare : IComparer<GunModel>
 {
-    public int Compare(GunModel obj0, GunModel obj1)
+    public int Compare(GunModel a, GunModel b)
     {
-        int resultValue = obj0.SlotIndex.CompareTo(obj1.SlotIndex);
+        int resultValue = a.SlotIndex.CompareTo(b.SlotIndex);
         if (resultValue == 0)
         {
-            if (obj0.CurLevel == obj1.CurLevel)
+            if (a.CurLevel == b.CurLevel)
             {
-                return obj0.ID.CompareTo(obj1.ID);
+                return a.ID.CompareTo(b.ID);
             }
             else
             {
-                if (obj0.CurLevel > obj1.CurLevel)
+                if (a.CurLevel > b.CurLevel)
                     return -1;
                 else
                     return 1;

@@ -10,12 +10,12 @@ public class ShopItemCompare : IComparer<ShopItem>
     /// Orders by ItemOrder, then by ItemID, so rows with equal order still come out in a fixed
     /// order; List.Sort is not stable.
     /// </summary>
-    public int Compare(ShopItem obj0, ShopItem obj1)
+    public int Compare(ShopItem a, ShopItem b)
     {
-        int sortCompare = obj0.ItemOrder.CompareTo(obj1.ItemOrder);
+        int sortCompare = a.ItemOrder.CompareTo(b.ItemOrder);
         if (sortCompare == 0)
         {
-            return obj0.ItemID.CompareTo(obj1.ItemID);
+            return a.ItemID.CompareTo(b.ItemID);
         }
         return sortCompare;
     }
