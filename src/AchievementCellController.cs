@@ -109,7 +109,7 @@ public class AchievementCellController : MonoBehaviour
                     int completeType = DataManager.AchievementDB.GetDataByNameByID<int>(nextIndex, "CompleteType");
                     // CompleteType 1 counts progress separately per stage. Other types carry the
                     // previous stage's count forward.
-                    if (completeType == 1)
+                    if (completeType == (int)AchieveCompleteTypes.AT_PassWave)
                     {
                         this.SetData(nextIndex, Singleton<AchievementManager>.Instance.GetConditionCompleteCount(nextIndex), false);
                     }

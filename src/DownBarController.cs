@@ -73,7 +73,7 @@ public class DownBarController : MonoBehaviour
 	{
         // With no panel open, back leaves the scene: it loads scene 4 and sets scene 2 as the next
         // one.
-        if ((int)Singleton<GlobalVariableManager>.Instance.m_DownBarSelectIndex == 0)
+        if (Singleton<GlobalVariableManager>.Instance.m_DownBarSelectIndex == UITypes.UIT_None)
         {
             DelegetManager.DoExitBattle(true);
             Singleton<GlobalVariableManager>.Instance.m_nextScene = 2;

@@ -139,7 +139,7 @@ public class SettingOptionController : MonoBehaviour
     {
         // Language 1 is one language and 2 the other. Picking the current one only shows a notice,
         // with no reload.
-        if (Singleton<PlayerManager>.Instance.Language == 1)
+        if (Singleton<PlayerManager>.Instance.Language == (int)Languages.LT_CN)
         {
             MessageBox.ShowSingle(DataManager.GetDocText(172));
         }
@@ -147,21 +147,21 @@ public class SettingOptionController : MonoBehaviour
         {
             // Switching language reloads scene 3 with the reset flag set.
             Singleton<GlobalVariableManager>.Instance.m_ResetGame = true;
-            Singleton<PlayerManager>.Instance.Language = 1;
+            Singleton<PlayerManager>.Instance.Language = (int)Languages.LT_CN;
             SceneManager.LoadScene(3);
         }
     }
 
     public void ChangeEnglish()
     {
-        if (Singleton<PlayerManager>.Instance.Language == 2)
+        if (Singleton<PlayerManager>.Instance.Language == (int)Languages.LT_EN)
         {
             MessageBox.ShowSingle(DataManager.GetDocText(173));
         }
         else
         {
             Singleton<GlobalVariableManager>.Instance.m_ResetGame = true;
-            Singleton<PlayerManager>.Instance.Language = 2;
+            Singleton<PlayerManager>.Instance.Language = (int)Languages.LT_EN;
             SceneManager.LoadScene(3);
         }
     }

@@ -59,7 +59,7 @@ public class ShopController : MonoBehaviour
     {
         List<ShopItem> list = null;
         // Tab 1 is guns, and any other value shows tools.
-        if (shoptype == 1)
+        if (shoptype == (int)ShopTypes.ST_GunShop)
         {
             list = Singleton<ShopManager>.Instance.GetGunShopList();
         }
