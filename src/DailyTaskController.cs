@@ -43,11 +43,11 @@ public class DailyTaskController : MonoBehaviour
 			for(var i = 0; i < m_Cells.Length; ++i)
 			{
 				// Assumes the saved list has at least as many entries as there are cells.
-				var id = tTasks[i];
+				var tTask = tTasks[i];
 
-				if (id != null)
+				if (tTask != null)
 				{
-					m_Cells[i].SetData(id.m_TaskID);
+					m_Cells[i].SetData(tTask.m_TaskID);
 				}
 			}
 		}
@@ -55,7 +55,7 @@ public class DailyTaskController : MonoBehaviour
 
 	void ChoiceTask(AchieveCompleteTypes randomType, int index)
 	{
-		var tKillTasks = new List<int>();
+		var tTypeTasks = new List<int>();
 		var count = DataManager.DailyTaskDB.GetDataCount();
 		var i = 0;
 
@@ -66,14 +66,14 @@ public class DailyTaskController : MonoBehaviour
 
 			if (tType == randomType)
 			{
-				tKillTasks.Add(id);
+				tTypeTasks.Add(id);
 			}
 		}
 
 		// Needs at least one task row of the requested type; otherwise indexing the empty list
 		// throws.
-		var tRandomIndex = Random.Range(0, tKillTasks.Count);
-		var taskID = tKillTasks[tRandomIndex];
+		var tRandomIndex = Random.Range(0, tTypeTasks.Count);
+		var taskID = tTypeTasks[tRandomIndex];
 		m_Cells[index].SetData(taskID);
 
 		Singleton<PlayerManager>.Instance.AddDailyTaskList(taskID);
