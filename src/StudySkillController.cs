@@ -36,11 +36,11 @@ public class StudySkillController : MonoBehaviour
         string colorIconName = DataManager.SkillDB.GetDataByNameByID<string>(_SkillID, "SkillIcon");
         for (int i = 0; i < m_Sp.Length; i++)
         {
-            Sprite sender = m_Sp[i];
-            if (sender.name == colorIconName &&
+            Sprite sp = m_Sp[i];
+            if (sp.name == colorIconName &&
                 m_SkillIcon.sprite.name != colorIconName)
             {
-                m_SkillIcon.sprite = sender;
+                m_SkillIcon.sprite = sp;
                 break;
             }
         }
@@ -165,23 +165,23 @@ public class StudySkillController : MonoBehaviour
         }
 
         bool enoughDiamond = true;
-        string leftStr = string.Empty;
+        string rightStr = string.Empty;
         StringBuilder sb = new StringBuilder();
         sb.AppendFormat(DataManager.GetDocText(79), diamond);
         if (Singleton<PlayerManager>.Instance.HasEnoughDiamond(diamond))
         {
-            leftStr = DataManager.GetDocText(7);
+            rightStr = DataManager.GetDocText(7);
         }
         else
         {
             sb.Append("\n").Append(DataManager.GetDocText(80));
-            leftStr = DataManager.GetDocText(4);
+            rightStr = DataManager.GetDocText(4);
             enoughDiamond = false;
         }
 
         MessageBox.Show(sb.ToString(),
             DataManager.GetDocText(15),
-            leftStr,
+            rightStr,
             null,
             () =>
                 {
