@@ -89,11 +89,11 @@ public class ShopItemController : MonoBehaviour
         // stays. The name check skips reassigning a sprite already shown.
         for (int i = 0; i < m_Sp.Length; i++)
         {
-            Sprite sender = m_Sp[i];
-            if (sender.name == iconName &&
+            Sprite sp = m_Sp[i];
+            if (sp.name == iconName &&
                 m_Icon.sprite.name != iconName)
             {
-                m_Icon.sprite = sender;
+                m_Icon.sprite = sp;
                 // Material icons are forced to 102x102 instead of their native size so they fit
                 // the cell.
                 if (type == ItemTypes.IT_LevelMaterial || type == ItemTypes.IT_TrainStone)

@@ -44,11 +44,11 @@ public class SkillIconCellController : MonoBehaviour, IPointerEnterHandler, IPoi
             string colorIconName = DataManager.SkillDB.GetDataByNameByID<string>(skillID, "SkillIcon");
             for (int i = 0; i < m_Sp.Length; i++)
             {
-                Sprite sender = m_Sp[i];
-                if (sender.name == colorIconName &&
+                Sprite sp = m_Sp[i];
+                if (sp.name == colorIconName &&
                     (m_SkillLogo.sprite == null || m_SkillLogo.sprite.name != colorIconName))
                 {
-                    m_SkillLogo.sprite = sender;
+                    m_SkillLogo.sprite = sp;
                     break;
                 }
             }
