@@ -96,7 +96,7 @@ public class MainUIController : MonoBehaviour
 			{
 				GameObject guideGo = GameObject.FindGameObjectWithTag("Guide");
 				GameObject autoGo = Resources.Load<GameObject>("Prefabs/AutoFightUI");
-				GameObject dropGo = Utils.CreatePrefab(autoGo, guideGo.transform);
+				Utils.CreatePrefab(autoGo, guideGo.transform);
 			}
 		}
 	}
@@ -104,7 +104,7 @@ public class MainUIController : MonoBehaviour
 	void ShowCash()
 	{
 		GameObject guideGo = GameObject.FindGameObjectWithTag("Guide");
-		GameObject dropGo = Utils.CreatePrefab(m_CashPrefab, guideGo.transform);
+		Utils.CreatePrefab(m_CashPrefab, guideGo.transform);
 	}
 	
 	void ShopAlert(string msg)
