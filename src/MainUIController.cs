@@ -236,14 +236,14 @@ public class MainUIController : MonoBehaviour
 
 	void ShowDevilGold(int devilID)
 	{
-		int waveNumber 		= DataManager.DevilDrop.GetDataByNameByID<int>(devilID, "AutoFightTime");
-		int learnMaxWaveID	= Singleton<PlayerManager>.Instance.PassMaxWaveID;
-		if(learnMaxWaveID == 0)
+		int fightSeconds 	= DataManager.DevilDrop.GetDataByNameByID<int>(devilID, "AutoFightTime");
+		int passMaxWaveID	= Singleton<PlayerManager>.Instance.PassMaxWaveID;
+		if(passMaxWaveID == 0)
 		{
-			learnMaxWaveID = 100101;
+			passMaxWaveID = 100101;
 		}
-		int goldStack 	= DataManager.WaveDB.GetDataByNameByID<int>(learnMaxWaveID, "GoldStacks");
-		long curGold	= (long)waveNumber * goldStack;		
+		int goldStack 	= DataManager.WaveDB.GetDataByNameByID<int>(passMaxWaveID, "GoldStacks");
+		long curGold	= (long)fightSeconds * goldStack;		
 		string fightTimeStr = string.Format(DataManager.GetDocText(135), DataManager.GetDocText(217), curGold);
 		MessageBox.ShowSingle(DataManager.GetDocText(12), fightTimeStr, DataManager.GetDocText(58), delegate()
 		{
@@ -259,8 +259,8 @@ public class MainUIController : MonoBehaviour
 		string descStr = DataManager.DevilDrop.GetDataByNameByID<string>(devilID, "Descrption");
 		MessageBox.ShowSingle(DataManager.GetDocText(12), descStr, DataManager.GetDocText(58), delegate()
 		{
-			int buffID = DataManager.DevilDrop.GetDataByNameByID<int>(devilID, "ManualSkillID");
-			DelegetManager.DoUseDevilBuff(buffID);
+			int manualSkillID = DataManager.DevilDrop.GetDataByNameByID<int>(devilID, "ManualSkillID");
+			DelegetManager.DoUseDevilBuff(manualSkillID);
 		});
 	}
 
