@@ -14,7 +14,7 @@ public class MapController : MonoBehaviour
 		Fighting,
 		Done,
 	}
-	private MapState _Flag;
+	private MapState _State;
 	
 	void Awake()
 	{
@@ -52,7 +52,7 @@ public class MapController : MonoBehaviour
 		if(CheckFightDone(m_MapID))
 		{
 			actionName = DataManager.MapDB.GetDataByNameByID<string>(m_MapID, "FightDoneAction");
-			_Flag = MapState.Done;
+			_State = MapState.Done;
 			waveName = DataManager.GetDocText(138);
 		}
 		else
@@ -61,7 +61,7 @@ public class MapController : MonoBehaviour
 			if(fightingMap == 0 || CheckFightDone(fightingMap))
 			{
 				actionName = DataManager.MapDB.GetDataByFieldByID<string>(m_MapID, G_Map.FightingAction);
-				_Flag = MapState.Fighting;
+				_State = MapState.Fighting;
 				RefreshWaveNumber();
 				waveName = DataManager.GetDocText(137);
 			}
@@ -83,11 +83,11 @@ public class MapController : MonoBehaviour
 	
 	public void BtnClick()
 	{
-		if(_Flag == MapState.Fighting)
+		if(_State == MapState.Fighting)
 		{
 			DelegetManager.DoOpenBattle(m_MapID);
 		}
-		else if(_Flag == MapState.Done)
+		else if(_State == MapState.Done)
 		{
 			TextTips.Show(this.transform, DataManager.GetDocText(100007), 1.5f);
 		}
@@ -167,16 +167,16 @@ public class MapController : MonoBehaviour
 		int startWaveID = DataManager.MapDB.GetDataByNameByID<int>(m_MapID, "StartWaveID");
 		int endWaveID 	= DataManager.MapDB.GetDataByNameByID<int>(m_MapID, "EndWaveID");
 		int waveMax 	= DataManager.MapDB.GetDataByNameByID<int>(m_MapID, "WaveMaxNum");
-		int learnWaveMax= Singleton<PlayerManager>.Instance.PassMaxWaveID;//已经通过的最大波次
+		int passMaxWaveID= Singleton<PlayerManager>.Instance.PassMaxWaveID;//已经通过的最大波次
 		int waveNumber = 0;
-		if(learnWaveMax > 0)
+		if(passMaxWaveID > 0)
 		{
-			if(learnWaveMax >= startWaveID && learnWaveMax <= endWaveID)
+			if(passMaxWaveID >= startWaveID && passMaxWaveID <= endWaveID)
 			{
-				int curWaveNumber = DataManager.WaveDB.GetDataByNameByID<int>(learnWaveMax, "WaveIndex");
+				int curWaveNumber = DataManager.WaveDB.GetDataByNameByID<int>(passMaxWaveID, "WaveIndex");
 				waveNumber 		  = curWaveNumber + (waveMax * (m_MapID-1));
 			}
-			else if(learnWaveMax >= endWaveID)
+			else if(passMaxWaveID >= endWaveID)
 			{
 				waveNumber = (waveMax * m_MapID);
 			}
