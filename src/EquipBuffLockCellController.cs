@@ -30,10 +30,10 @@ public class EquipBuffLockCellController : MonoBehaviour
 				Singleton<DelegetManager>.Instance.AllowedLockBuff -= ChangeAllowedLock;
 		}
 		
-		public void SetData (string name, int buffID, int BuffIndex, int equipBuffID)
+		public void SetData (string name, int buffID, int buffIndex, int equipBuffID)
 		{
 				if (buffID > 0) {
-						_BuffIndex = BuffIndex;
+						_BuffIndex = buffIndex;
 						Buffer buffer = new Buffer (buffID);
 						m_BuffIcon.color = Utils.ToRGBColor (buffer.GetBuffColor ());
 						m_Content.text = string.Format ("<color=#{0}>{1} ({2})</color>", buffer.GetBuffColor (), buffer.GetBuffDescript (), buffer.GetBufferQualityDescript ());

@@ -200,11 +200,11 @@ public class GunBuffController : MonoBehaviour
     {
         for (int i = 0; i < _BuffArray.Length; i++)
         {
-            int tmpDropID = _BuffArray[i];
+            int tmpBuffID = _BuffArray[i];
             int tmpLock = _BuffLock[i];
             if (tmpLock == 0)
             {
-                int quality = DataManager.BufferDB.GetDataByNameByID<int>(tmpDropID, "Quality");
+                int quality = DataManager.BufferDB.GetDataByNameByID<int>(tmpBuffID, "Quality");
                 if (quality >= 3)
                 {
                     return true;

@@ -306,10 +306,10 @@ public class GunModel
                 this.BaseAttack = DataManager.CannonLevelDB.GetDataByNameByID<int>(CurLevel, string.Format("Attack{0}", quality));
             }
             //是否升级主动技能
-            int SkillID = DataManager.SkillDB.GetDataByNameByID<int>(skillID, "SkillID");
-            if (SkillID > 0)
+            int manualSkillID = DataManager.SkillDB.GetDataByNameByID<int>(skillID, "SkillID");
+            if (manualSkillID > 0)
             {
-                this.ManualSkillID = SkillID;
+                this.ManualSkillID = manualSkillID;
             }
         }
     }
