@@ -58,11 +58,11 @@ public class MarketManager : Singleton<MarketManager>
             int count = Singleton<DropGroupManager>.Instance.GetRandomId(numGroup);
             m_MarketList[i].SetAwardData(i, itemID, count);
             //是否消耗2种物品
-            int neddTwo = DataManager.MarketDB.GetDataByNameByID<int>(1, string.Format("NeedItemNumRate{0}", i));
+            int needTwoRate = DataManager.MarketDB.GetDataByNameByID<int>(1, string.Format("NeedItemNumRate{0}", i));
             // Roll is 1..9999 against a rate out of 10000: a roll above the rate sets only the
             // first cost and clears the second; a roll within it gives both.
-            int randomIndex = UnityEngine.Random.Range(1, 10000);
-            if (randomIndex > neddTwo)
+            int roll = UnityEngine.Random.Range(1, 10000);
+            if (roll > needTwoRate)
             {
                 //第一种物品
                 int IDItem1 = DataManager.MarketDB.GetDataByNameByID<int>(1, string.Format("NeedItemGroup{0}_1", i));
