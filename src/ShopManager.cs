@@ -74,7 +74,7 @@ public class ShopManager : Singleton<ShopManager>
         if (m_GunShopList.Count > 0) return m_GunShopList;
 
         // 获取我拥有的炮台列表
-        List<int> mGunSortIDList = Singleton<PlayerManager>.Instance.GetGunPackageSortIDList();
+        List<int> gunSortIDList = Singleton<PlayerManager>.Instance.GetGunPackageSortIDList();
 
         // An empty list counts as not built, so once every listed gun is removed, the next call
         // rescans the table.
@@ -90,7 +90,7 @@ public class ShopManager : Singleton<ShopManager>
 
             // A gun is hidden if it is owned under its item ID or that ID plus 1000; item 7 is
             // hidden when 7 or 1007 is owned.
-            if (isShow && eType == ShopTypes.ST_GunShop && (!mGunSortIDList.Contains(itemID) && !mGunSortIDList.Contains(itemSortID)))
+            if (isShow && eType == ShopTypes.ST_GunShop && (!gunSortIDList.Contains(itemID) && !gunSortIDList.Contains(itemSortID)))
             {
                 ShopItem shopItem = new ShopItem(shopID);
                 m_GunShopList.Add(shopItem);
@@ -151,7 +151,7 @@ public class ShopManager : Singleton<ShopManager>
     /// <summary>
     /// 获取商城推荐的炮位
     /// </summary>
-    public int GetRecommendGunList()
+    public int GetRecommendGunID()
     {
         int recommendGunId = 10006;
 

@@ -95,7 +95,7 @@ public class SummaryUIController : MonoBehaviour
     /// </summary>
     private void ShowRecommendGun()
     {
-        int gun = Singleton<ShopManager>.Instance.GetRecommendGunList();
+        int gun = Singleton<ShopManager>.Instance.GetRecommendGunID();
         if (gun != 0)
         {
             m_GunName.text = string.Format(DataManager.GetDocText(181),
