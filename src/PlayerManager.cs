@@ -83,7 +83,7 @@ public class PlayerManager : Singleton<PlayerManager>
 		GetAchieveTipsList();
 		GetConditionList();
 		GetTodayConditionList();
-		GetGirdList();
+		GetGridList();
 		GetLevelMaterialList();
 		GetTrainStoneList();
 		GetDailyTaskList();
@@ -502,7 +502,7 @@ public class PlayerManager : Singleton<PlayerManager>
 		}
 	}
 
-	private void RestKillBossID()
+	private void ResetKillBossID()
 	{
 		_KillBossID = 0;
 
@@ -987,7 +987,7 @@ public class PlayerManager : Singleton<PlayerManager>
 	/// <summary>
 	/// 获取格子信息列表
 	/// </summary>
-	private void GetGirdList()
+	private void GetGridList()
 	{
 		string data = PlayerPrefs.GetString("GridList", string.Empty);
 
@@ -1729,7 +1729,7 @@ public class PlayerManager : Singleton<PlayerManager>
 		// counters, and marks every guide as done.
 		ResetDayBuffCount();
 		ResetLastPassWaveID();
-		RestKillBossID();
+		ResetKillBossID();
 		ResetPassMaxWaveID();
 		ResetConditionList();
 		ResetTodayCondition();
