@@ -60,17 +60,17 @@ public class TopTenController : MonoBehaviour {
 	/// Runs on Start and on every rank update from HttpManager, filling one cell per row.
 	/// </summary>
 	void RefreshRankList(){
-		var li = HttpManager.Instance.m_RankList;
-		int count =  li.Count;
+		var rankList = HttpManager.Instance.m_RankList;
+		int count =  rankList.Count;
 		
 		// Relies on the helper returning at least count cells.
-		TopTenCellController[] ca = Utils.GetGameObjectFromParent<TopTenCellController>(
+		TopTenCellController[] cells = Utils.GetGameObjectFromParent<TopTenCellController>(
 			m_RankCellPrefab,m_RankParent,count);
 		
 		for(int i=0;i<count;i++){
-			TopTenCellController c = ca[i];
-			RankingRowVO vo = li[i];
-			c.SetData(vo);
+			TopTenCellController cell = cells[i];
+			RankingRowVO vo = rankList[i];
+			cell.SetData(vo);
 		}
 	}
 	
