@@ -25,17 +25,17 @@ public class AchievementController : MonoBehaviour
             int starLevel = DataManager.AchievementDB.GetDataByNameByRow<int>(i, "StarLevel");
             if (starLevel == 1)
             {
-                int index = DataManager.AchievementDB.GetDataByNameByRow<int>(i, "ID");
-                int temp = GetAchievement(index);
+                int headID = DataManager.AchievementDB.GetDataByNameByRow<int>(i, "ID");
+                int achieveID = GetAchievement(headID);
                 // Zero means every stage in the chain is claimed, and the chain is left out of the
                 // list.
-                if (temp > 0)
+                if (achieveID > 0)
                 {
                     AchievementModle amodle = new AchievementModle();
-                    amodle.id = temp;
-                    amodle.isObtain = Singleton<PlayerManager>.Instance.CheckAchieveDone(temp);
-                    amodle.sort = DataManager.AchievementDB.GetDataByNameByID<int>(temp, "SortNumber");
-                    amodle.curCount = Singleton<AchievementManager>.Instance.GetConditionCompleteCount(temp);
+                    amodle.id = achieveID;
+                    amodle.isObtain = Singleton<PlayerManager>.Instance.CheckAchieveDone(achieveID);
+                    amodle.sort = DataManager.AchievementDB.GetDataByNameByID<int>(achieveID, "SortNumber");
+                    amodle.curCount = Singleton<AchievementManager>.Instance.GetConditionCompleteCount(achieveID);
                     _AchieveList.Add(amodle);
                 }
             }
@@ -48,8 +48,8 @@ public class AchievementController : MonoBehaviour
         {
             GameObject cellGo = Utils.CreatePrefab(m_AchievePrefab, m_Parent);
             AchievementCellController cell = cellGo.GetComponent<AchievementCellController>();
-            AchievementModle temp = _AchieveList[j];
-            cell.SetData(temp.id, temp.curCount, temp.isObtain);
+            AchievementModle model = _AchieveList[j];
+            cell.SetData(model.id, model.curCount, model.isObtain);
         }
     }
 
