@@ -47,8 +47,8 @@ public class StrengthUIController : MonoBehaviour
     /// </summary>
     public void OpenTrainStoneUI()
     {
-        int wave_master = 100110;
-        if (Singleton<PlayerManager>.Instance.PassWave(wave_master))
+        int openWaveID = 100110;
+        if (Singleton<PlayerManager>.Instance.PassWave(openWaveID))
         {
             Singleton<GlobalVariableManager>.Instance.m_DownBarSelectIndex = UITypes.UIT_TrainStone;
             Utils.CreatePrefab(m_TrainStonePrefab, this.transform.parent);
@@ -59,8 +59,8 @@ public class StrengthUIController : MonoBehaviour
         }
         else
         {
-            int mapID = DataManager.WaveDB.GetDataByNameByID<int>(wave_master, "MapID");
-            int index = DataManager.WaveDB.GetDataByNameByID<int>(wave_master, "WaveIndex");
+            int mapID = DataManager.WaveDB.GetDataByNameByID<int>(openWaveID, "MapID");
+            int index = DataManager.WaveDB.GetDataByNameByID<int>(openWaveID, "WaveIndex");
             string mapName = DataManager.MapDB.GetDataByNameByID<string>(mapID, "MapName");
             string str = string.Format(DataManager.GetDocText(75), mapName, index);
             TextTips.Show(m_TrainStoneBtn, str, 50, 0, 1.5f);
