@@ -21,7 +21,7 @@ public class MapDownBarController : MonoBehaviour
     public Transform m_PrefabParent;
     public GameObject m_TopenTen;
 
-    private GameObject _Obj;
+    private GameObject _OpenPanel;
 
     /// <summary>
     /// Badges start hidden and are only switched on by the Refresh*New events, so a badge never
@@ -125,12 +125,12 @@ public class MapDownBarController : MonoBehaviour
     /// </summary>
     private void CreateUI(GameObject prefab, int index)
     {
-        if (_Obj != null)
+        if (_OpenPanel != null)
         {
-            Destroy(_Obj);
+            Destroy(_OpenPanel);
         }
 
-        _Obj = Utils.CreatePrefab(prefab, m_PrefabParent);
+        _OpenPanel = Utils.CreatePrefab(prefab, m_PrefabParent);
 
         for (int i = 0; i < m_Selecteds.Length; i++)
         {
@@ -161,8 +161,8 @@ public class MapDownBarController : MonoBehaviour
 
             if (starLevel == 1)
             {
-                int aIndex = DataManager.AchievementDB.GetDataByNameByRow<int>(i, "ID");
-                int achieveID = GetAchievement(aIndex);
+                int headID = DataManager.AchievementDB.GetDataByNameByRow<int>(i, "ID");
+                int achieveID = GetAchievement(headID);
 
                 // 0 means the whole chain is finished, so there is nothing to claim.
                 if (achieveID > 0)
@@ -220,15 +220,15 @@ public class MapDownBarController : MonoBehaviour
             int max = list.Count;
             for (int i = 0; i < max; i++)
             {
-                var mTaskModel = list[i];
-                if (mTaskModel != null)
+                var taskModel = list[i];
+                if (taskModel != null)
                 {
-                    if (!mTaskModel.m_IsObtain)
+                    if (!taskModel.m_IsObtain)
                     {
-                        AchieveCompleteTypes type = (AchieveCompleteTypes)DataManager.DailyTaskDB.GetDataByNameByID<int>(mTaskModel.m_TaskID, "CompleteType");
-                        int param1 = DataManager.DailyTaskDB.GetDataByNameByID<int>(mTaskModel.m_TaskID, "Param1");
+                        AchieveCompleteTypes type = (AchieveCompleteTypes)DataManager.DailyTaskDB.GetDataByNameByID<int>(taskModel.m_TaskID, "CompleteType");
+                        int param1 = DataManager.DailyTaskDB.GetDataByNameByID<int>(taskModel.m_TaskID, "Param1");
                         int curCount = Singleton<PlayerManager>.Instance.GetTodayConditionNum(type, param1);
-                        int needCount = DataManager.DailyTaskDB.GetDataByNameByID<int>(mTaskModel.m_TaskID, "CompleteNumber");
+                        int needCount = DataManager.DailyTaskDB.GetDataByNameByID<int>(taskModel.m_TaskID, "CompleteNumber");
 
                         if (curCount >= needCount)
                         {
