@@ -6,7 +6,7 @@ public class DevilAwardController : MonoBehaviour
 	public Transform m_Icon;
 	public SkeletonAnimation m_Devil;
 
-    private DG.Tweening.Tweener tw;
+    private DG.Tweening.Tweener _PathTween;
 
     // Use this for initialization
     void Start()
@@ -37,9 +37,9 @@ public class DevilAwardController : MonoBehaviour
 
         // Linear flight through the 18 points over 20 seconds; if it is never caught it destroys
         // itself at the end.
-        tw = m_Icon.DOLocalPath(tPath, 20, DG.Tweening.PathType.Linear, DG.Tweening.PathMode.Ignore, 10, Color.white);
-        tw.SetEase(DG.Tweening.Ease.Linear);
-        tw.OnComplete(() =>
+        _PathTween = m_Icon.DOLocalPath(tPath, 20, DG.Tweening.PathType.Linear, DG.Tweening.PathMode.Ignore, 10, Color.white);
+        _PathTween.SetEase(DG.Tweening.Ease.Linear);
+        _PathTween.OnComplete(() =>
             {
                 Destroy(gameObject);
             });
@@ -48,7 +48,7 @@ public class DevilAwardController : MonoBehaviour
     public void CatchDevil()
     {
         // Stops the flight so the exit tween below can move the icon freely.
-        DG.Tweening.TweenExtensions.Kill(tw);
+        DG.Tweening.TweenExtensions.Kill(_PathTween);
         m_Devil.state.SetAnimation(0, "dianji", true);
         Singleton<PlayerManager>.Instance.AddCondition(AchieveCompleteTypes.AT_ClickDevilCount);
         Singleton<PlayerManager>.Instance.AddTodayCondation(AchieveCompleteTypes.AT_ClickDevilCount);
