@@ -25,7 +25,7 @@ public class AutoFightController : MonoBehaviour
         Resources.UnloadAsset(tex);
     }
 
-    private int _Times = 0;
+    private int _OfflineSeconds = 0;
 
     void Start()
     {       
@@ -36,8 +36,8 @@ public class AutoFightController : MonoBehaviour
             // in local time.
             DateTime prev = DateTime.ParseExact(time, "yyyyMMddHHmmss", null);
             TimeSpan ts = DateTime.Now.Subtract(prev);
-            _Times = Convert.ToInt32(ts.TotalSeconds);
-            if (_Times > 180)
+            _OfflineSeconds = Convert.ToInt32(ts.TotalSeconds);
+            if (_OfflineSeconds > 180)
             {
                 if (m_Anim.skeletonDataAsset.atlasAssets[0].materials[0].mainTexture == null)
                 {
@@ -91,9 +91,9 @@ public class AutoFightController : MonoBehaviour
     private void AutoFightDone()
     {
         // Offline time is capped at one day: 86400 seconds.
-        if (_Times > 86400)
+        if (_OfflineSeconds > 86400)
         { 
-            _Times = 24 * 3600;
+            _OfflineSeconds = 24 * 3600;
         }
         int waveID = Singleton<PlayerManager>.Instance.PassMaxWaveID;
         // A player who has passed no wave earns at the rate of the first wave.
@@ -101,7 +101,7 @@ public class AutoFightController : MonoBehaviour
         int perSec = DataManager.WaveDB.GetDataByNameByID<int>(waveID, "GoldStacks");
         // Gold is seconds times the per-second rate, for example 3600 × 5 = 18000, in long so a
         // large rate times 86400 does not overflow.
-        long curGold = (long)_Times * perSec;
+        long curGold = (long)_OfflineSeconds * perSec;
         string content = string.Format(DataManager.GetDocText(5), Utils.FormatGold(curGold.ToString()));
 
         MessageBox.ShowSingle(DataManager.GetDocText(6), content, string.Empty, 
