@@ -73,18 +73,17 @@ public class GunPipe {
 		BulletSpeed = DataManager.GunPipeDB.GetDataByNameByID<int>( ID, "BulletSpeed" );
 		// Inverted flag: a BulletDestroy value of 0 means the bullet can be destroyed, and any
 		// other value means it cannot.
-		BulletCanDestroy = DataManager.GunPipeDB.GetDataByNameByID<int>( ID, "BulletDestroy" ) == 0 ? true : false;
+		BulletCanDestroy = DataManager.GunPipeDB.GetDataByNameByID<int>( ID, "BulletDestroy" ) == 0;
 		BulletIcon = DataManager.GunPipeDB.GetDataByNameByID<string>( ID, "BulletIcon" );
 		SputterEffect = DataManager.GunPipeDB.GetDataByNameByID<string>( ID, "SputterEffect" );
 		AttackEffect1 = DataManager.GunPipeDB.GetDataByNameByID<string>( ID, "AttackEffect1" );
 		AttackEffect2 = DataManager.GunPipeDB.GetDataByNameByID<string>( ID, "AttackEffect2" );
 		// Only the value 1 turns the tail on; 0 or any other number leaves it off.
-		HasBulletTail = DataManager.GunPipeDB.GetDataByNameByID<int>( ID, "HasBulletTail" ) == 1 ? true : false;
+		HasBulletTail = DataManager.GunPipeDB.GetDataByNameByID<int>( ID, "HasBulletTail" ) == 1;
 		SputterRadius = DataManager.GunPipeDB.GetDataByNameByID<int>( ID, "SputterRadius" );
 		SputterBuffID = DataManager.GunPipeDB.GetDataByNameByID<int>( ID, "SputterBuff" );
 		IdleAction = DataManager.GunPipeDB.GetDataByNameByID<string>( ID, "IdleAction" );
 		ShootAction = DataManager.GunPipeDB.GetDataByNameByID<string>( ID, "ShootAction" );
-		DamageAction = DataManager.GunPipeDB.GetDataByNameByID<string>( ID, "DamageAction" );
 		DamageAction = DataManager.GunPipeDB.GetDataByNameByID<string>( ID, "DamageAction" );
 		// The column names are spelled "Bullect..." in the table, and the lookup keys must match
 		// them exactly.
