@@ -153,8 +153,7 @@ public class MapController : MonoBehaviour
 					{
 						int monsterID 		= System.Convert.ToInt32(idStr);
 						int actorID 		= DataManager.MonsterDB.GetDataByNameByID<int>(monsterID, "ActorID");
-						string walkName 	= DataManager.ActorDB.GetDataByNameByID<string>(actorID, "WalkAction");
-						return walkName;
+						return DataManager.ActorDB.GetDataByNameByID<string>(actorID, "WalkAction");
 					}
 				}
 			}

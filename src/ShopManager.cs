@@ -45,8 +45,7 @@ public class ShopManager : Singleton<ShopManager>
 
             if (eType == ShopTypes.ST_GunShop && gunID == itemID)
             {
-                ShopItem shopItem = new ShopItem(shopID);
-                return shopItem;
+                return new ShopItem(shopID);
             }
         }
         return null;
