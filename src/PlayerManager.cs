@@ -1705,9 +1705,9 @@ public class PlayerManager : Singleton<PlayerManager>
 
 		// Returns one past the highest slot in use, not the lowest free one. Slots {1, 3} give 4,
 		// an empty package gives 1, and a highest slot of 5 or more gives 0, meaning no slot.
-		for(int i = _GunPackage.Count, j = 0; j < i; j++)
+		for(int count = _GunPackage.Count, i = 0; i < count; i++)
 		{
-			GunModel gun = _GunPackage[j];
+			GunModel gun = _GunPackage[i];
 			if(gun.SlotIndex > index)
 			{
 				index = gun.SlotIndex;
