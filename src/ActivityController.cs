@@ -16,8 +16,8 @@ public class ActivityController : MonoBehaviour
         int giftNumber = Singleton<PlayerManager>.Instance.GiftNumber;
         for (int i = 0; i < m_GiftBtn.Length; i++)
         {
-            int giftBit = 1 << i;
-            if ((giftNumber & giftBit) > 0)
+            int temp = 1 << i;
+            if ((giftNumber & temp) > 0)
             {
                 m_GiftBtn[i].SetActive(true);
             }

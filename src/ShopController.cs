@@ -83,12 +83,12 @@ public class ShopController : MonoBehaviour
         _LastSp = new Sprite[4];
         _LastSp[3] = m_Sp[3];
 
-        var giftNumber = Singleton<PlayerManager>.Instance.GiftNumber;
+        var num = Singleton<PlayerManager>.Instance.GiftNumber;
 
         for (var i = 0; i < m_Sp.Length - 1; i++)
         {
-            var giftBit = 1 << i;
-            if ((giftNumber & giftBit) > 0)
+            var temp = 1 << i;
+            if ((num & temp) > 0)
             {
                 _LastSp[i] = m_Sp[i];
             }
